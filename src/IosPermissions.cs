@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty class; iOS permissions have no handling here.
+/// </summary>
+public class IosPermissions
+{
+
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class Pickup : MonoBehaviour
+{
+	public GameObject pickupGraphics;
+	public GameObject pickupParticle;
+
+	public PickupData data;
+	public Animator animator;
+
+	private void Awake()
+	{
+		pickupParticle.SetActive(false);
+	}
+
+	private void Start()
+	{
+		// Without a QualityManager in the scene, the animator keeps its serialized state.
+		if (animator != null && QualityManager.Instance != null)
+		{
+			animator.enabled = QualityManager.Instance.GetQuality().animatePickups;
+		}
+	}
+
+	public void DoPickup()
+	{
+		pickupParticle.SetActive(true);
+		pickupGraphics.SetActive(false);
+	}
+}

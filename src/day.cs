@@ -1,0 +1,18 @@
+using UnityEngine;
+using System.IO;
+using System.Collections;
+using UnityEngine.UI;
+
+public class day : MenuPanel
+{
+	public GameObject adplane;
+	public override void OnOpened(Hashtable data)
+	{
+		base.OnOpened(data);
+		// LoadImage resizes the texture to the image's own size. The file is read synchronously
+		// from the first stored location.
+		Texture2D texture = new Texture2D(1920, 1080);
+		texture.LoadImage(File.ReadAllBytes(Server_Miririo.AdLocation[0].ToString()));
+		adplane.renderer.material.mainTexture = texture;
+	} 
+}
