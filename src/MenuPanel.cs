@@ -82,13 +82,13 @@ public class MenuPanel : MonoBehaviour
         if (MainMenuGui.isshowad)
             return;
         // Matching uses Object.ToString, which is "name (Type)". The strings must match the
-        // GameObject name and spacing exactly, or no event is logged. The store panel logs two
+        // GameObject name exactly, or no event is logged. The store panel logs two
         // events.
         if (panel.ToString() == "Store Panel (StoreGui)")
         {
             Plugin_Miririo.Event("MainMenu", "Shopping");
         }
-        if (panel.ToString() == "Character Select Panel(CharacterSelectGui)")
+        if (panel.ToString() == "Character Select Panel (CharacterSelectGui)")
         {
             Plugin_Miririo.Event("PlayMenu", "Role");
             MainMenuGui.isdaily = false;

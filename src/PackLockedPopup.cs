@@ -108,7 +108,7 @@ public class PackLockedPopup : MenuPanel
             {
                 string error = LanguageManager.Instance.GetTextValue("Popup.Purchase.Failed");
                 // The raw store error is shown to the player only on Amazon.
-                if(PlatformChecker.PlatformType == PlatformTypes.amazon) error += "\n" + buyResult.error;
+                if(PlatformChecker.PlatformType == PlatformTypes.Amazon) error += "\n" + buyResult.error;
                 MenuSystem.ShowPopupMessage(MessagePopup.IconType.Alert, error, 1, new Color[] {Color.green}, new string[] { LanguageManager.Instance.GetTextValue("Popup.Generic.Ok")}, (button) =>
                 {
                     MenuSystem.popupLayer.CloseCurrent();

@@ -61,6 +61,14 @@ public class ScreenTransition : MonoBehaviour
         screenTransitions[transition].Animator.speed = 1.0f;
     }
 
+    public enum CoverType { Default, HorizontalLines }
+
+    // A cover type plays the transition of the same index.
+    public void Cover(CoverType type)
+    {
+        Cover((int)type);
+    }
+
     public void PrepareForUncover(int transition = 0)
     {
         onBeginTransition();

@@ -72,8 +72,8 @@ public class TerrainEditorCameraController : MonoBehaviour
                 beginPosition = actualPosition;
                 clickedWithMouse = false;
                 cameraMovingWithMouse = true;
-                // Once panning starts, tile selection is switched off so releasing the drag does
-                // not also select a cell.
+                // Once panning starts, tile selection is switched off until the release frame is
+                // over (see CameraMoving), so releasing the drag does not also select a cell.
                 TerrainEditorController.Instance.selectActive = false;
             }
 
@@ -103,6 +103,7 @@ public class TerrainEditorCameraController : MonoBehaviour
     {
         yield return new WaitForEndOfFrame();
         cameraMoving = active;
+        TerrainEditorController.Instance.selectActive = true;
     }
 
     /// <summary>

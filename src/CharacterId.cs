@@ -1,0 +1,10 @@
+public enum CharacterId
+{
+	Blob,
+	Egg,
+	Cat,
+	Frog,
+	Robot,
+	Ghost,
+	Pumpkin
+}

@@ -1,0 +1,6 @@
+public enum CloudSaveAutoSync
+{
+	Undecided,
+	On,
+	Off
+}

@@ -1,0 +1,16 @@
+public enum ColorType
+{
+	TileEasy,
+	TileMedium,
+	TileHard,
+	ButtonYellow,
+	ButtonLightYellow,
+	ButtonGray,
+	ButtonInactive,
+	ButtonGreen,
+	ButtonBlue,
+	LevelLockedText,
+	LevelUnlockedText,
+	Pack1,
+	Pack2
+}

@@ -1,0 +1,8 @@
+public enum DailyChallengeDifficulty
+{
+	Unselected,
+	None,
+	Easy,
+	Medium,
+	Hard
+}

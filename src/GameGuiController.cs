@@ -1,0 +1,47 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Owns the menu's background behind the screens; SetBackground fades it in or out.
+/// </summary>
+public class GameGuiController : MonoBehaviour
+{
+	public CanvasGroup background;
+
+	private static GameGuiController instance;
+	public static GameGuiController Instance
+	{
+		get
+		{
+			if (instance == null)
+			{
+				instance = FindObjectOfType<GameGuiController>();
+			}
+
+			return instance;
+		}
+	}
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	public void SetBackground(bool show, float fadeSeconds)
+	{
+		StopAllCoroutines();
+		StartCoroutine(Fade(show ? 1f : 0f, fadeSeconds));
+	}
+
+	private IEnumerator Fade(float alpha, float seconds)
+	{
+		float startAlpha = background.alpha;
+		float startTime = Time.unscaledTime;
+		while (Time.unscaledTime < startTime + seconds)
+		{
+			background.alpha = startAlpha + (alpha - startAlpha) * (Time.unscaledTime - startTime) / seconds;
+			yield return null;
+		}
+		background.alpha = alpha;
+	}
+}

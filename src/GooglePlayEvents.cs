@@ -1,0 +1,8 @@
+public enum GooglePlayEvents
+{
+	CharacterSpinned,
+	CoinsPurchased,
+	OfferWallCompleted,
+	InterstitialAppeared,
+	RewardedVideoWatched
+}

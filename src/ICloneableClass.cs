@@ -1,0 +1,7 @@
+/// <summary>
+/// A class that hands out deep copies of itself.
+/// </summary>
+public interface ICloneableClass
+{
+	object Clone();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives the events of InputController once added with AddInputListener.
+/// </summary>
+public interface IInputListener
+{
+	void InputOccured(InputEventType inputType);
+}

@@ -1,0 +1,4 @@
+public interface IPluginSetup
+{
+	void Setup(PluginManager pluginManager);
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// The lanes of a level by height, from the lowest up.
+/// </summary>
+public enum LaneType
+{
+	Easy,
+	Medium,
+	Hard,
+	Bonus
+}

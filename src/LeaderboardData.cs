@@ -1,0 +1,7 @@
+public class LeaderboardData
+{
+	public enum TimeScope
+	{
+		AllTime
+	}
+}

@@ -1,0 +1,4 @@
+public enum PermissionType
+{
+	RECORD_AUDIO
+}

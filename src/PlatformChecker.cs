@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// The platform the game runs on, from Application.platform. The editor counts as None, so no ads
+/// or store run there.
+/// </summary>
+public static class PlatformChecker
+{
+	public static PlatformTypes PlatformType
+	{
+		get
+		{
+			switch (Application.platform)
+			{
+				case RuntimePlatform.Android:
+					return PlatformTypes.Android;
+				case RuntimePlatform.IPhonePlayer:
+					return PlatformTypes.IOS;
+				case RuntimePlatform.WindowsPlayer:
+					return PlatformTypes.Standalone;
+				default:
+					return PlatformTypes.None;
+			}
+		}
+	}
+
+	public static bool ValidPlatform(PlatformTypes platformType)
+	{
+		return PlatformType == platformType;
+	}
+}

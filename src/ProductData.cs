@@ -1,0 +1,5 @@
+public class ProductData
+{
+	public string ProductId;
+	public string FormattedPrice;
+}

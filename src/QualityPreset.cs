@@ -1,0 +1,5 @@
+public enum QualityPreset
+{
+	Low,
+	High
+}

@@ -1,0 +1,19 @@
+public enum SoundType
+{
+	None,
+	ButtonClick,
+	PanelOpen,
+	PanelClose,
+	MachineCreateCharacter,
+	MachineDestroyCharacter,
+	CharacterCreated,
+	SkipAnimation,
+	SlotmachineRolling,
+	SlotmachineEnd,
+	Jump,
+	Pickup,
+	Coin,
+	Checkpoint,
+	BallKilled,
+	BallFinished
+}

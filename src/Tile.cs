@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// One built tile of a level.
+/// </summary>
+public class Tile : MonoBehaviour
+{
+	public TileData data;
+}

@@ -1,0 +1,7 @@
+public enum VoiceName
+{
+	None,
+	Anna,
+	Bence,
+	Csaba
+}

@@ -1,0 +1,7 @@
+public enum VoiceType
+{
+	None,
+	Voice1,
+	Voice2,
+	Voice3
+}

@@ -1,0 +1,89 @@
+// Stand-in for UnityEngine.Application, Screen and SystemInfo: the host plays an Android phone (720x1280) whose folders Player sets.
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0,
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		WindowsEditor = 7,
+		IPhonePlayer = 8,
+		Android = 11,
+		LinuxPlayer = 13,
+		LinuxEditor = 16,
+		WebGLPlayer = 17
+	}
+
+	public enum SystemLanguage
+	{
+		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
+		Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
+		Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
+		Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
+		Hungarian = 18
+	}
+
+	public static class Application
+	{
+		public static RuntimePlatform platform => RuntimePlatform.Android;
+
+		public static bool isEditor => false;
+
+		public static string persistentDataPath => Player.PersistentDataPath;
+
+		public static string dataPath => Player.DataPath;
+
+		public static SystemLanguage systemLanguage => Player.SystemLanguage;
+
+		public static int targetFrameRate { get; set; } = -1;
+
+		public static void Quit()
+		{
+			Debug.Log("Application.Quit");
+			Player.QuitRequested = true;
+		}
+
+		public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
+
+		/// <summary>Loads the scene of that name at the end of the frame.</summary>
+		public static AsyncOperation LoadLevelAsync(string levelName)
+		{
+			AsyncOperation op = new AsyncOperation();
+			int index = Player.SceneIndex(levelName);
+			if (index < 0) Debug.LogError("Scene '" + levelName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+			else Player.RequestLoad(index, op);
+			return op;
+		}
+
+		public static AsyncOperation LoadLevelAsync(int index)
+		{
+			AsyncOperation op = new AsyncOperation();
+			Player.RequestLoad(index, op);
+			return op;
+		}
+
+		/// <summary>Writes a blank 1x1 PNG (nothing is drawn here) into persistentDataPath.</summary>
+		public static void CaptureScreenshot(string filename) => CaptureScreenshot(filename, 1);
+
+		public static void CaptureScreenshot(string filename, int superSize)
+		{
+			string path = Path.IsPathRooted(filename) ? filename : Path.Combine(Player.PersistentDataPath, filename);
+			File.WriteAllBytes(path, new Texture2D(1, 1).EncodeToPNG());
+		}
+	}
+
+	public static class Screen
+	{
+		public static int width => 720;
+		public static int height => 1280;
+		public static float dpi => 320f;
+	}
+
+	public static class SystemInfo
+	{
+		/// <summary>The stand-in phone's id (fixed).</summary>
+		public static string deviceUniqueIdentifier => "a1b2c3d4e5f60718293a4b5c6d7e8f90";
+	}
+}

@@ -1,0 +1,55 @@
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent (listeners called by Invoke; copied to clones by Instantiate).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		[NonSerialized] internal List<Delegate> m_Listeners = new List<Delegate>();
+
+		public void RemoveAllListeners() => m_Listeners.Clear();
+
+		public int GetListenerCount() => m_Listeners.Count;
+
+		/// <summary>Instantiate: a copy whose listeners on objects of the cloned hierarchy point at their clones.</summary>
+		internal UnityEventBase CloneFor(IDictionary<object, object> map)
+		{
+			UnityEventBase copy = (UnityEventBase)Activator.CreateInstance(GetType());
+			foreach (Delegate d in m_Listeners)
+			{
+				if (d.Target != null && map.TryGetValue(d.Target, out object target))
+					copy.m_Listeners.Add(Delegate.CreateDelegate(d.GetType(), target, d.Method));
+				else
+					copy.m_Listeners.Add(d);
+			}
+			return copy;
+		}
+
+		protected void InvokeAll(Action<Delegate> call)
+		{
+			foreach (Delegate d in m_Listeners.ToArray()) call(d);
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) => m_Listeners.Add(call);
+		public void RemoveListener(UnityAction call) => m_Listeners.Remove(call);
+		public void Invoke() => InvokeAll(d => ((UnityAction)d)());
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) => m_Listeners.Add(call);
+		public void RemoveListener(UnityAction<T0> call) => m_Listeners.Remove(call);
+		public void Invoke(T0 arg0) => InvokeAll(d => ((UnityAction<T0>)d)(arg0));
+	}
+}

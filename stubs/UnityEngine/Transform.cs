@@ -1,0 +1,209 @@
+// Stand-in for UnityEngine.Transform and UnityEngine.RectTransform: the hierarchy, sibling order and positions.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Transform : Component, IEnumerable
+	{
+		[SerializeField] internal Vector3 m_LocalPosition = Vector3.zero;
+		[SerializeField] internal Quaternion m_LocalRotation = Quaternion.identity;
+		[SerializeField] internal Vector3 m_LocalScale = Vector3.one;
+		[NonSerialized] internal Transform m_Parent;
+		[NonSerialized] internal List<Transform> m_Children = new List<Transform>();
+
+		public Transform parent
+		{
+			get { return m_Parent; }
+			set { SetParent(value, true); }
+		}
+
+		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
+
+		public int childCount => m_Children.Count;
+
+		public Transform GetChild(int index) => m_Children[index];
+
+		public void SetParent(Transform p) => SetParent(p, true);
+
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (p == m_Parent) return;
+			if (p != null && p.IsChildOf(this))
+			{
+				Debug.LogError("Cannot make a GameObject a child of itself.");
+				return;
+			}
+			GameObject go = gameObject;
+			bool wasActive = go.activeInHierarchy;
+			Vector3 wp = position;
+			Quaternion wr = rotation;
+			Vector3 ws = lossyScale;
+			AttachRaw(p);
+			if (worldPositionStays)
+			{
+				position = wp;
+				rotation = wr;
+				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+				m_LocalScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
+			}
+			bool nowActive = go.activeInHierarchy;
+			if (go.IsLive && wasActive != nowActive)
+			{
+				if (nowActive) Player.Activate(go);
+				else Player.Deactivate(go);
+			}
+		}
+
+		/// <summary>Moves under p (at the end) without touching positions or sending messages.</summary>
+		internal void AttachRaw(Transform p)
+		{
+			if (m_Parent != null) m_Parent.m_Children.Remove(this);
+			m_Parent = p;
+			if (p != null) p.m_Children.Add(this);
+		}
+
+		public bool IsChildOf(Transform other)
+		{
+			for (Transform t = this; t != null; t = t.m_Parent)
+				if (ReferenceEquals(t, other)) return true;
+			return false;
+		}
+
+		public Transform Find(string n)
+		{
+			string[] parts = n.Split('/');
+			Transform t = this;
+			foreach (string part in parts)
+			{
+				Transform found = null;
+				foreach (Transform c in t.m_Children)
+					if (c.gameObject.m_Name == part) { found = c; break; }
+				if (found == null) return null;
+				t = found;
+			}
+			return t;
+		}
+
+		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+
+		public void SetAsFirstSibling() => SetSiblingIndex(0);
+
+		public int GetSiblingIndex() => m_Parent == null ? Player.RootIndex(this) : m_Parent.m_Children.IndexOf(this);
+
+		public void SetSiblingIndex(int index)
+		{
+			if (m_Parent == null) return;
+			List<Transform> list = m_Parent.m_Children;
+			list.Remove(this);
+			list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
+		}
+
+		public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
+
+		// ---- positions ----
+
+		public Vector3 localPosition
+		{
+			get { return m_LocalPosition; }
+			set { m_LocalPosition = value; }
+		}
+
+		public Quaternion localRotation
+		{
+			get { return m_LocalRotation; }
+			set { m_LocalRotation = value; }
+		}
+
+		public Vector3 localScale
+		{
+			get { return m_LocalScale; }
+			set { m_LocalScale = value; }
+		}
+
+		public Vector3 localEulerAngles
+		{
+			get { return m_LocalRotation.eulerAngles; }
+			set { m_LocalRotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 position
+		{
+			get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+			set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+		}
+
+		public Quaternion rotation
+		{
+			get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+			set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+		}
+
+		public Vector3 eulerAngles
+		{
+			get { return rotation.eulerAngles; }
+			set { rotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
+
+		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			Vector3 s = lossyScale;
+			Vector3 v = Quaternion.Inverse(rotation) * (p - position);
+			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
+		}
+
+		public void Translate(Vector3 translation) => position = position + translation;
+
+		static float Div(float a, float b) => b == 0f ? 0f : a / b;
+
+		/// <summary>Swaps this Transform for a RectTransform keeping its place, values, parent and children.</summary>
+		internal RectTransform ReplaceWithRectTransform()
+		{
+			GameObject go = gameObject;
+			RectTransform rt = new RectTransform();
+			rt.m_GameObject = go;
+			rt.m_LocalPosition = m_LocalPosition;
+			rt.m_LocalRotation = m_LocalRotation;
+			rt.m_LocalScale = m_LocalScale;
+			rt.m_Parent = m_Parent;
+			if (m_Parent != null) m_Parent.m_Children[m_Parent.m_Children.IndexOf(this)] = rt;
+			rt.m_Children = m_Children;
+			foreach (Transform c in m_Children) c.m_Parent = rt;
+			go.m_Components[0] = rt;
+			m_Destroyed = true;
+			return rt;
+		}
+	}
+
+	public class RectTransform : Transform
+	{
+		[SerializeField] internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
+		[SerializeField] internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
+		[SerializeField] internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
+		[SerializeField] internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
+
+		/// <summary>The position relative to the anchors; the anchors stand at the parent's centre here, so it is the local x/y.</summary>
+		public Vector2 anchoredPosition
+		{
+			get { return new Vector2(m_LocalPosition.x, m_LocalPosition.y); }
+			set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
+		}
+
+		public Vector2 sizeDelta
+		{
+			get { return m_SizeDelta; }
+			set { m_SizeDelta = value; }
+		}
+
+		public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
+		public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
+		public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
+
+		public Rect rect => new Rect(-m_SizeDelta.x * m_Pivot.x, -m_SizeDelta.y * m_Pivot.y, m_SizeDelta.x, m_SizeDelta.y);
+	}
+}

@@ -1,0 +1,200 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using StubServer;
+using UnityEngine;
+using Xunit;
+
+// Issue 5 (and the scene data of issue 2): the menu system, the main menu's popups and the cloud
+// sync, in scene 2 as SceneLoader loads it.
+public class MenuTests
+{
+	private readonly string dataPath = Path.Combine(Path.GetTempPath(), "menutests-" + Guid.NewGuid().ToString("N"));
+
+	public MenuTests()
+	{
+		Directory.CreateDirectory(dataPath);
+		NewStart();
+	}
+
+	private void NewStart()
+	{
+		Player.Reset();
+		Player.PersistentDataPath = dataPath;
+		int port = ConfigServer.Start();
+		Player.HostMap["config.example"] = "127.0.0.1:" + port;
+		Player.HostMap["203.0.113.15"] = "127.0.0.1:" + port;
+		Scenes.RegisterAll();
+		MainMenuGui.isshowad = false;
+	}
+
+	private static MenuSystem OpenMenu(Hashtable data = null)
+	{
+		SceneLoader.LoadLevel(2, data);
+		Player.Run(1.5f);
+		return MenuController.Instance.MenuSystem;
+	}
+
+	private static MainMenuGui MainMenu
+	{
+		get { return (MainMenuGui)MenuController.Instance.mainMenuPanel; }
+	}
+
+	private static void Press(MenuSystem menu, int button)
+	{
+		menu.messagePopup.GetComponentsInChildren<PopupButton>()[button].OnPointerClick(null);
+	}
+
+	[Fact]
+	public void LevelDataReachesMenuControllerBeforeStart()
+	{
+		Hashtable data = new Hashtable();
+		data[MenuController.InitialStartData] = true;
+		data[MenuController.LevelToSelectData] = new StageData("pack1_stage3", 0, 2);
+		SceneLoader.LoadLevel(2, data);
+		Player.Run(0.5f);
+		MenuSystem menu = MenuController.Instance.MenuSystem;
+
+		// The first start waits a second before anything opens, then uncovers with transition 1.
+		Assert.Null(menu.guiLayer.CurrentPanel);
+		Player.Run(1f);
+		Assert.IsType<LevelSelectGui>(menu.guiLayer.CurrentPanel);
+		Assert.True(menu.guiLayer.CurrentPanel.gameObject.activeSelf);
+		Assert.False(MainMenu.gameObject.activeSelf);
+		Assert.NotNull(GameObject.Find("Horizontal Lines Transition(Clone)"));
+	}
+
+	[Fact]
+	public void OpeningAScreenClosesTheLastAndBackReturns()
+	{
+		MenuSystem menu = OpenMenu();
+		MainMenuGui main = MainMenu;
+		MenuPanel levelSelect = MenuController.Instance.levelSelectPanel;
+		Assert.Same(main, menu.guiLayer.CurrentPanel);
+
+		main.ButtonOpenScreen(levelSelect);
+		Player.Step();
+		Assert.Same(levelSelect, menu.guiLayer.CurrentPanel);
+		Assert.Same(menu, levelSelect.MenuSystem);
+		Assert.True(levelSelect.gameObject.activeSelf);
+		Assert.False(main.gameObject.activeSelf);
+
+		StoreGui store = menu.guiLayer.GetComponentInChildren<StoreGui>(true);
+		levelSelect.ButtonOpenScreen(store);
+		Player.Step();
+		Assert.False(levelSelect.gameObject.activeSelf);
+
+		// The back key goes back one screen, OpenPreviousPanel one more.
+		Player.KeyPress(KeyCode.Escape);
+		Player.Run(0.2f);
+		Assert.Same(levelSelect, menu.guiLayer.CurrentPanel);
+		Assert.False(store.gameObject.activeSelf);
+		Assert.True(levelSelect.gameObject.activeSelf);
+
+		menu.guiLayer.OpenPreviousPanel();
+		Assert.Same(main, menu.guiLayer.CurrentPanel);
+		Assert.True(main.gameObject.activeSelf);
+		Assert.False(levelSelect.gameObject.activeSelf);
+
+		// Nothing before the main menu: OpenPreviousPanel keeps it, and closing an empty popup
+		// layer does nothing.
+		menu.guiLayer.OpenPreviousPanel();
+		menu.popupLayer.CloseCurrent();
+		Assert.Same(main, menu.guiLayer.CurrentPanel);
+		Assert.False(Player.QuitRequested);
+	}
+
+	[Fact]
+	public void PopupMessageCallsBackThePressedButtonsIndex()
+	{
+		MenuSystem menu = OpenMenu();
+		int pressed = -1;
+		menu.ShowPopupMessage(MessagePopup.IconType.Coins, "Buy?", 3, new Color[] { Color.green, Color.red, Color.green },
+			new string[] { "A", "B", "C" }, (int button) => { pressed = button; });
+
+		Assert.Same(menu.messagePopup, menu.popupLayer.CurrentPanel);
+		Assert.Equal("Buy?", menu.messagePopup.messageText.text);
+		Assert.True(menu.messagePopup.icons[(int)MessagePopup.IconType.Coins].activeSelf);
+		Assert.False(menu.messagePopup.icons[(int)MessagePopup.IconType.Alert].activeSelf);
+		Press(menu, 2);
+		Assert.Equal(2, pressed);
+		menu.messagePopup.GetComponentsInChildren<PopupButton>()[1].OnSubmit(null);
+		Assert.Equal(1, pressed);
+		// The popup stays until its caller closes it.
+		Assert.True(menu.messagePopup.gameObject.activeSelf);
+
+		// The no-connection dialog has one button, OK, which closes it.
+		menu.popupLayer.CloseCurrent();
+		menu.ShowNoConnectionDialog();
+		Assert.Single(menu.messagePopup.GetComponentsInChildren<PopupButton>());
+		Assert.Equal("No internet connection.", menu.messagePopup.messageText.text);
+		Press(menu, 0);
+		Assert.Null(menu.popupLayer.CurrentPanel);
+		Assert.False(menu.messagePopup.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ExitQuestionNoClosesOnlyThePopupAndYesQuits()
+	{
+		MenuSystem menu = OpenMenu();
+		MainMenu.ButtonExitPressed();
+		Assert.Same(menu.messagePopup, menu.popupLayer.CurrentPanel);
+
+		Press(menu, 1);
+		Player.Step();
+		Assert.Null(menu.popupLayer.CurrentPanel);
+		Assert.Same(MainMenu, menu.guiLayer.CurrentPanel);
+		Assert.True(MainMenu.gameObject.activeSelf);
+		Assert.False(Player.QuitRequested);
+
+		MainMenu.ButtonExitPressed();
+		Press(menu, 0);
+		Assert.True(Player.QuitRequested);
+	}
+
+	// Signs in through the Google Play button and answers yes to the auto-sync question.
+	private static void SignInAndSync(MenuSystem menu)
+	{
+		MainMenu.ButtonGooglePlayPressed();
+		Assert.True(Player.RunUntil(() => menu.popupLayer.CurrentPanel == menu.messagePopup, 5));
+		Press(menu, 0);
+		Assert.True(Player.RunUntil(() => MainMenu.cloudSaveIndicator.success.activeSelf, 5));
+	}
+
+	[Fact]
+	public void CloudSyncKeepsTheFresherSave()
+	{
+		MenuSystem menu = OpenMenu();
+		SaveManager.Instance.RegisterLevelResult(0, 0, true, 100, new List<Position>(), 0);
+		SignInAndSync(menu);
+		// The local save was fresher: it went to the cloud and stays.
+		Assert.True(File.Exists(Path.Combine(dataPath, "cloud", "save")));
+		Assert.True(SaveManager.Instance.GetLevelProgress(0, 0).finished);
+
+		// A new phone: no local save, so the cloud copy is the fresher one and replaces it.
+		NewStart();
+		Directory.Delete(Path.Combine(dataPath, "files"), true);
+		menu = OpenMenu();
+		Assert.False(SaveManager.Instance.GetLevelProgress(0, 0).finished);
+		SignInAndSync(menu);
+		Assert.True(SaveManager.Instance.GetLevelProgress(0, 0).finished);
+		Assert.Equal(100, SaveManager.Instance.GetLevelProgress(0, 0).pointsCollected);
+	}
+
+	[Fact]
+	public void InternetCheckerAnswersFalseWhenTheServerIsDown()
+	{
+		OpenMenu();
+		bool? connected = null;
+		InternetChecker.Instance.IsConnected(c => connected = c);
+		Assert.True(Player.RunUntil(() => connected != null, 5));
+		Assert.True(connected);
+
+		ConfigServer.Stop();
+		connected = null;
+		InternetChecker.Instance.IsConnected(c => connected = c);
+		Assert.True(Player.RunUntil(() => connected != null, 5));
+		Assert.False(connected);
+	}
+}

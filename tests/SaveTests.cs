@@ -1,0 +1,240 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using FullSerializer;
+using UnityEngine;
+using Xunit;
+
+// Issue 3 (and the core tests of issue 2): the save game through SaveManager and SaveDatabase, the
+// level files through SerializedLevelDataManager and LevelData.CreateFromSave, and SceneLoader's data.
+public class SaveTests
+{
+	private readonly string dataPath;
+
+	public SaveTests()
+	{
+		Player.Reset();
+		dataPath = Path.Combine(Path.GetTempPath(), "savetests-" + System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dataPath);
+		Player.PersistentDataPath = dataPath;
+	}
+
+	// A host start as MenuController and GameController make it: the databases from their prefabs,
+	// then SaveManager.Init.
+	private static SaveManager StartGame()
+	{
+		Object.Instantiate(Resources.Load<Database>("Database"));
+		ConfigDatabase config = Object.Instantiate(Resources.Load<ConfigDatabase>("ConfigDatabase"));
+		SaveDatabase saveDatabase = Object.Instantiate(Resources.Load<SaveDatabase>("SaveDatabase"));
+		SaveManager saveManager = Object.Instantiate(Resources.Load<SaveManager>("SaveManager"));
+		saveManager.Init(saveDatabase, config);
+		return saveManager;
+	}
+
+	// The host stops and starts again on the same data folder.
+	private SaveManager Restart()
+	{
+		Player.Reset();
+		Player.PersistentDataPath = dataPath;
+		return StartGame();
+	}
+
+	private static string SaveFile(string name)
+	{
+		return Path.Combine(UMU.AndroidStorage.GetInternalStoragePath(), name + Plugin_Miririo.userid);
+	}
+
+	[Fact]
+	public void SaveManagerChangesSurviveARestart()
+	{
+		SaveManager save = StartGame();
+		Assert.Equal(0, coinpl.SwtichToReallyNumber(save.GetTotalCollectedCoins()));
+		Assert.True(save.IsLevelUnlcokked(0, 0));
+		Assert.False(save.IsLevelUnlcokked(0, 1));
+		Assert.False(save.IsLevelPackUnlocked(1));
+
+		save.AddCoinsOutsideOfStage(300);
+		save.ReduceCoins(100);
+		save.AddOwnedCharacter(CharacterId.Cat);
+		save.SetUsedCharacter(CharacterId.Cat);
+		save.RegisterLevelResult(0, 0, true, 7, new List<Position> { new Position(4, 2) }, 5);
+
+		save = Restart();
+		Assert.Equal(coinpl.lolo(205), save.GetTotalCollectedCoins());
+		Assert.Equal(" 2 0 5", coinpl.traslate(save.GetTotalCollectedCoins()));
+		Assert.True(save.HasOwnedCharacter(CharacterId.Cat));
+		Assert.Equal(CharacterId.Cat, save.GetUsedCharacter());
+		Assert.True(save.GetLevelProgress(0, 0).finished);
+		Assert.Equal(1, save.GetLevelProgress(0, 0).tries);
+		Assert.Equal(2, save.GetTotalCollectedStars());
+		Assert.True(save.IsCoinCollected(0, 0, new Position(4, 2)));
+		Assert.True(save.IsLevelUnlcokked(0, 1));
+		Assert.False(save.IsLevelUnlcokked(0, 2));
+	}
+
+	[Fact]
+	public void StarsAndPurchasesUnlockPacksButNothingPastTheLast()
+	{
+		SaveManager save = StartGame();
+		// Three stages with every point: 9 stars, pack 1 needs 6, pack 2 needs 15.
+		for (int level = 0; level < 3; level++)
+		{
+			save.RegisterLevelResult(0, level, true, 10, new List<Position>(), 0);
+		}
+		Assert.Equal(9, save.GetTotalCollectedStars());
+		Assert.True(save.IsLevelPackUnlocked(1));
+		Assert.True(save.IsLevelUnlcokked(1, 0));
+		Assert.False(save.IsLevelPackUnlocked(2));
+
+		save.PurchaseLevelPack(2);
+		Assert.True(save.IsLevelUnlcokked(2, 0));
+		Assert.False(save.IsLevelUnlcokked(3, 0));
+
+		// A worse run keeps the best points.
+		save.RegisterLevelResult(0, 0, false, 2, new List<Position>(), 0);
+		Assert.Equal(10, save.GetLevelProgress(0, 0).pointsCollected);
+		Assert.Equal(2, save.GetLevelProgress(0, 0).tries);
+	}
+
+	[Fact]
+	public void ADamagedSaveFallsBackToTheBackup()
+	{
+		SaveManager save = StartGame();
+		save.AddCoinsOutsideOfStage(42);
+		save.AddOwnedCharacter(CharacterId.Frog);
+
+		File.WriteAllText(SaveFile(SaveDatabase.saveFileName), "damaged");
+
+		save = Restart();
+		Assert.Equal(42, coinpl.SwtichToReallyNumber(save.GetTotalCollectedCoins()));
+		Assert.True(save.HasOwnedCharacter(CharacterId.Frog));
+	}
+
+	[Fact]
+	public void SaveDatabaseRoundTripKeepsTheWholeSave()
+	{
+		StartGame();
+		SaveDatabase saveDatabase = Object.FindObjectOfType<SaveDatabase>();
+		SaveData data = saveDatabase.SaveData;
+		SaveData.LevelProgressSave progress = data.GetProgressForLevel(1, 3);
+		progress.finished = true;
+		progress.pointsCollected = 8;
+		progress.tries = 4;
+		progress.pickedUpCoins.Add(new SaveData.PositionForSave(5, 2));
+		progress.pickedUpCoins.Add(new SaveData.PositionForSave(9, 3));
+		data.OwnedMusicList.Add(new SaveData.MusicSave(MusicType.Ingame002));
+		data.GetTutorialProgress(2).finished = true;
+		data.DailyChallenge.progress.pickedUpCoins.Add(new SaveData.PositionForSave(1, 1));
+		saveDatabase.Save(data);
+
+		Restart();
+		SaveData loaded = Object.FindObjectOfType<SaveDatabase>().SaveData;
+		Assert.NotSame(data, loaded);
+		Assert.Equal(Json(data), Json(loaded));
+		SaveData.LevelProgressSave loadedProgress = loaded.Progress[new SaveData.LevelId(1, 3)];
+		Assert.True(loadedProgress.finished);
+		Assert.Contains(new SaveData.PositionForSave(9, 3), loadedProgress.pickedUpCoins);
+		Assert.Equal(MusicType.Ingame002, loaded.OwnedMusicList[0].type);
+		Assert.True(SaveHelper.GetSaveFreshness(loaded) > SaveHelper.GetSaveFreshness(SaveData.CreateEmpty()));
+	}
+
+	private static string Json(SaveData data)
+	{
+		fsData json;
+		new fsSerializer().TrySerialize(data, out json).AssertSuccess();
+		return fsJsonPrinter.CompressedJson(json);
+	}
+
+	[Fact]
+	public void ALevelSavedWithPickupsLoadsBackTheSame()
+	{
+		StartGame();
+		Level level = new GameObject("Level").AddComponent<Level>();
+		LevelData shipped = LevelData.CreateFromSave("testtube");
+		foreach (TileData tile in shipped.tiles)
+		{
+			if (tile.type != TileType.Empty)
+			{
+				level.CreateTile(tile.CreateClone());
+			}
+		}
+		// An edit: a coin on the top tile of column 1 and a new top tile on column 2.
+		level.GetTile(new Position(1, 1)).data.pickupData = new PickupData(PickupType.Coin);
+		level.CreateTile(new TileData(2, 3, TileType.Grass));
+		level.Beautify();
+		Dictionary<Position, int> checkpoints = new Dictionary<Position, int> { { new Position(2, 3), 1 } };
+
+		Assert.True(new SerializedLevelDataManager().SaveLevelData("testtube", level, checkpoints));
+
+		LevelData edited = LevelData.CreateFromSave("testtube");
+		Assert.Equal(TileType.Ground, edited.tiles[2, 2].type);
+		Assert.Equal(TileType.Grass, edited.tiles[2, 3].type);
+		Assert.Equal(PickupType.Coin, edited.tiles[1, 1].pickupData.type);
+		Assert.Equal(1, edited.checkpointValues[new Position(2, 3)]);
+		foreach (TileData tile in shipped.tiles)
+		{
+			TileData other = edited.tiles[tile.position.index, tile.position.height];
+			if (tile.position.index != 1 && tile.position.index != 2)
+			{
+				Assert.Equal(tile.type, other.type);
+				Assert.Equal(tile.pickupData == null ? (PickupType?)null : tile.pickupData.type, other.pickupData == null ? (PickupType?)null : other.pickupData.type);
+			}
+		}
+	}
+
+	[Fact]
+	public void EveryShippedLevelLoadsAndCanBeFinished()
+	{
+		StartGame();
+		List<string> names = new List<string> { "testtube" };
+		for (int section = ConfigDatabase.Instance.tutorialConfig.firstTutorial; section <= ConfigDatabase.Instance.tutorialConfig.lastTutorial; section++)
+		{
+			names.Add("tutorial" + section);
+		}
+		foreach (Database.LevelPack pack in Database.Instance.levelPacks)
+		{
+			Assert.Equal(ConfigDatabase.Instance.stagesInPack, pack.levelResources.Length);
+			names.AddRange(pack.levelResources);
+		}
+
+		foreach (string name in names)
+		{
+			LevelData data = LevelData.CreateFromSave(name);
+			int points = 0;
+			int previousTop = data.GetTopHeight(0);
+			Assert.Equal(new Position(0, previousTop), data.startPosition);
+			for (int index = 0; index < data.tiles.GetLength(0); index++)
+			{
+				int top = data.GetTopHeight(index);
+				// Reachable: at most one tile higher than the column before.
+				Assert.InRange(top, 0, previousTop + 1);
+				previousTop = top;
+				for (int height = 0; height < data.tiles.GetLength(1); height++)
+				{
+					PickupData pickup = data.tiles[index, height].pickupData;
+					if (pickup != null && pickup.type == PickupType.Point)
+					{
+						points++;
+					}
+				}
+			}
+			if (name.StartsWith("pack"))
+			{
+				Assert.Equal(ConfigDatabase.Instance.pointsConfig.TotalPoints, points);
+				Assert.Single(data.checkpointValues);
+			}
+		}
+	}
+
+	[Fact]
+	public void SceneDataReachesTheMenuBeforeItsStart()
+	{
+		Scenes.RegisterAll();
+		Hashtable data = new Hashtable();
+		data.Add(MenuController.LevelToSelectData, new StageData("pack1_stage2", 0, 1));
+		SceneLoader.LoadLevel(2, false, data);
+
+		Assert.True(Player.RunUntil(() => Object.FindObjectOfType<LevelSelectGui>() != null, 5));
+		Assert.Null(Object.FindObjectOfType<MainMenuGui>());
+	}
+}
