@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -37,6 +38,7 @@ public static partial class Scenes
 		NotEnoughCoinsPopup notEnoughCoins = SceneKit.Make<NotEnoughCoinsPopup>("Not Enough Coins Popup", popupLayer);
 		ShopText("Title Text", notEnoughCoins.transform, "金币不足");
 		notEnoughCoins.differenceText = ShopText("Difference Text", notEnoughCoins.transform);
+		ShopButton("Close Button", notEnoughCoins.transform, "OK", notEnoughCoins.ButtonCloseCurrentPopup);
 		panels.notEnoughCoins = notEnoughCoins;
 
 		PackUnlockedPopup packUnlocked = SceneKit.Make<PackUnlockedPopup>("Pack Unlocked Popup", popupLayer);
@@ -44,6 +46,7 @@ public static partial class Scenes
 		GameObject starsRow = SceneKit.Obj("Stars", packUnlocked.transform);
 		packUnlocked.starsText = ShopText("Stars Text", starsRow.transform);
 		packUnlocked.hideIfWithoutStars = new GameObject[] { starsRow };
+		ShopButton("Close Button", packUnlocked.transform, "OK", packUnlocked.ButtonCloseCurrentPopup);
 		panels.packUnlocked = packUnlocked;
 
 		PackLockedPopup packLocked = SceneKit.Make<PackLockedPopup>("Pack Locked Popup", popupLayer);
@@ -51,17 +54,20 @@ public static partial class Scenes
 		packLocked.starsText = ShopText("Stars Text", packLocked.transform);
 		packLocked.packUnlockedPopup = packUnlocked;
 		packLocked.slotmachineCoinPopup = notEnoughCoins;
+		ShopButton("Unlock Early Button", packLocked.transform, "Unlock", packLocked.ButtonUnlockEarly);
+		ShopButton("Close Button", packLocked.transform, "Close", packLocked.ButtonCloseCurrentPopup);
 		panels.packLocked = packLocked;
 
 		ComingSoonPopup comingSoon = SceneKit.Make<ComingSoonPopup>("Coming Soon Popup", popupLayer);
 		ShopText("Title Text", comingSoon.transform, "更多关卡即将推出");
 		comingSoon.starsText = ShopText("Stars Text", comingSoon.transform);
+		ShopButton("Close Button", comingSoon.transform, "OK", comingSoon.ButtonCloseCurrentPopup);
 		panels.comingSoon = comingSoon;
 
 		panels.store = BuildStorePanel(guiLayer, packUnlocked);
-		panels.levelSelect = BuildLevelSelectPanel(guiLayer, packLocked, comingSoon);
-		panels.characterSelect = BuildCharacterSelectPanel(guiLayer, notEnoughCoins);
 		panels.slotmachine = BuildSlotmachinePanel(guiLayer, panels.store, notEnoughCoins);
+		panels.characterSelect = BuildCharacterSelectPanel(guiLayer, notEnoughCoins, panels.slotmachine);
+		panels.levelSelect = BuildLevelSelectPanel(guiLayer, packLocked, comingSoon, panels.characterSelect, panels.store);
 
 		foreach (MenuPanel panel in new MenuPanel[] { notEnoughCoins, packUnlocked, packLocked, comingSoon,
 			panels.store, panels.levelSelect, panels.characterSelect, panels.slotmachine })
@@ -71,16 +77,21 @@ public static partial class Scenes
 		return panels;
 	}
 
-	static LevelSelectGui BuildLevelSelectPanel(Transform guiLayer, PackLockedPopup packLocked, MenuPanel comingSoon)
+	static LevelSelectGui BuildLevelSelectPanel(Transform guiLayer, PackLockedPopup packLocked, MenuPanel comingSoon,
+		CharacterSelectGui characterSelect, StoreGui store)
 	{
 		LevelSelectGui gui = SceneKit.Make<LevelSelectGui>("Level Select Panel", guiLayer);
 		gui.levelPackNameText = ShopText("Level Pack Name Text", gui.transform);
 		gui.starsText = ShopText("Stars Text", gui.transform);
 		gui.coinsText = ShopText("Coins Text", gui.transform);
-		gui.previousButton = SceneKit.Make<Button>("Previous Button", gui.transform).gameObject;
-		gui.nextButton = SceneKit.Make<Button>("Next Button", gui.transform).gameObject;
+		gui.previousButton = ShopButton("Previous Button", gui.transform, "<", gui.ButtonPreviousLevelPack).gameObject;
+		gui.nextButton = ShopButton("Next Button", gui.transform, ">", gui.ButtonNextLevelPack).gameObject;
+		ShopButton("Tutorial Button", gui.transform, "Tutorial", gui.ButtonTutorialClicked);
+		ShopButton("Store Button", gui.transform, "Store", () => { gui.sendevent(); gui.ButtonOpenScreen(store); });
+		ShopButton("Back Button", gui.transform, "Back", gui.ButtonBackToPreviousScreen);
 
 		Button characterButton = SceneKit.Make<Button>("Character Selection Button", gui.transform);
+		characterButton.onClick.AddListener(() => gui.ButtonOpenScreen(characterSelect));
 		gui.characterSelectionButtonText = ShopText("Character Name Text", characterButton.transform);
 		gui.characterSelectionButtonBallSpriteAnimator = Ball("Ball", characterButton.transform);
 
@@ -116,7 +127,7 @@ public static partial class Scenes
 		return button;
 	}
 
-	static CharacterSelectGui BuildCharacterSelectPanel(Transform guiLayer, NotEnoughCoinsPopup notEnoughCoins)
+	static CharacterSelectGui BuildCharacterSelectPanel(Transform guiLayer, NotEnoughCoinsPopup notEnoughCoins, SlotmachineGui slotmachine)
 	{
 		GameObject panel = SceneKit.Obj("Character Select Panel", guiLayer);
 		panel.AddComponent<Animator>();
@@ -139,12 +150,16 @@ public static partial class Scenes
 		gui.sampleCharacterPrefab = SampleCharacterTemplate(content);
 
 		Button buyButton = SceneKit.Make<Button>("Buy Button", panel.transform);
+		buyButton.onClick.AddListener(gui.BuySelectedCharacter);
 		gui.buyButtonText = ShopText("Buy Button Text", buyButton.transform);
 		gui.characterPriceImage = SceneKit.Make<Image>("Character Price", buyButton.transform);
 		gui.characterPriceText = ShopText("Character Price Text", gui.characterPriceImage.transform);
 		gui.removeAdsImage = SceneKit.Make<Image>("Remove Ads Icon", buyButton.transform);
-		Button slotmachineButton = SceneKit.Make<Button>("Slot Machine Button", panel.transform);
-		Button backButton = SceneKit.Make<Button>("Back Button", panel.transform);
+		Button slotmachineButton = ShopButton("Slot Machine Button", panel.transform, "Slot Machine", () => {
+			gui.ButtonGoToSlotMachine();
+			gui.ButtonOpenScreenAndWaitAnimation(slotmachine);
+		});
+		Button backButton = ShopButton("Back Button", panel.transform, "Back", gui.ButtonBackToPreviousScreen);
 		gui.controlButtons = new List<Button> { backButton, buyButton, slotmachineButton };
 		gui.skipAnimationButton = SceneKit.Make<Button>("Skip Animation Button", panel.transform);
 
@@ -169,15 +184,15 @@ public static partial class Scenes
 	{
 		SlotmachineGui gui = SceneKit.Make<SlotmachineGui>("Slot Machine Panel", guiLayer);
 		gui.coinsText = ShopText("Coins Text", gui.transform);
-		gui.menuButton = SceneKit.Make<Button>("Menu Button", gui.transform);
-		gui.addCoinButton = SceneKit.Make<Button>("Add Coin Button", gui.transform);
+		gui.menuButton = ShopButton("Menu Button", gui.transform, "Back", gui.ButtonBackToPreviousScreen);
+		gui.addCoinButton = ShopButton("Add Coin Button", gui.transform, "+", gui.ButtonMoreCoinsPressed);
 		gui.machineParent = SceneKit.Obj("Machine Parent", gui.transform).transform;
 
 		Machine machine = SceneKit.Make<Machine>("Machine", gui.machineParent);
 		machine.gameObject.AddComponent<Animation>();
 		machine.infoText = ShopText("Info Text", machine.transform);
 		machine.nameText = ShopText("Name Text", machine.transform);
-		machine.spinButton = SceneKit.Make<Button>("Spin Button", machine.transform);
+		machine.spinButton = ShopButton("Spin Button", machine.transform, "Spin", gui.ButtonSpinPressed);
 		machine.spinner = SceneKit.Make<CharacterSpinner>("Character Spinner", machine.transform);
 		machine.spinner.image = machine.spinner.gameObject.AddComponent<Image>();
 		machine.spawner = Ball("Ball Spawner", machine.transform);
@@ -197,7 +212,9 @@ public static partial class Scenes
 		gui.storeItemParent = SceneKit.Obj("Content", gui.storeScroll.transform).transform;
 		gui.paddingForTV = SceneKit.Obj("Padding For TV", gui.transform).transform;
 		gui.paddingForTV.gameObject.SetActive(false);
-		gui.offerWallButtonAnimator = SceneKit.Make<Animator>("Offer Wall Button", gui.transform);
+		Button offerWall = ShopButton("Offer Wall Button", gui.transform, "Free Coins", gui.ButtonOfferWall);
+		gui.offerWallButtonAnimator = offerWall.gameObject.AddComponent<Animator>();
+		ShopButton("Back Button", gui.transform, "Back", gui.ButtonBackToPreviousScreen);
 		gui.packUnlockedPopup = packUnlocked;
 
 		// The item prefabs carry their labels as children.
@@ -217,6 +234,14 @@ public static partial class Scenes
 		BallSpriteAnimation ball = SceneKit.Make<BallSpriteAnimation>(name, parent);
 		ball.ballImage = ball.gameObject.AddComponent<Image>();
 		return ball;
+	}
+
+	static Button ShopButton(string name, Transform parent, string label, UnityAction onClick)
+	{
+		Button button = SceneKit.Make<Button>(name, parent);
+		ShopText("Text", button.transform, label);
+		button.onClick.AddListener(onClick);
+		return button;
 	}
 
 	static Text ShopText(string name, Transform parent, string text = "")

@@ -32,7 +32,7 @@ public static partial class Scenes
 	/// The terrain editor: the main camera (with the drag-to-pan controller) over the game object
 	/// canvas the level and the selection marker go on, TerrainEditorController with its prefabs, and
 	/// the GUI camera and canvas with the mobile editor panel: status line, the block element at the
-	/// panel's lower edge, the property buttons, the camera arrows and the save button.
+	/// panel's lower edge, the selected cell, the property buttons, the camera arrows and the save button.
 	/// One world unit is one screen pixel on both cameras (orthographicSize = half the screen height).
 	/// </summary>
 	static void BuildTerrainEditor()
@@ -87,6 +87,10 @@ public static partial class Scenes
 		block.anchoredPosition = new Vector2(0f, -100f);
 		panel.block = block.gameObject;
 		panel.statusText = SceneKit.Make<Text>("Status Text", mobilePanel);
+
+		// The marker is not drawn here, so the panel names the cell it stands on.
+		Text selectedCell = SceneKit.Make<Text>("Selected Cell Text", mobilePanel);
+		editor.NewPositionSelectedEvent += position => selectedCell.text = "cell " + position.index + "," + position.height;
 
 		TerrainEditorGuiPropertySelectController properties = mobilePanel.gameObject.AddComponent<TerrainEditorGuiPropertySelectController>();
 		properties.panelController = panel;

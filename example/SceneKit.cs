@@ -32,7 +32,7 @@ public static class SceneKit
 		{
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if (f.IsInitOnly || f.IsNotSerialized) continue;
+				if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 				if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
 				Type ft = f.FieldType;
 				bool isObject = ft == typeof(GameObject);

@@ -135,10 +135,10 @@ public class PackLockedPopup : MenuPanel
         // Only the presence of this key matters to the receiving popup; the value is ignored.
         data.Add(PackUnlockedPopup.WithoutStarsData, true);
 
-        MenuSystem.popupLayer.OpenPanel(packUnlockedPopup, data);
-
 		// If no LevelSelectGui exists in the scene this is null, and the next line throws.
 		LevelSelectGui gui = FindObjectOfType<LevelSelectGui>();
 		gui.RefreshSelf();
+
+        MenuSystem.popupLayer.OpenPanel(packUnlockedPopup, data);
     }
 }

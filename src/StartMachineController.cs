@@ -17,7 +17,6 @@ public class StartMachineController : MonoBehaviour
 	public void Initialize()
 	{
 		transform.position = GameController.Instance.ballController.ball.transform.position;
-		gameObject.SetActive(true);
 	}
 
 	public void DropDownBall(bool restarted)

@@ -14,16 +14,23 @@ public class EditorAudioTests
 		Player.PersistentDataPath = Path.Combine(Path.GetTempPath(), "editoraudiotests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Player.PersistentDataPath);
 		Scenes.RegisterAll();
-		Server_Miririo.isOnlineTime = true;
 	}
 
-	static TerrainEditorController OpenEditor(string level)
+	static GameController PlayStage(string level)
 	{
 		Hashtable data = new Hashtable();
-		data.Add("name", level);
-		data.Add("loadTerrain", true);
-		SceneLoader.LoadLevel(6, false, data);
+		data.Add(GameController.StageData, new StageData(level, 0, 0));
+		SceneLoader.LoadLevel(4, data);
+		Assert.True(Player.RunUntil(() => GameController.Instance != null && GameController.Instance.state == GameState.BallAppeared, 10));
+		return GameController.Instance;
+	}
+
+	// The stage's editor, as a stage's ReturnToEditor opens it.
+	static TerrainEditorController OpenEditor(string level)
+	{
+		PlayStage(level).ReturnToEditor();
 		Player.Run(0.2f);
+		Assert.Equal(6, Player.CurrentScene);
 		return TerrainEditorController.Instance;
 	}
 
@@ -68,6 +75,9 @@ public class EditorAudioTests
 		Assert.NotNull(pickup);
 		Assert.Equal(PickupType.Coin, pickup.type);
 		Assert.Single(saved.checkpointValues);
+
+		GameController game = PlayStage("pack1_stage1");
+		Assert.NotNull(game.levelController.level.GetTile(tile.data.position).data.pickupData);
 	}
 
 	[Fact]
@@ -97,11 +107,7 @@ public class EditorAudioTests
 		int shown = InterstitialsShown();
 		for (int i = 0; i < losses; i++)
 		{
-			Hashtable data = new Hashtable();
-			data.Add(GameController.StageData, new StageData("pack1_stage1", 0, 0));
-			SceneLoader.LoadLevel(4, data);
-			Assert.True(Player.RunUntil(() => GameController.Instance != null && GameController.Instance.state == GameState.BallAppeared, 10));
-			GameController.Instance.KillBall();
+			PlayStage("pack1_stage1").KillBall();
 			Player.Run(0.7f);
 			Assert.Equal(shown, InterstitialsShown());
 			Player.Run(0.2f);

@@ -81,6 +81,7 @@ public class GameTests
 		Assert.Equal(1, progress.tries);
 		Assert.Equal(stats.NumberOfPointsCollected, progress.pointsCollected);
 		Assert.Equal(stats.NumberOfCoinsCollected, coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()));
+		Assert.Equal(coinpl.traslate(SaveManager.Instance.GetTotalCollectedCoins()), UnityEngine.Object.FindObjectOfType<IngameGui>().coinsText.text);
 		Assert.True(SaveManager.Instance.IsCoinCollected(0, 0, stats.coinsCollected.First.Value));
 		Assert.True(SaveManager.Instance.IsLevelUnlcokked(0, 1));
 	}
@@ -97,6 +98,9 @@ public class GameTests
 		SaveData.LevelProgressSave progress = SaveManager.Instance.GetLevelProgress(0, 0);
 		Assert.False(progress.finished);
 		Assert.Equal(1, progress.tries);
+		// Only a finished run's points are kept.
+		Assert.True(game.PlayStats.NumberOfPointsCollected > 0);
+		Assert.Equal(0, progress.pointsCollected);
 
 		// The next run shows its try.
 		game.RestartGame(false);
@@ -216,8 +220,10 @@ public class GameTests
 		UnityEngine.Object.FindObjectOfType<DifficutlySelectGui>().ButtonEasyPressed();
 		GameController game = WaitForBall();
 
-		PlayWithoutTaps(game);
+		PlayOnBeat(game, () => game.PlayStats.progress >= 0.1f);
+		Assert.True(Player.RunUntil(() => game.state != GameState.Playing, 30));
 		int percent = Mathf.RoundToInt(game.PlayStats.progress * 100f);
+		Assert.True(percent >= 10);
 		Assert.Equal(1, SaveManager.Instance.GetDailyChallengeProgress().tries);
 
 		game.ReturnToMainMenu();

@@ -57,13 +57,6 @@ namespace UnityEngine
 			return op;
 		}
 
-		public static AsyncOperation LoadLevelAsync(int index)
-		{
-			AsyncOperation op = new AsyncOperation();
-			Player.RequestLoad(index, op);
-			return op;
-		}
-
 		/// <summary>Writes a blank 1x1 PNG (nothing is drawn here) into persistentDataPath.</summary>
 		public static void CaptureScreenshot(string filename) => CaptureScreenshot(filename, 1);
 
@@ -78,7 +71,6 @@ namespace UnityEngine
 	{
 		public static int width => 720;
 		public static int height => 1280;
-		public static float dpi => 320f;
 	}
 
 	public static class SystemInfo

@@ -9,13 +9,10 @@ namespace UnityEngine
 	{
 		public static void Log(object message) => Player.WriteLog(Text(message));
 		public static void Log(object message, Object context) => Log(message);
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 		public static void LogWarning(object message) => Player.WriteLog("warning: " + Text(message));
 		public static void LogWarning(object message, Object context) => LogWarning(message);
-		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
 		public static void LogError(object message) => Player.WriteLog("error: " + Text(message));
 		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 
 		/// <summary>"exception: Type: message (at Class.Method)", the place being where it was thrown.</summary>
 		public static void LogException(Exception exception)

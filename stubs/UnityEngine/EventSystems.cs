@@ -26,18 +26,13 @@ namespace UnityEngine.EventSystems
 
 		public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
 
-		public GameObject selectedObject
-		{
-			get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-			set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); }
-		}
+		internal EventSystem eventSystem => m_EventSystem;
 	}
 
 	public class PointerEventData : BaseEventData
 	{
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-		public int pointerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 pressPosition { get; set; }
 		public Vector2 delta { get; set; }
@@ -85,19 +80,9 @@ namespace UnityEngine.EventSystems
 		}
 	}
 
-	public static class ExecuteEvents
+	static class ExecuteEvents
 	{
 		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
-
-		public static EventFunction<ISubmitHandler> submitHandler => (h, d) => h.OnSubmit(d);
-		public static EventFunction<IPointerClickHandler> pointerClickHandler => (h, d) => h.OnPointerClick((PointerEventData)d);
-		public static EventFunction<IPointerDownHandler> pointerDownHandler => (h, d) => h.OnPointerDown((PointerEventData)d);
-		public static EventFunction<IPointerUpHandler> pointerUpHandler => (h, d) => h.OnPointerUp((PointerEventData)d);
-		public static EventFunction<ISelectHandler> selectHandler => (h, d) => h.OnSelect(d);
-		public static EventFunction<IDeselectHandler> deselectHandler => (h, d) => h.OnDeselect(d);
-		public static EventFunction<IBeginDragHandler> beginDragHandler => (h, d) => h.OnBeginDrag((PointerEventData)d);
-		public static EventFunction<IDragHandler> dragHandler => (h, d) => h.OnDrag((PointerEventData)d);
-		public static EventFunction<IEndDragHandler> endDragHandler => (h, d) => h.OnEndDrag((PointerEventData)d);
 
 		/// <summary>Calls the handler on every active, enabled component of the target that implements T; true if there was one.</summary>
 		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler

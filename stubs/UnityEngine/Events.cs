@@ -13,10 +13,6 @@ namespace UnityEngine.Events
 	{
 		[NonSerialized] internal List<Delegate> m_Listeners = new List<Delegate>();
 
-		public void RemoveAllListeners() => m_Listeners.Clear();
-
-		public int GetListenerCount() => m_Listeners.Count;
-
 		/// <summary>Instantiate: a copy whose listeners on objects of the cloned hierarchy point at their clones.</summary>
 		internal UnityEventBase CloneFor(IDictionary<object, object> map)
 		{
@@ -41,7 +37,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) => m_Listeners.Add(call);
-		public void RemoveListener(UnityAction call) => m_Listeners.Remove(call);
 		public void Invoke() => InvokeAll(d => ((UnityAction)d)());
 	}
 
@@ -49,7 +44,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) => m_Listeners.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => m_Listeners.Remove(call);
 		public void Invoke(T0 arg0) => InvokeAll(d => ((UnityAction<T0>)d)(arg0));
 	}
 }

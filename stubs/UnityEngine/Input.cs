@@ -19,8 +19,6 @@ namespace UnityEngine
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -58,7 +56,6 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) => key != KeyCode.None && s_Current.keyDown && s_Current.key == key;
 		public static bool GetKey(KeyCode key) => key != KeyCode.None && s_Current.keyDown && s_Current.key == key;
-		public static bool GetKeyUp(KeyCode key) => key != KeyCode.None && !s_Current.keyDown && s_Current.key == key;
 
 		// ---- fed by Player ----
 
@@ -84,7 +81,7 @@ namespace UnityEngine
 		}
 
 		static Touch MakeTouch(TouchPhase phase, Vector2 pos, Vector2 delta) =>
-			new Touch { fingerId = 0, position = pos, deltaPosition = delta, deltaTime = Player.FrameTime, tapCount = 1, phase = phase };
+			new Touch { fingerId = 0, position = pos, deltaPosition = delta, phase = phase };
 
 		internal static void EnqueueTap(Vector2 pos)
 		{

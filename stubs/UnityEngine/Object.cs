@@ -21,8 +21,6 @@ namespace UnityEngine
 			set { m_Name = value; }
 		}
 
-		public int GetInstanceID() => m_InstanceID;
-
 		public override string ToString() => m_Destroyed ? "null" : name + " (" + GetType().FullName + ")";
 
 		public override bool Equals(object other) => CompareBaseObjects(this, other as Object) && (other is Object || other == null);
@@ -88,21 +86,21 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType(Type type)
 		{
-			foreach (Object o in Player.FindLive(type, true)) return o;
+			foreach (Object o in Player.FindLive(type)) return o;
 			return null;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			List<T> list = new List<T>();
-			foreach (Object o in Player.FindLive(typeof(T), false)) list.Add((T)o);
+			foreach (Object o in Player.FindLive(typeof(T))) list.Add((T)o);
 			return list.ToArray();
 		}
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> list = new List<Object>();
-			foreach (Object o in Player.FindLive(type, false)) list.Add(o);
+			foreach (Object o in Player.FindLive(type)) list.Add(o);
 			return list.ToArray();
 		}
 	}
@@ -193,7 +191,7 @@ namespace UnityEngine
 				{
 					foreach (FieldInfo f in t.GetFields(Fields))
 					{
-						if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
+						if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 						if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
 						if (!IsSerializableType(f.FieldType)) continue;
 						list.Add(f);

@@ -89,16 +89,12 @@ namespace UnityEngine
 
 		public static void RegisterScene(int buildIndex, string name, Action build) { s_Scenes[buildIndex] = (name, build); }
 
-		internal static int SceneCount => s_Scenes.Count;
-
 		internal static int SceneIndex(string name)
 		{
 			foreach (var kv in s_Scenes)
 				if (kv.Value.name == name) return kv.Key;
 			return -1;
 		}
-
-		internal static string SceneName(int index) => s_Scenes.TryGetValue(index, out var s) ? s.name : "";
 
 		/// <summary>Asks for a scene load at the end of the current frame (SceneManager.LoadScene, Application.LoadLevelAsync).</summary>
 		internal static bool RequestLoad(int index, AsyncOperation op)
@@ -282,7 +278,8 @@ namespace UnityEngine
 				if (!go.m_Destroyed) yield return go;
 		}
 
-		internal static IEnumerable<Object> FindLive(Type type, bool first)
+		/// <summary>The live, active GameObjects (or their components) of that type, in creation order.</summary>
+		internal static IEnumerable<Object> FindLive(Type type)
 		{
 			foreach (GameObject go in s_Objects.ToArray())
 			{
@@ -291,18 +288,6 @@ namespace UnityEngine
 				foreach (Component c in go.m_Components.ToArray())
 					if (!c.m_Destroyed && type.IsInstanceOfType(c)) yield return c;
 			}
-		}
-
-		internal static int RootIndex(Transform t)
-		{
-			int i = 0;
-			foreach (GameObject go in s_Objects)
-			{
-				if (go.m_Destroyed || go.transform.m_Parent != null) continue;
-				if (ReferenceEquals(go.transform, t)) return i;
-				i++;
-			}
-			return -1;
 		}
 
 		// ---- lifecycle ----

@@ -1,5 +1,4 @@
-// Stand-in for Unity's rendering, animation and audio components as plain data holders (nothing is drawn or played):
-// Camera, Canvas, CanvasGroup, RectTransformUtility, Renderer, SpriteRenderer, Material, Texture, Texture2D, Sprite, Animator, Animation, ParticleSystem, AudioSource, AudioClip.
+// Stand-in for Unity's rendering, animation and audio types (Camera, Canvas, CanvasGroup, RectTransformUtility, Renderer, Material, Texture2D, Sprite, Animator, Animation, ParticleSystem, AudioSource, AudioClip): plain data holders, nothing is drawn or played.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,24 +17,18 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		[SerializeField] float m_OrthographicSize = 5f;
-		[SerializeField] bool m_Orthographic = true;
-		[SerializeField] Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
 		public static Camera main
 		{
 			get
 			{
-				foreach (Object o in Player.FindLive(typeof(Camera), true))
+				foreach (Object o in Player.FindLive(typeof(Camera)))
 					if (((Camera)o).enabled) return (Camera)o;
 				return null;
 			}
 		}
 
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
-		public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
-		public int pixelWidth => Screen.width;
-		public int pixelHeight => Screen.height;
 
 		float UnitsPerPixel => m_OrthographicSize * 2f / Screen.height;
 
@@ -59,11 +52,9 @@ namespace UnityEngine
 	{
 		[SerializeField] Camera m_Camera;
 		[SerializeField] RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
-		[SerializeField] int m_SortingOrder;
 
 		public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
 		public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
-		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
 	}
 
 	public class CanvasGroup : Behaviour
@@ -99,23 +90,15 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		[SerializeField] Texture m_MainTexture;
-		[SerializeField] Color m_Color = Color.white;
 
 		public Material() { m_Name = "Default-Material"; }
-		public Material(Material source) { m_Name = source.m_Name; m_MainTexture = source.m_MainTexture; m_Color = source.m_Color; }
 
 		public Texture mainTexture { get { return m_MainTexture; } set { m_MainTexture = value; } }
-		public Color color { get { return m_Color; } set { m_Color = value; } }
 	}
 
 	public class Renderer : Component
 	{
 		[SerializeField] Material m_Material;
-		[SerializeField] bool m_Enabled = true;
-		[SerializeField] int m_SortingOrder;
-
-		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
 
 		/// <summary>The renderer's own material (made on first use).</summary>
 		public Material material
@@ -123,19 +106,15 @@ namespace UnityEngine
 			get { return m_Material ?? (m_Material = new Material()); }
 			set { m_Material = value; }
 		}
-
-		public Material sharedMaterial { get { return material; } set { m_Material = value; } }
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		[SerializeField] Sprite m_Sprite;
 		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] bool m_FlipX;
 
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 		public Color color { get { return m_Color; } set { m_Color = value; } }
-		public bool flipX { get { return m_FlipX; } set { m_FlipX = value; } }
 	}
 
 	public class Texture : Object
@@ -237,16 +216,15 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>An image by name (missing art is a blank placeholder).</summary>
+	/// <summary>An image by name (missing art: a blank placeholder over a blank texture).</summary>
 	public class Sprite : Object
 	{
-		[SerializeField] Texture2D m_Texture;
+		[SerializeField] Texture2D m_Texture = new Texture2D(2, 2);
 
 		public Texture2D texture => m_Texture;
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { m_Texture = texture, m_Name = texture != null ? texture.name : "" };
 	}
 
+	/// <summary>A sound by name (missing sound: a silent placeholder).</summary>
 	public class AudioClip : Object
 	{
 		public float length => 0f;
@@ -256,22 +234,16 @@ namespace UnityEngine
 	{
 		[SerializeField] AudioClip m_Clip;
 		[SerializeField] float m_Volume = 1f;
-		[SerializeField] float m_Pitch = 1f;
 		[SerializeField] bool m_Loop;
-		[SerializeField] bool m_Mute;
 		[NonSerialized] bool m_Playing;
 
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-		public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
 		public bool isPlaying => m_Playing;
 
 		public void Play() { m_Playing = m_Clip != null; }
 		public void Stop() { m_Playing = false; }
-		public void Pause() { m_Playing = false; }
-		public void PlayOneShot(AudioClip clip) { }
 	}
 
 	/// <summary>Keeps the state it was told to play and its parameters (triggers are bools until reset, as Unity stores them).</summary>
@@ -295,9 +267,7 @@ namespace UnityEngine
 		public int GetInteger(string name) => m_Ints.TryGetValue(name, out int v) ? v : 0;
 
 		public void Play(string stateName) { m_State = stateName; }
-		public void Play(string stateName, int layer) { m_State = stateName; }
 		public void CrossFade(string stateName, float transitionDuration) { m_State = stateName; }
-		public void CrossFade(string stateName, float transitionDuration, int layer) { m_State = stateName; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(m_State);
 	}
@@ -315,11 +285,8 @@ namespace UnityEngine
 		[NonSerialized] string m_Playing;
 
 		public bool isPlaying => m_Playing != null;
-		public bool IsPlaying(string name) => m_Playing == name;
-		public bool Play() { m_Playing = ""; return true; }
 		public bool Play(string animation) { m_Playing = animation; return true; }
 		public void Stop() { m_Playing = null; }
-		public void Stop(string name) { if (m_Playing == name) m_Playing = null; }
 	}
 
 	public class ParticleSystem : Component

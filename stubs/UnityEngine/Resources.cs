@@ -15,8 +15,6 @@ namespace UnityEngine
 	{
 		readonly byte[] m_Bytes;
 
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(string name, byte[] bytes) { m_Name = name; m_Bytes = bytes; }
 
 		public string text => Encoding.UTF8.GetString(m_Bytes);
@@ -189,7 +187,7 @@ namespace UnityEngine
 				{
 					for (Type t = objectType; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
 						foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-							if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+							if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
 								members.Add(f);
 					return members;
 				}

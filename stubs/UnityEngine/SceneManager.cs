@@ -16,15 +16,12 @@ namespace UnityEngine.SceneManagement
 
 		public int buildIndex { get; }
 		public string name { get; }
-		public bool IsValid() => buildIndex >= 0;
 		public override string ToString() => name;
 	}
 
 	public static class SceneManager
 	{
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-		public static int sceneCountInBuildSettings => Player.SceneCount;
 
 		public static Scene GetActiveScene() => new Scene(Player.CurrentScene, Player.CurrentSceneName);
 

@@ -19,8 +19,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
-
 		public int childCount => m_Children.Count;
 
 		public Transform GetChild(int index) => m_Children[index];
@@ -90,8 +88,6 @@ namespace UnityEngine
 
 		public void SetAsFirstSibling() => SetSiblingIndex(0);
 
-		public int GetSiblingIndex() => m_Parent == null ? Player.RootIndex(this) : m_Parent.m_Children.IndexOf(this);
-
 		public void SetSiblingIndex(int index)
 		{
 			if (m_Parent == null) return;
@@ -122,12 +118,6 @@ namespace UnityEngine
 			set { m_LocalScale = value; }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return m_LocalRotation.eulerAngles; }
-			set { m_LocalRotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 position
 		{
 			get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
@@ -140,12 +130,6 @@ namespace UnityEngine
 			set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
 		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
@@ -156,8 +140,6 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
 		}
-
-		public void Translate(Vector3 translation) => position = position + translation;
 
 		static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
@@ -183,9 +165,6 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		[SerializeField] internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
-		[SerializeField] internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-		[SerializeField] internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
-		[SerializeField] internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
 		/// <summary>The position relative to the anchors; the anchors stand at the parent's centre here, so it is the local x/y.</summary>
 		public Vector2 anchoredPosition
@@ -199,11 +178,5 @@ namespace UnityEngine
 			get { return m_SizeDelta; }
 			set { m_SizeDelta = value; }
 		}
-
-		public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
-		public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
-		public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
-
-		public Rect rect => new Rect(-m_SizeDelta.x * m_Pivot.x, -m_SizeDelta.y * m_Pivot.y, m_SizeDelta.x, m_SizeDelta.y);
 	}
 }

@@ -98,8 +98,6 @@ namespace UnityEngine
 
 		public bool isDone => m_Done;
 
-		public float progress => m_Done ? 1f : 0f;
-
 		public override bool keepWaiting => !m_Done;
 
 		/// <summary>Null when the request succeeded; else e.g. "404 Not Found" or what went wrong.</summary>
@@ -145,7 +143,5 @@ namespace UnityEngine
 		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 
 		public byte[] data => Encoding.UTF8.GetBytes(m_Data.ToString());
-
-		public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
 	}
 }
