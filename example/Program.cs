@@ -123,6 +123,8 @@ public static class Program
 			if (m.Name != methodName) continue;
 			ParameterInfo[] ps = m.GetParameters();
 			if (arg == null && ps.Length == 0) { method = m; values = null; break; }
+			// No parameter to take ARG: it names the object whose component is clicked (one of several level buttons).
+			if (arg != null && ps.Length == 0 && TryParseArg(arg, target.GetType(), out object named)) { target = (Component)named; method = m; values = null; break; }
 			if (arg == null && ps.Length == 1 && ps[0].IsOptional) { method = m; values = new[] { ps[0].DefaultValue }; break; }
 			if (arg != null && ps.Length == 1 && TryParseArg(arg, ps[0].ParameterType, out object value)) { method = m; values = new[] { value }; break; }
 		}

@@ -115,6 +115,7 @@ public static partial class Scenes
 		button.topImage = SceneKit.Make<Image>("Top", button.transform);
 		button.shineImage = SceneKit.Make<Image>("Shine", button.transform);
 		button.lockImage = SceneKit.Make<Image>("Lock", button.transform);
+		ShopText("Text", button.lockImage.transform, "Locked");
 		button.maxImage = SceneKit.Make<Image>("Max", button.transform);
 		button.levelNumberText = ShopText("Level Number Text", button.transform);
 		button.progressText = ShopText("Progress Text", button.transform);
@@ -196,7 +197,6 @@ public static partial class Scenes
 		machine.spinner = SceneKit.Make<CharacterSpinner>("Character Spinner", machine.transform);
 		machine.spinner.image = machine.spinner.gameObject.AddComponent<Image>();
 		machine.spawner = Ball("Ball Spawner", machine.transform);
-		machine.fireworksPrefab = SceneKit.Make<ParticleSystem>("Fireworks", machine.transform);
 		gui.machine = machine;
 
 		gui.storeGui = store;

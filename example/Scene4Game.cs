@@ -120,9 +120,7 @@ public static partial class Scenes
 	{
 		GameObject results = SceneKit.Obj("Results Buttons", canvas);
 		SceneKit.Make<Button>("Restart Button", results.transform).onClick.AddListener(() => game.RestartGame(false));
-		Button checkpoint = SceneKit.Make<Button>("Checkpoint Button", results.transform);
-		checkpoint.onClick.AddListener(() => game.RestartGame(true));
-		SceneKit.FillUnset(checkpoint.gameObject.AddComponent<CheckpointButtonReferences>());
+		SceneKit.Make<Button>("Checkpoint Button", results.transform).onClick.AddListener(() => game.RestartGame(true));
 		SceneKit.Make<Button>("Next Level Button", results.transform).onClick.AddListener(game.NextLevel);
 		SceneKit.Make<Button>("Main Menu Button", results.transform).onClick.AddListener(gui.ButtonReturnToMainMenu);
 	}

@@ -32,8 +32,9 @@ public static partial class Scenes
 	/// The terrain editor: the main camera (with the drag-to-pan controller) over the game object
 	/// canvas the level and the selection marker go on, TerrainEditorController with its prefabs, and
 	/// the GUI camera and canvas with the mobile editor panel: status line, the block element at the
-	/// panel's lower edge, the selected cell, the property buttons, the camera arrows and the save button.
-	/// One world unit is one screen pixel on both cameras (orthographicSize = half the screen height).
+	/// panel's lower edge, the selected cell and the property controller (the panel's buttons are the
+	/// host's click). One world unit is one screen pixel on both cameras (orthographicSize = half the
+	/// screen height).
 	/// </summary>
 	static void BuildTerrainEditor()
 	{
@@ -61,7 +62,7 @@ public static partial class Scenes
 		editor.mainCamera = mainCamera;
 		editor.gameObjectCanvas = gameObjectCanvas;
 
-		TerrainEditorCameraController cameraController = mainCamera.gameObject.AddComponent<TerrainEditorCameraController>();
+		mainCamera.gameObject.AddComponent<TerrainEditorCameraController>();
 
 		Camera guiCamera = SceneKit.Make<Camera>("GUI Camera");
 		guiCamera.orthographicSize = Screen.height / 2f;
@@ -94,23 +95,5 @@ public static partial class Scenes
 
 		TerrainEditorGuiPropertySelectController properties = mobilePanel.gameObject.AddComponent<TerrainEditorGuiPropertySelectController>();
 		properties.panelController = panel;
-
-		EditorButton("Pickup Property Button", mobilePanel, properties.SelectPickupProperty);
-		EditorButton("Action Sound Property Button", mobilePanel, properties.SelectActionSoundProperty);
-		EditorButton("Set Property Button", mobilePanel, () => properties.ActiveSelectPanel(false));
-		EditorButton("Delete Property Button", mobilePanel, properties.DeleteProperty);
-		EditorButton("Coin Button", mobilePanel, () => properties.CreateOrDeletePickUp(PickupType.Coin));
-		EditorButton("Point Button", mobilePanel, () => properties.CreateOrDeletePickUp(PickupType.Point));
-		EditorButton("Up Button", mobilePanel, () => cameraController.MovingCamera(TerrainEditorCameraController.MovingType.Up));
-		EditorButton("Down Button", mobilePanel, () => cameraController.MovingCamera(TerrainEditorCameraController.MovingType.Down));
-		EditorButton("Left Button", mobilePanel, () => cameraController.MovingCamera(TerrainEditorCameraController.MovingType.Left));
-		EditorButton("Right Button", mobilePanel, () => cameraController.MovingCamera(TerrainEditorCameraController.MovingType.Right));
-		EditorButton("Camera To Selected Button", mobilePanel, cameraController.CameraToSelected);
-		EditorButton("Save Button", mobilePanel, panel.SaveLevel);
-	}
-
-	static void EditorButton(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
-	{
-		SceneKit.Make<Button>(name, parent).onClick.AddListener(onClick);
 	}
 }

@@ -122,6 +122,10 @@ public class BallController : MonoBehaviour, IInputListener
 			onLaneChange(lane);
 		}
 
+		// Before the checkpoint, so that the checkpoint keeps its own column's progress.
+		int lastColumn = game.levelController.LastColumn;
+		game.playStatsController.SetProgress((float)position.index / lastColumn);
+
 		if (target.data.pickupData != null)
 		{
 			game.PickUp(target.data);
@@ -130,9 +134,6 @@ public class BallController : MonoBehaviour, IInputListener
 		{
 			game.SaveCheckpoint(target.data);
 		}
-
-		int lastColumn = game.levelController.LastColumn;
-		game.playStatsController.SetProgress((float)position.index / lastColumn);
 
 		if (position.index >= lastColumn)
 		{

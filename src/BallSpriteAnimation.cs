@@ -7,8 +7,6 @@ using System.Collections;
 /// shows its blink frame for a moment, Clear empties the image.
 /// </summary>
 public class BallSpriteAnimation : MonoBehaviour {
-	public const string BlinkSuffix = "_blink";
-
 	public Image ballImage;
 	public float blinkTime = 0.15f;
 
@@ -18,7 +16,7 @@ public class BallSpriteAnimation : MonoBehaviour {
 	public void Initialize(string spriteResourceName) {
 		StopAllCoroutines();
 		ballSprite = Resources.Load<Sprite>(spriteResourceName);
-		blinkSprite = Resources.Load<Sprite>(spriteResourceName + BlinkSuffix);
+		blinkSprite = Resources.Load<Sprite>(spriteResourceName + "_blink");
 
 		ballImage.sprite = ballSprite;
 		ballImage.color = Color.white;

@@ -41,6 +41,7 @@ public class BeatController : MonoBehaviour
 		playing = true;
 		startTime = Time.time;
 		beatCount = 0;
+		Logger.Log("Beat playing at " + timeline.bpm + " bpm");
 	}
 
 	public void Stop()

@@ -23,12 +23,7 @@ public class ConfigDatabase : MonoBehaviour
 		public int easyPoints;
 		public int mediumPoints;
 		public int hardPoints;
-		public int totalPoints;
-
-		public int TotalPoints
-		{
-			get { return totalPoints; }
-		}
+		public int TotalPoints;
 	}
 
 	/// <summary>

@@ -39,13 +39,13 @@ public class DailyChallengeBuilder
 			minHeight++;
 		}
 		int maxHeight = minHeight;
-		while (LaneCalculator.GetDifficultyForHeight(maxHeight + 1, config) == lane && maxHeight < config.bonusLaneHeight)
+		while (LaneCalculator.GetDifficultyForHeight(maxHeight + 1, config) == lane)
 		{
 			maxHeight++;
 		}
 
 		LevelData levelData = new LevelData();
-		levelData.tiles = new TileData[columns, maxHeight + 2];
+		levelData.tiles = new TileData[columns, maxHeight + 1];
 
 		int top = minHeight;
 		for (int index = 0; index < columns; index++)

@@ -59,16 +59,7 @@ public class Database : MonoBehaviour
 
 	public Color GetColor(ColorType type)
 	{
-		foreach (ColorEntry entry in colors)
-		{
-			if (entry.type == type)
-			{
-				return entry.color;
-			}
-		}
-
-		Logger.LogError("Missing color: " + type);
-		return Color.white;
+		return Array.Find(colors, entry => entry.type == type).color;
 	}
 
 	public CharacterEntry[] GetAllCharacters()

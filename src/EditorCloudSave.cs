@@ -17,16 +17,7 @@ public class EditorCloudSave : CloudSave
 	{
 		string file = Path.Combine(Folder, id);
 		CloudSaveData cloudSaveData = new CloudSaveData();
-		cloudSaveData.id = id;
-		if (File.Exists(file))
-		{
-			cloudSaveData.data = File.ReadAllBytes(file);
-			cloudSaveData.lastModifiedTimestamp = File.GetLastWriteTime(file).Ticks;
-		}
-		else
-		{
-			cloudSaveData.data = new byte[0];
-		}
+		cloudSaveData.data = File.Exists(file) ? File.ReadAllBytes(file) : new byte[0];
 		cb(new LoadResult { Success = true, data = cloudSaveData });
 	}
 

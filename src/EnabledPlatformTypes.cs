@@ -4,7 +4,6 @@
 [System.Flags]
 public enum EnabledPlatformTypes
 {
-	None = 0,
 	Android = 1,
 	IOS = 2,
 	Amazon = 4,

@@ -65,6 +65,7 @@ public class Level : MonoBehaviour
 			pickup.data = tileData.pickupData;
 			pickup.pickupGraphics = graphics;
 			pickup.pickupParticle = particle;
+			pickup.animator = pickupObject.AddComponent<Animator>();
 			pickupObject.SetActive(true);
 
 			if (tileData.pickupData.isPickedUp)

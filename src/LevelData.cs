@@ -29,10 +29,6 @@ public class LevelData
 		}
 
 		LevelData levelData = new SerializedLevelDataManager().LoadLevelData(resourceName, directoryType, FileManager.FileType.Normal);
-		if (levelData.checkpointValues == null)
-		{
-			levelData.checkpointValues = new Dictionary<Position, int>();
-		}
 		levelData.startPosition = levelData.FindStartPosition();
 
 		return levelData;

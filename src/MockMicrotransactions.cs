@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Editor store: answers prices from a small table and every purchase unpaid. Only a test sets
-/// PayNextPurchase, which lets the next purchase through.
+/// Editor store: answers the prices of the store's products in its table (characters have none, so
+/// they keep their coin prices) and every purchase unpaid. Only a test sets PayNextPurchase, which
+/// lets the next purchase through.
 /// </summary>
 public class MockMicrotransactions : Microtransactions
 {
 	public static bool PayNextPurchase = false;
 
 	const string StorePrefix = "mock.";
-	const string DefaultPrice = "¥6.00";
 
 	static readonly Dictionary<string, string> prices = new Dictionary<string, string>
 	{
@@ -29,11 +29,10 @@ public class MockMicrotransactions : Microtransactions
 		foreach (string id in ids)
 		{
 			string price;
-			if (!prices.TryGetValue(id, out price))
+			if (prices.TryGetValue(id, out price))
 			{
-				price = DefaultPrice;
+				result.Add(new ProductData { ProductId = StorePrefix + id, FormattedPrice = price });
 			}
-			result.Add(new ProductData { ProductId = StorePrefix + id, FormattedPrice = price });
 		}
 		cb(new ProductDataResult { success = true, result = result });
 	}

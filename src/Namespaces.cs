@@ -1,20 +1,9 @@
-// Namespaces the code imports; their types live elsewhere or are not needed here.
+// Namespaces the code imports (DatabaseEntries in TerrainEditorController, GameAnalyticsSDK in
+// AdvertManager and SupersonicManager) without using any of their types.
 namespace DatabaseEntries
 {
-	/// <summary>
-	/// Marks the namespace of the database entry types (TerrainEditorController imports it).
-	/// </summary>
-	internal static class NamespaceMarker
-	{
-	}
 }
 
 namespace GameAnalyticsSDK
 {
-	/// <summary>
-	/// Marks the namespace of the analytics SDK (AdvertManager and SupersonicManager import it).
-	/// </summary>
-	internal static class NamespaceMarker
-	{
-	}
 }

@@ -7,14 +7,12 @@ using System.Collections;
 /// "difference" (PackLockedPopup, CharacterSelectGui, SlotmachineGui).
 /// </summary>
 public class NotEnoughCoinsPopup : MenuPanel {
-	public const string DifferenceData = "difference";
-
 	public Text differenceText;
 
 	public override void OnOpened(Hashtable data) {
 		base.OnOpened(data);
 
-		int difference = (int)data[DifferenceData];
+		int difference = (int)data["difference"];
 		differenceText.text = difference.ToString();
 	}
 }

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The platform the game runs on, from Application.platform. The editor counts as None, so no ads
-/// or store run there.
+/// The platform the game runs on, from Application.platform; any other (the editor) is None.
 /// </summary>
 public static class PlatformChecker
 {

@@ -85,6 +85,7 @@ public class PlayStatsController : MonoBehaviour
 	{
 		GameController game = GameController.Instance;
 		List<Position> coins = new List<Position>(playStats.coinsCollected);
+		Logger.Log((success ? "Run finished: " : "Ball fell, run over: ") + Mathf.RoundToInt(playStats.progress * 100f) + "%, " + playStats.NumberOfPointsCollected + " points, " + coins.Count + " coins");
 
 		// The coins were added as they were picked up; only a finished run's points count.
 		if (game.IsNormalStage)

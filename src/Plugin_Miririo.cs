@@ -91,14 +91,8 @@ public class Plugin_Miririo
 	/// </summary>
 	public static void Exchange()
 	{
-		string code = Sdk().CallStatic<string>("inputGiftCode");
-		if (string.IsNullOrEmpty(code))
-		{
-			OnceFailed = true;
-			return;
-		}
 		Server_Miririo.reward_num = "-1";
-		Server_Miririo.Instance.getpid(code);
+		Server_Miririo.Instance.getpid(Sdk().CallStatic<string>("inputGiftCode"));
 		PluginManager.Instance.StartCoroutine(WaitForReward());
 	}
 

@@ -29,19 +29,4 @@ public struct Position : IEquatable<Position>
 	{
 		return index * 397 ^ height;
 	}
-
-	public static bool operator ==(Position a, Position b)
-	{
-		return a.Equals(b);
-	}
-
-	public static bool operator !=(Position a, Position b)
-	{
-		return !a.Equals(b);
-	}
-
-	public override string ToString()
-	{
-		return "(" + index + "," + height + ")";
-	}
 }

@@ -36,7 +36,7 @@ public class SlotmachineGui : MenuPanel
 
     private void InitMachine()
     {
-        int difference = SaveManager.Instance.GetTotalCollectedCoins() - ConfigDatabase.Instance.slotmachineConfig.characterCost;
+        int difference = coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()) - ConfigDatabase.Instance.slotmachineConfig.characterCost;
         if (difference < 0)
         {
             machine.SetNotEnoughCoins();

@@ -7,12 +7,7 @@ using UnityEngine;
 public class StartMachineController : MonoBehaviour
 {
 	public Animator animator;
-	public float dropAnimationTime = 1.5f;
-
-	public float DropAnimationTime
-	{
-		get { return dropAnimationTime; }
-	}
+	public float DropAnimationTime = 1.5f;
 
 	public void Initialize()
 	{

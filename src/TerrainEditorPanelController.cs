@@ -3,10 +3,9 @@ using UnityEngine.UI;
 using System.Collections;
 
 /// <summary>
-/// The editor's panel: its status line, the block element that marks where the GUI begins, and the
-/// level the editor works on. With "loadTerrain" in the scene data the level named by "name" is
-/// loaded into the editor's Level; the save button writes it to the persistent folder, where
-/// LevelData.CreateFromSave finds it before the shipped one.
+/// The editor's panel: status line, the block element where the GUI begins, and the edited level:
+/// with "loadTerrain" the level named "name" is loaded; SaveLevel writes it to the persistent
+/// folder, where LevelData.CreateFromSave finds it before the shipped one.
 /// </summary>
 public class TerrainEditorPanelController : MonoBehaviour
 {

@@ -5,7 +5,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issues 11 and 12: the terrain editor (scenes 5-7), ads, audio and the microphone permission.
+// Issues 11 and 12: the terrain editor (scenes 5-7), ads, audio, quality, the microphone permission
+// and sharing.
 public class EditorAudioTests
 {
 	public EditorAudioTests()
@@ -16,84 +17,134 @@ public class EditorAudioTests
 		Scenes.RegisterAll();
 	}
 
+	static void OpenMenu()
+	{
+		SceneLoader.LoadLevel(2);
+		Assert.True(Player.RunUntil(() => MenuController.Instance != null && SaveManager.Instance != null, 5));
+		Player.Run(1f);
+	}
+
 	static GameController PlayStage(string level)
 	{
 		Hashtable data = new Hashtable();
 		data.Add(GameController.StageData, new StageData(level, 0, 0));
 		SceneLoader.LoadLevel(4, data);
+		Player.Step();
 		Assert.True(Player.RunUntil(() => GameController.Instance != null && GameController.Instance.state == GameState.BallAppeared, 10));
 		return GameController.Instance;
 	}
 
-	// The stage's editor, as a stage's ReturnToEditor opens it.
-	static TerrainEditorController OpenEditor(string level)
+	// pack1_stage1's editor, as the stage's ReturnToEditor opens it. Its column 3 has tiles at
+	// heights 0 and 1, the upper one with a point.
+	static TerrainEditorController OpenStageInEditor()
 	{
-		PlayStage(level).ReturnToEditor();
+		PlayStage("pack1_stage1").ReturnToEditor();
 		Player.Run(0.2f);
 		Assert.Equal(6, Player.CurrentScene);
 		return TerrainEditorController.Instance;
 	}
 
-	static Vector2 ScreenPointOf(TerrainEditorController editor, Vector3 world)
+	// A tap on the centre of the cell, where the editor's marker stands when it is picked.
+	static void TapCell(TerrainEditorController editor, int index, int height)
 	{
-		Vector3 screen = editor.mainCamera.WorldToScreenPoint(world);
-		return new Vector2(screen.x, screen.y);
-	}
-
-	// A tile on the screen below the editor's panel.
-	static Tile VisibleTile(TerrainEditorController editor, Func<Tile, bool> match)
-	{
-		return editor.level.GetTiles().First(t =>
-		{
-			Vector2 p = ScreenPointOf(editor, t.transform.position);
-			return match(t) && p.x > 0 && p.x < Screen.width && p.y > 0 && p.y < 1000;
-		});
-	}
-
-	static void Tap(Vector2 screen)
-	{
-		Player.Tap(screen);
+		Vector3 screen = editor.mainCamera.WorldToScreenPoint(new Vector3(index * 100 + 50, height * 100 - 50, 0));
+		Player.Tap(new Vector2(screen.x, screen.y));
 		Player.Run(0.1f);
 	}
 
-	[Fact]
-	public void APickupSetInTheEditorAndSavedComesBackFromTheLevel()
+	static string Status()
 	{
-		TerrainEditorController editor = OpenEditor("pack1_stage1");
-		Tile tile = VisibleTile(editor, t => t.data.pickupData == null);
-
-		Tap(ScreenPointOf(editor, tile.transform.position));
-		Assert.Equal(tile.data.position, editor.selectedTileData.position);
-
-		TerrainEditorGuiPropertySelectController properties = TerrainEditorGuiPropertySelectController.Instance;
-		properties.SelectPickupProperty();
-		properties.ActiveSelectPanel(false);
-		TerrainEditorPanelController.Instance.SaveLevel();
-
-		LevelData saved = LevelData.CreateFromSave("pack1_stage1");
-		PickupData pickup = saved.tiles[tile.data.position.index, tile.data.position.height].pickupData;
-		Assert.NotNull(pickup);
-		Assert.Equal(PickupType.Coin, pickup.type);
-		Assert.Single(saved.checkpointValues);
-
-		GameController game = PlayStage("pack1_stage1");
-		Assert.NotNull(game.levelController.level.GetTile(tile.data.position).data.pickupData);
+		return TerrainEditorPanelController.Instance.statusText.text;
 	}
 
 	[Fact]
-	public void ATapAfterAPanPicksACellAgain()
+	public void TheMenusEditorButtonOpensTheEditorWhereATapPicksACellAndTheCameraMoves()
 	{
-		TerrainEditorController editor = OpenEditor("pack1_stage1");
-		Vector3 cameraBefore = editor.mainCamera.transform.position;
+		OpenMenu();
+		UnityEngine.Object.FindObjectOfType<MainMenuGui>().ButtonEditorPressed();
+		Player.Run(0.2f);
+		Assert.Equal(5, Player.CurrentScene);
+		TerrainEditorController editor = TerrainEditorController.Instance;
+
+		TapCell(editor, 3, 4);
+		Assert.Equal(new Position(3, 4), editor.selectedTileData.position);
+		Assert.Equal(new Vector3(350, 350, 0), editor.selectObject.transform.position);
+
+		Transform camera = editor.mainCamera.transform;
+		float x = camera.position.x;
+		TerrainEditorCameraController.Instance.MovingCamera(TerrainEditorCameraController.MovingType.Right);
+		Assert.Equal(x + 100, camera.position.x);
+
+		TerrainEditorCameraController.Instance.CameraToSelected();
+		Assert.Equal(new Vector3(350, 550, 0), camera.position);
+	}
+
+	[Fact]
+	public void ACellLeftOfAndBelowTheLevelWarnsAndStaysAtZero()
+	{
+		TerrainEditorController editor = OpenStageInEditor();
+		TapCell(editor, 3, 1);
+
+		TapCell(editor, -1, -1);
+		Assert.Equal(new Position(0, 0), editor.selectedTileData.position);
+		Assert.Equal("Ez a mező már nem a pálya része. (Mozgasd a kamerát)", Status());
+	}
+
+	[Fact]
+	public void APanDoesNotPickAndATapAfterItPicksACellAgain()
+	{
+		TerrainEditorController editor = OpenStageInEditor();
+		float x = editor.mainCamera.transform.position.x;
 
 		Player.Drag(new Vector2(600, 500), new Vector2(300, 500));
 		Player.Run(0.5f);
-		Assert.True(editor.mainCamera.transform.position.x > cameraBefore.x);
+		Assert.True(editor.mainCamera.transform.position.x > x);
 		Assert.Equal(new Position(0, 1), editor.selectedTileData.position);
 
-		Tile tile = VisibleTile(editor, t => t.data.position.index > 1);
-		Tap(ScreenPointOf(editor, tile.transform.position));
-		Assert.Equal(tile.data.position, editor.selectedTileData.position);
+		TapCell(editor, 7, 1);
+		Assert.Equal(new Position(7, 1), editor.selectedTileData.position);
+	}
+
+	[Fact]
+	public void ThePropertiesDeleteAndToggleATilesPickupAndAnEmptyCellWarns()
+	{
+		TerrainEditorController editor = OpenStageInEditor();
+		TerrainEditorGuiPropertySelectController properties = TerrainEditorGuiPropertySelectController.Instance;
+		Position top = new Position(3, 1);
+
+		TapCell(editor, 3, 1);
+		properties.SelectPickupProperty();
+		properties.DeleteProperty();
+		Assert.Null(editor.level.GetTile(top).data.pickupData);
+
+		TapCell(editor, 3, 0);
+		properties.CreateOrDeletePickUp(PickupType.Coin);
+		Assert.Equal(PickupType.Coin, editor.level.GetTile(top).data.pickupData.type);
+		Assert.NotNull(editor.level.GetTile(top).GetComponentInChildren<Pickup>());
+		properties.CreateOrDeletePickUp(PickupType.Coin);
+		Assert.Null(editor.level.GetTile(top).data.pickupData);
+
+		TapCell(editor, 3, 5);
+		properties.SelectPickupProperty();
+		Assert.Equal("Nem jelöltél ki elemet.", Status());
+	}
+
+	[Fact]
+	public void APickupSetInTheEditorAndSavedComesBackAndIsPlayed()
+	{
+		TerrainEditorController editor = OpenStageInEditor();
+		TapCell(editor, 2, 1);
+		TerrainEditorGuiPropertySelectController.Instance.SelectPickupProperty();
+		TerrainEditorGuiPropertySelectController.Instance.ActiveSelectPanel(false);
+		TerrainEditorPanelController.Instance.SaveLevel();
+
+		LevelData saved = LevelData.CreateFromSave("pack1_stage1");
+		Assert.Equal(PickupType.Coin, saved.tiles[2, 1].pickupData.type);
+		Assert.Equal(PickupType.Point, saved.tiles[3, 1].pickupData.type);
+		Assert.Single(saved.checkpointValues);
+
+		GameController game = PlayStage("pack1_stage1");
+		Assert.NotNull(game.levelController.level.GetTile(new Position(2, 1)).data.pickupData);
 	}
 
 	static int InterstitialsShown()
@@ -101,7 +152,8 @@ public class EditorAudioTests
 		return Player.Log.Count(line => line.Contains("interstitial") && line.EndsWith("shown"));
 	}
 
-	// Each loss in a stage of its own scene, as a restart after the results would load it.
+	// Each loss in a stage of its own scene, as a restart after the results would load it; an
+	// interstitial comes 0.8 s after a loss or not at all.
 	static int LoseBalls(int losses)
 	{
 		int shown = InterstitialsShown();
@@ -120,6 +172,7 @@ public class EditorAudioTests
 	public void TheFifthLossShowsAnInterstitialAndRemoveAdsStopsIt()
 	{
 		Assert.Equal(0, LoseBalls(4));
+		Assert.Contains("AdProvider LoadRewardVideo", Player.Log);
 		Assert.Equal(1, LoseBalls(1));
 		Assert.Equal(0, PlayerPrefs.GetInt("BallKilled", -1));
 
@@ -130,42 +183,72 @@ public class EditorAudioTests
 	[Fact]
 	public void AnOfferWallCreditAddsCoinsOnceTheWallWasOpened()
 	{
-		SceneLoader.LoadLevel(2);
-		Assert.True(Player.RunUntil(() => MenuController.Instance != null && SaveManager.Instance != null, 5));
-		Player.Run(1f);
-
+		OpenMenu();
 		SupersonicStandIn.CreditOfferwall(50);
 		Assert.Equal(0, coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()));
 
 		Assert.True(AdvertManager.Instance.LaunchOfferWall("coin"));
 		SupersonicStandIn.CreditOfferwall(200);
 		Assert.Equal(200, coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()));
-		Assert.Contains(Player.Log, line => line.Contains("OfferwallAdCreditedEvent, current coin = 200"));
+		Assert.Contains("I got OfferwallAdCreditedEvent, current coin = 200", Player.Log);
 	}
 
-	[Fact]
-	public void TheMenuPlaysItsMusicAndAClipPlayedTwiceKeepsItsNewestStream()
+	static AndroidNativeAudio.Stream[] StreamsOf(string path)
 	{
-		SceneLoader.LoadLevel(2);
-		Assert.True(Player.RunUntil(() => AndroidNativeAudio.Streams.Any(s => s.Type == NativeAudioType.Music), 5));
-		AndroidNativeAudio.Sound menuMusic = AndroidNativeAudio.Sounds.Single(s => s.Type == NativeAudioType.Music);
-		Assert.Equal("Music/Menu.ogg", menuMusic.Path);
+		return AndroidNativeAudio.Streams.Where(s => AndroidNativeAudio.Sounds.Any(d => d.Type == s.Type && d.Id == s.SoundId && d.Path == path)).ToArray();
+	}
 
-		int streams = AndroidNativeAudio.Streams.Count;
-		ButtonController.onClickEvent(true);
-		ButtonController.onClickEvent(true);
-		AndroidNativeAudio.Stream first = AndroidNativeAudio.Streams[streams];
-		AndroidNativeAudio.Stream newest = AndroidNativeAudio.Streams[streams + 1];
-		Assert.Equal("Sound/ButtonClick.wav", AndroidNativeAudio.Sounds.Single(s => s.Type == NativeAudioType.Sound && s.Id == newest.SoundId).Path);
+	// The menu opens its panel with a sound for each button, so PanelOpen plays more than once.
+	[Fact]
+	public void TheMenuPlaysItsMusicAndPanelSoundsAndAClipKeepsItsNewestStream()
+	{
+		OpenMenu();
+		Assert.Equal(AndroidNativeAudio.StreamState.Playing, StreamsOf("Music/Menu.ogg").Single().State);
+		AndroidNativeAudio.Stream[] panelOpen = StreamsOf("Sound/PanelOpen.wav");
+		Assert.True(panelOpen.Length > 1);
+		AndroidNativeAudio.Stream first = panelOpen[0], newest = panelOpen.Last();
 
-		AndroidNativeAudioPlayer.Pause("ButtonClick", NativeAudioType.Sound);
+		AndroidNativeAudioPlayer.SetVolume("PanelOpen", 0.5f, NativeAudioType.Sound);
+		Assert.Equal(0.5f, newest.LeftVolume);
+		AndroidNativeAudioPlayer.Pause("PanelOpen", NativeAudioType.Sound);
 		Assert.Equal(AndroidNativeAudio.StreamState.Paused, newest.State);
-		AndroidNativeAudioPlayer.Stop("ButtonClick", NativeAudioType.Sound);
+		AndroidNativeAudioPlayer.Resume("PanelOpen", NativeAudioType.Sound);
+		Assert.Equal(AndroidNativeAudio.StreamState.Playing, newest.State);
+		AndroidNativeAudioPlayer.Stop("PanelOpen", NativeAudioType.Sound);
 		Assert.Equal(AndroidNativeAudio.StreamState.Stopped, newest.State);
-		Assert.Equal(AndroidNativeAudio.StreamState.Playing, first.State);
+		Assert.Equal(1f, first.LeftVolume);
 
 		AndroidNativeAudioPlayer.UnLoadAll(NativeAudioType.Sound);
 		Assert.Equal(0, AndroidNativeAudio.PoolSize(NativeAudioType.Sound));
+		Assert.False(AndroidNativeAudioPlayer.IsLoaded("PanelOpen", NativeAudioType.Sound));
+	}
+
+	[Fact]
+	public void AStagePlaysItsMusicACutABeatUntilTheBallFalls()
+	{
+		GameController game = PlayStage("pack1_stage1");
+		Player.Tap(new Vector2(360, 640));
+		Assert.True(Player.RunUntil(() => StreamsOf("Music/ingame001_2.ogg").Length == 1, 5));
+		Assert.Single(StreamsOf("Music/ingame001_1.ogg"));
+
+		game.KillBall();
+		Assert.Equal(AndroidNativeAudio.StreamState.Stopped, AndroidNativeAudio.Streams.Last(s => s.Type == NativeAudioType.Music).State);
+	}
+
+	[Fact]
+	public void LowQualityIsSavedAndToldAndStopsThePickupAnimations()
+	{
+		PlayStage("pack1_stage1");
+		QualitySettingsData told = null;
+		QualityManager.Instance.onQualityChanged += settings => told = settings;
+		QualityManager.Instance.SetQuality(QualityPreset.Low);
+		Assert.Equal(QualityPreset.Low, told.preset);
+		Assert.Equal(QualityPreset.Low, SaveManager.Instance.GetQualitySettings().preset);
+
+		PlayStage("pack1_stage1");
+		Pickup[] pickups = GameController.Instance.levelController.level.GetComponentsInChildren<Pickup>();
+		Assert.NotEmpty(pickups);
+		Assert.All(pickups, pickup => Assert.False(pickup.animator.enabled));
 	}
 
 	[Fact]
@@ -174,5 +257,17 @@ public class EditorAudioTests
 		Assert.False(ApplicationPermissions.CheckPermission(PermissionType.RECORD_AUDIO));
 		ApplicationPermissions.RequestPermissions(PermissionType.RECORD_AUDIO);
 		Assert.True(ApplicationPermissions.CheckPermission(PermissionType.RECORD_AUDIO));
+	}
+
+	[Fact]
+	public void ShareDataTurnsItsSetFieldsIntoShareParameters()
+	{
+		SocialHandler.ShareData share = new SocialHandler.ShareData();
+		share.link = "http://example.com/stage";
+		share.caption = "Stage 5";
+		var parameters = share.DataConvertToShareObjectParameters();
+		Assert.Equal(new[] { "app_id", "contentURL", "title" }, parameters.Keys);
+		Assert.Equal("http://example.com/stage", parameters["contentURL"]);
+		Assert.Equal("Stage 5", parameters["title"]);
 	}
 }

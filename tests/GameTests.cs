@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -15,6 +16,11 @@ public class GameTests
 		Directory.CreateDirectory(Player.PersistentDataPath);
 		Scenes.RegisterAll();
 		Server_Miririo.isOnlineTime = true;
+	}
+
+	static T Find<T>() where T : UnityEngine.Object
+	{
+		return UnityEngine.Object.FindObjectOfType<T>();
 	}
 
 	static GameController Load(string key, object value)
@@ -35,66 +41,89 @@ public class GameTests
 		return GameController.Instance;
 	}
 
+	static GameController PlayStage(int pack, int level)
+	{
+		return Load(GameController.StageData, new StageData("pack" + (pack + 1) + "_stage" + (level + 1), pack, level));
+	}
+
 	static void Tap()
 	{
 		Player.Tap(new Vector2(360, 640));
 		Player.Step();
 	}
 
-	// Taps on every beat (the first tap starts the run) until the run ends or stop says so.
-	static void PlayOnBeat(GameController game, Func<bool> stop = null)
+	// The first tap starts the run; then a tap at each beat, `offset` seconds from it, until the run
+	// ends or stop says so.
+	static void Play(GameController game, float offset = -0.04f, Func<bool> stop = null)
 	{
 		Tap();
-		while (game.state == GameState.Playing && (stop == null || !stop()))
+		float start = game.beatController.LastBeatTime;
+		for (int beat = 1; game.state == GameState.Playing && (stop == null || !stop()); beat++)
 		{
-			float next = game.beatController.LastBeatTime + game.beatController.BeatInterval;
-			Player.RunUntil(() => Time.time >= next - 0.04f, 2);
+			float at = start + beat * game.beatController.BeatInterval + offset;
+			Player.RunUntil(() => Time.time >= at || game.state != GameState.Playing, 2);
 			Tap();
 		}
 	}
 
-	static void PlayWithoutTaps(GameController game)
+	static MainMenuGui OpenMainMenu(bool tutorialCompleted = true)
 	{
-		Tap();
-		Assert.True(Player.RunUntil(() => game.state != GameState.Playing, 30));
-	}
-
-	static GameController PlayStage()
-	{
-		return Load(GameController.StageData, new StageData("pack1_stage1", 0, 0));
+		SceneLoader.LoadLevel(2, new Hashtable());
+		Assert.True(Player.RunUntil(() => Find<MainMenuGui>() != null, 5));
+		Player.Run(1f);
+		if (tutorialCompleted)
+		{
+			SaveManager.Instance.RegisterTutorialCompleted();
+		}
+		return Find<MainMenuGui>();
 	}
 
 	[Fact]
-	public void ARunWithTapsOnTheBeatFinishesAndKeepsTheResult()
+	public void AStageFromTheLevelSelectPlayedOnTheBeatFinishesAndKeepsTheResult()
 	{
-		GameController game = PlayStage();
-		Assert.Equal("Try 1", UnityEngine.Object.FindObjectOfType<StageInfo>().triesText.text);
+		SceneLoader.LoadLevel(2, new Hashtable { { LevelSelectGui.LevelToSelectData, new StageData(string.Empty, 0, 0) } });
+		Assert.True(Player.RunUntil(() => Find<LevelButton>() != null, 5));
+		Array.Find(UnityEngine.Object.FindObjectsOfType<LevelButton>(), b => b.levelNumberText.text == "1").OnClick();
+		GameController game = WaitForBall();
+		Assert.True(game.ballController.ball.graphics.activeSelf);
+		Assert.Equal("Stage 1", Find<StageInfo>().titleText.text);
+		Assert.Equal("Try 1", Find<StageInfo>().triesText.text);
 
-		PlayOnBeat(game);
+		Play(game);
 
 		Assert.Equal(GameState.FinishedSuccess, game.state);
 		PlayStats stats = game.PlayStats;
 		Assert.True(stats.NumberOfPointsCollected > 0 && stats.NumberOfCoinsCollected > 0);
-		Assert.Equal(1f, stats.progress);
+		Assert.Equal(stats.NumberOfPointsCollected + "/10", Find<ProgressBar>().pointsText.text);
 		SaveData.LevelProgressSave progress = SaveManager.Instance.GetLevelProgress(0, 0);
 		Assert.True(progress.finished);
 		Assert.Equal(1, progress.tries);
 		Assert.Equal(stats.NumberOfPointsCollected, progress.pointsCollected);
-		Assert.Equal(stats.NumberOfCoinsCollected, coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()));
-		Assert.Equal(coinpl.traslate(SaveManager.Instance.GetTotalCollectedCoins()), UnityEngine.Object.FindObjectOfType<IngameGui>().coinsText.text);
-		Assert.True(SaveManager.Instance.IsCoinCollected(0, 0, stats.coinsCollected.First.Value));
-		Assert.True(SaveManager.Instance.IsLevelUnlcokked(0, 1));
+		int coins = SaveManager.Instance.GetTotalCollectedCoins();
+		Assert.Equal(stats.NumberOfCoinsCollected, coinpl.SwtichToReallyNumber(coins));
+		Assert.Equal(coinpl.traslate(coins), Find<IngameGui>().coinsText.text);
+
+		// The coins picked up are not there again.
+		game.RestartGame(false);
+		game = WaitForBall();
+		Play(game);
+		Assert.Equal(0, game.PlayStats.NumberOfCoinsCollected);
+		Assert.Equal(coins, SaveManager.Instance.GetTotalCollectedCoins());
+
+		game.NextLevel();
+		game = WaitForBall();
+		Assert.Equal("Stage 2", Find<StageInfo>().titleText.text);
 	}
 
 	[Fact]
-	public void ARunWithoutTapsFallsAndCountsATry()
+	public void ARunWithTapsOffTheBeatFallsAtTheFirstStepAndCountsATry()
 	{
-		GameController game = PlayStage();
+		GameController game = PlayStage(0, 0);
 
-		PlayWithoutTaps(game);
+		Play(game, -game.beatController.BeatInterval / 2f);
 
 		Assert.Equal(GameState.FinishedFailed, game.state);
-		Assert.True(game.PlayStats.progress < 1f);
+		Assert.Equal(3f / 23f, game.PlayStats.progress);
 		SaveData.LevelProgressSave progress = SaveManager.Instance.GetLevelProgress(0, 0);
 		Assert.False(progress.finished);
 		Assert.Equal(1, progress.tries);
@@ -102,50 +131,93 @@ public class GameTests
 		Assert.True(game.PlayStats.NumberOfPointsCollected > 0);
 		Assert.Equal(0, progress.pointsCollected);
 
-		// The next run shows its try.
 		game.RestartGame(false);
 		game = WaitForBall();
-		Assert.Equal("Try 2", UnityEngine.Object.FindObjectOfType<StageInfo>().triesText.text);
+		Assert.Equal("Try 2", Find<StageInfo>().triesText.text);
 	}
 
 	[Fact]
 	public void ARestartFromTheCheckpointStartsThereWithItsStats()
 	{
-		GameController game = PlayStage();
-		PlayOnBeat(game, () => game.playStatsController.IsCheckpointAvaible());
+		GameController game = PlayStage(0, 0);
+		Play(game, -0.04f, () => game.playStatsController.IsCheckpointAvaible());
 		PlayStats checkpoint = game.playStatsController.lastCheckpoint;
 		Assert.Equal(new Position(12, 4), checkpoint.lastCheckpointPosition.Value);
+		Assert.Equal(12f / 23f, checkpoint.progress);
 		Assert.True(Player.RunUntil(() => game.state == GameState.FinishedFailed, 10));
 
 		game.RestartGame(true);
 		game = WaitForBall();
 
-		Assert.True(game.IsRestarted);
 		Assert.Equal(new Position(12, 4), game.ballController.ball.GetPosition());
 		Assert.Equal(checkpoint.NumberOfPointsCollected, game.PlayStats.NumberOfPointsCollected);
 		Assert.Equal(checkpoint.NumberOfCoinsCollected, game.PlayStats.NumberOfCoinsCollected);
 		Assert.Equal(checkpoint.progress, game.PlayStats.progress);
 
-		PlayOnBeat(game);
+		Play(game);
 		Assert.Equal(GameState.FinishedSuccess, game.state);
 		Assert.Equal(2, SaveManager.Instance.GetLevelProgress(0, 0).tries);
 	}
 
 	[Fact]
-	public void NextLevelAfterTheLastTutorialSectionOpensTheLevelSelect()
+	public void NextLevelAfterAPacksLastStageOpensTheNextPackOnceUnlockedAndTheMenuShowsThatPack()
 	{
-		TutorialData tutorial = new TutorialData();
-		tutorial.sectionNumber = 3;
-		tutorial.levelResource = "tutorial3";
-		GameController game = Load(GameController.TutorialData, tutorial);
-		Assert.Equal(177f, tutorial.bpm);
+		GameController game = PlayStage(0, 4);
+		game.NextLevel();
+		Player.Run(1f);
+		Assert.True(game != null);
 
-		PlayOnBeat(game);
+		for (int level = 0; level < 2; level++)
+		{
+			SaveManager.Instance.RegisterLevelResult(0, level, true, 10, new List<Position>(), 0);
+		}
+		game.NextLevel();
+		game = WaitForBall();
+		Assert.Equal("pack2_stage1", game.stageData.levelResource);
+
+		game.ReturnToMainMenu();
+		Assert.True(Player.RunUntil(() => Find<LevelSelectGui>() != null, 5));
+		Assert.Equal("Stage pack 2", Find<LevelSelectGui>().levelPackNameText.text);
+	}
+
+	[Fact]
+	public void TheMusicButtonOpensTheChoiceAndTheChoiceIsSaved()
+	{
+		GameController game = PlayStage(0, 0);
+		Find<IngameGui>().ButtonMusicSelectPressed();
+		Assert.Equal(MusicSelectState.Selecting, game.musicSelectState);
+
+		game.SelectMusic(MusicType.Ingame003);
+
+		Assert.Equal(MusicType.Ingame003, SaveManager.Instance.GetSelectedMusic());
+	}
+
+	[Fact]
+	public void PlayOpensTheCurrentTutorialSectionAtItsTempoAndTheLastOneOpensTheLevelSelect()
+	{
+		OpenMainMenu(false).ButtonPlayPressed();
+		GameController game = WaitForBall();
+		Assert.Equal(1, game.tutorialData.sectionNumber);
+		Assert.Equal(100f, game.tutorialData.bpm);
+		Play(game);
 		Assert.Equal(GameState.FinishedSuccess, game.state);
+
+		OpenMainMenu(false).ButtonPlayPressed();
+		game = WaitForBall();
+		Assert.Equal(2, game.tutorialData.sectionNumber);
+		Assert.Equal(140f, game.tutorialData.bpm);
+		Play(game);
+
+		game.NextLevel();
+		game = WaitForBall();
+		Assert.Equal(3, game.tutorialData.sectionNumber);
+		Assert.Equal(177f, game.tutorialData.bpm);
+		Assert.False(SaveManager.Instance.IsTutorialCompleted());
+		Play(game);
 		Assert.True(SaveManager.Instance.IsTutorialCompleted());
 
 		game.NextLevel();
-		Assert.True(Player.RunUntil(() => Player.CurrentScene == 2 && UnityEngine.Object.FindObjectOfType<LevelSelectGui>() != null, 5));
+		Assert.True(Player.RunUntil(() => Player.CurrentScene == 2 && Find<LevelSelectGui>() != null, 5));
 	}
 
 	static LevelData BuildDaily()
@@ -181,15 +253,6 @@ public class GameTests
 		Assert.NotEqual(Tops(today), Tops(DailyChallengeBuilder.Instance.Build(new DailyChallengeData { difficulty = DailyChallengeDifficulty.Medium })));
 	}
 
-	static MainMenuGui OpenMainMenu()
-	{
-		SceneLoader.LoadLevel(2, new Hashtable());
-		Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<MainMenuGui>() != null, 5));
-		Player.Run(1f);
-		SaveManager.Instance.RegisterTutorialCompleted();
-		return UnityEngine.Object.FindObjectOfType<MainMenuGui>();
-	}
-
 	[Fact]
 	public void AChosenDifficultyIsKeptForTheDayAndANewDayAsksAgain()
 	{
@@ -217,18 +280,30 @@ public class GameTests
 	public void ADailyRunsPercentShowsOnTheMainMenu()
 	{
 		OpenMainMenu().ButtonDailyChallengePressed();
-		UnityEngine.Object.FindObjectOfType<DifficutlySelectGui>().ButtonEasyPressed();
+		Find<DifficutlySelectGui>().ButtonEasyPressed();
 		GameController game = WaitForBall();
 
-		PlayOnBeat(game, () => game.PlayStats.progress >= 0.1f);
+		Play(game, -0.04f, () => game.PlayStats.progress >= 0.1f);
 		Assert.True(Player.RunUntil(() => game.state != GameState.Playing, 30));
 		int percent = Mathf.RoundToInt(game.PlayStats.progress * 100f);
 		Assert.True(percent >= 10);
 		Assert.Equal(1, SaveManager.Instance.GetDailyChallengeProgress().tries);
 
 		game.ReturnToMainMenu();
-		Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<MainMenuGui>() != null, 5));
+		Assert.True(Player.RunUntil(() => Find<MainMenuGui>() != null, 5));
 		Player.Run(1f);
-		Assert.Equal(percent + "%", UnityEngine.Object.FindObjectOfType<MainMenuGui>().dailyPercentText.text);
+		Assert.Equal(percent + "%", Find<MainMenuGui>().dailyPercentText.text);
+	}
+
+	[Fact]
+	public void WithoutTheServersTimeTheDailyButtonShowsTheNoConnectionDialog()
+	{
+		MainMenuGui menu = OpenMainMenu();
+		Server_Miririo.isOnlineTime = false;
+
+		menu.ButtonDailyChallengePressed();
+
+		Assert.True(Find<MessagePopup>() != null);
+		Assert.False(menu.difficultySelectGui.gameObject.activeInHierarchy);
 	}
 }

@@ -26,6 +26,7 @@ public class MenuTests
 		Player.HostMap["config.example"] = "127.0.0.1:" + port;
 		Player.HostMap["203.0.113.15"] = "127.0.0.1:" + port;
 		Scenes.RegisterAll();
+		TestGame.ResetStartupState();
 		MainMenuGui.isshowad = false;
 	}
 
@@ -106,6 +107,15 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void OpeningTheCharacterSelectClearsTheDailyFlag()
+	{
+		MenuSystem menu = OpenMenu();
+		MainMenuGui.isdaily = true;
+		MainMenu.ButtonOpenScreen(menu.guiLayer.GetComponentInChildren<CharacterSelectGui>(true));
+		Assert.False(MainMenuGui.isdaily);
+	}
+
+	[Fact]
 	public void PopupMessageCallsBackThePressedButtonsIndex()
 	{
 		MenuSystem menu = OpenMenu();
@@ -153,6 +163,97 @@ public class MenuTests
 		Assert.True(Player.QuitRequested);
 	}
 
+	// The program's start: the start screen loads the settings from the server and hands over to the menu.
+	private static MenuSystem StartFromStartScreen()
+	{
+		TestGame.ResetStartupState();
+		Player.LoadScene(0);
+		Assert.True(Player.RunUntil(() => Server_Miririo.ServerProgress == 100, 60));
+		UnityEngine.Object.FindObjectOfType<DebugCanvas>().TouchToStart();
+		Assert.True(Player.RunUntil(() => Player.CurrentScene == 2 && MainMenu.gameObject.activeSelf, 8));
+		return MenuController.Instance.MenuSystem;
+	}
+
+	[Fact]
+	public void MainMenuShowsTheDailyStateAndFollowsTheServer()
+	{
+		// A new save with the tutorial ahead, and no server: no time, no new ad, no switch.
+		ConfigServer.Stop();
+		Server_Miririo.isOnlineTime = Server_Miririo.isADUpdata = false;
+		OpenMenu();
+		Assert.True(MainMenu.logoSpawner.GetChild(0).gameObject.activeSelf);
+		Assert.Equal("0%", MainMenu.dailyPercentText.text);
+		Assert.Matches(@"^\d\d:\d\d:\d\d$", MainMenu.dailyCountdownText.text);
+		Assert.False(MainMenu.dailyChallangeButton.interactable);
+		Assert.Equal(0.5f, MainMenu.dailyChallangeButton.alpha);
+		Assert.False(MainMenu.offwallbutton.activeSelf);
+		Assert.False(MainMenu.plashAnimation.GetComponent<Animator>().enabled);
+
+		// The tutorial done and a start through the server: its time, the new ads and the switch on.
+		SaveManager.Instance.RegisterTutorialCompleted();
+		NewStart();
+		StartFromStartScreen();
+		Assert.True(MainMenu.dailyChallangeButton.interactable);
+		Assert.Equal(1f, MainMenu.dailyChallangeButton.alpha);
+		Assert.True(MainMenu.plashAnimation.GetComponent<Animator>().enabled);
+		Assert.True(Player.RunUntil(() => MainMenu.offwallbutton.activeSelf, 5));
+
+		// Escape goes to the SDK's exit dialog, which quits.
+		Player.KeyPress(KeyCode.Escape);
+		Player.Step();
+		Assert.True(Player.QuitRequested);
+	}
+
+	[Fact]
+	public void NewsShowsTheFirstAdImageAndOfflineTheNoConnectionDialog()
+	{
+		MenuSystem menu = OpenMenu();
+		MainMenu.PushNewsButton();
+		Assert.Equal("No internet connection.", menu.messagePopup.messageText.text);
+		Press(menu, 0);
+
+		menu = StartFromStartScreen();
+		MainMenu.PushNewsButton();
+		day news = Assert.IsType<day>(menu.popupLayer.CurrentPanel);
+		Assert.NotNull(news.adplane.renderer.material.mainTexture);
+		Assert.False(MainMenu.plashAnimation.GetComponent<Animator>().enabled);
+	}
+
+	[Fact]
+	public void OfferWallLocksTheMenuUntilItCloses()
+	{
+		MenuSystem menu = OpenMenu();
+		MenuPanel levelSelect = MenuController.Instance.levelSelectPanel;
+		Server_Miririo.IsOnline = true;
+		MainMenu.ButtonOfferWall();
+		MainMenu.ButtonOpenScreen(levelSelect);
+		Assert.Same(MainMenu, menu.guiLayer.CurrentPanel);
+
+		Assert.True(Player.RunUntil(() => !MainMenuGui.isshowad, 5));
+		MainMenu.ButtonOpenScreen(levelSelect);
+		Assert.Same(levelSelect, menu.guiLayer.CurrentPanel);
+	}
+
+	[Fact]
+	public void VoicemakerInfoPagesThrough()
+	{
+		MenuSystem menu = OpenMenu();
+		VoicemakerInfoPopup info = menu.popupLayer.GetComponentInChildren<VoicemakerInfoPopup>(true);
+		MainMenu.ButtonOpenPopup(info);
+		Assert.Equal("1/3", info.pageNumber.text);
+		Assert.False(info.previousButton.gameObject.activeSelf);
+
+		info.ButtonNextPage();
+		info.ButtonNextPage();
+		Assert.Equal("3/3", info.pageNumber.text);
+		Assert.True(info.pages[2].gameObject.activeSelf);
+		Assert.False(info.nextButton.gameObject.activeSelf);
+
+		info.ButtonPreviousPage();
+		Assert.Equal("2/3", info.pageNumber.text);
+		Assert.True(info.previousButton.gameObject.activeSelf && info.nextButton.gameObject.activeSelf);
+	}
+
 	// Signs in through the Google Play button and answers yes to the auto-sync question.
 	private static void SignInAndSync(MenuSystem menu)
 	{
@@ -160,6 +261,26 @@ public class MenuTests
 		Assert.True(Player.RunUntil(() => menu.popupLayer.CurrentPanel == menu.messagePopup, 5));
 		Press(menu, 0);
 		Assert.True(Player.RunUntil(() => MainMenu.cloudSaveIndicator.success.activeSelf, 5));
+	}
+
+	[Fact]
+	public void SignedInGooglePlayFoldsOutAchievementsLeaderboardsAndLogOut()
+	{
+		MenuSystem menu = OpenMenu();
+		GamePlatform platform = PluginManager.Instance.GamePlatform;
+		platform.Logout();
+		SignInAndSync(menu);
+
+		MainMenu.ButtonGooglePlayPressed();
+		Assert.True(MainMenu.subbuttons.IsOpened);
+		Assert.All(MainMenu.subbuttons.buttons, button => Assert.True(button.activeSelf));
+		MainMenu.ButtonAchievementsPressed();
+		Assert.False(MainMenu.subbuttons.buttons[0].activeSelf);
+		Assert.True(Player.RunUntil(() => Player.Log.Exists(line => line.StartsWith("EditorPlatform: achievements")), 5));
+		MainMenu.ButtonLeaderboardPressed();
+		Assert.True(Player.RunUntil(() => Player.Log.Contains("EditorPlatform: leaderboards AllTime"), 5));
+		MainMenu.ButtonLogoutPressed();
+		Assert.False(platform.IsSignedIn());
 	}
 
 	[Fact]

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using FullSerializer;
@@ -6,36 +5,24 @@ using UnityEngine;
 using Xunit;
 
 // Issue 3 (and the core tests of issue 2): the save game through SaveManager and SaveDatabase, the
-// level files through SerializedLevelDataManager and LevelData.CreateFromSave, and SceneLoader's data.
+// level files through SerializedLevelDataManager and LevelData.CreateFromSave.
 public class SaveTests
 {
-	private readonly string dataPath;
+	private readonly string dataPath = TestGame.NewStart();
 
-	public SaveTests()
-	{
-		Player.Reset();
-		dataPath = Path.Combine(Path.GetTempPath(), "savetests-" + System.Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dataPath);
-		Player.PersistentDataPath = dataPath;
-	}
-
-	// A host start as MenuController and GameController make it: the databases from their prefabs,
-	// then SaveManager.Init.
+	// The menu as the program opens it: MenuController makes the databases from their prefabs and
+	// hands them to SaveManager.Init.
 	private static SaveManager StartGame()
 	{
-		Object.Instantiate(Resources.Load<Database>("Database"));
-		ConfigDatabase config = Object.Instantiate(Resources.Load<ConfigDatabase>("ConfigDatabase"));
-		SaveDatabase saveDatabase = Object.Instantiate(Resources.Load<SaveDatabase>("SaveDatabase"));
-		SaveManager saveManager = Object.Instantiate(Resources.Load<SaveManager>("SaveManager"));
-		saveManager.Init(saveDatabase, config);
-		return saveManager;
+		SceneLoader.LoadLevel(2);
+		Player.Step();
+		return SaveManager.Instance;
 	}
 
 	// The host stops and starts again on the same data folder.
 	private SaveManager Restart()
 	{
-		Player.Reset();
-		Player.PersistentDataPath = dataPath;
+		TestGame.NewStart(dataPath);
 		return StartGame();
 	}
 
@@ -48,6 +35,7 @@ public class SaveTests
 	public void SaveManagerChangesSurviveARestart()
 	{
 		SaveManager save = StartGame();
+		Assert.True(File.Exists(SaveFile(SaveDatabase.saveFileName)));
 		Assert.Equal(0, coinpl.SwtichToReallyNumber(save.GetTotalCollectedCoins()));
 		Assert.True(save.IsLevelUnlcokked(0, 0));
 		Assert.False(save.IsLevelUnlcokked(0, 1));
@@ -88,12 +76,19 @@ public class SaveTests
 
 		save.PurchaseLevelPack(2);
 		Assert.True(save.IsLevelUnlcokked(2, 0));
-		Assert.False(save.IsLevelUnlcokked(3, 0));
 
 		// A worse run keeps the best points.
 		save.RegisterLevelResult(0, 0, false, 2, new List<Position>(), 0);
 		Assert.Equal(10, save.GetLevelProgress(0, 0).pointsCollected);
 		Assert.Equal(2, save.GetLevelProgress(0, 0).tries);
+
+		// Every star reaches the last requirement, but no pack follows the last one.
+		for (int stage = 0; stage < 15; stage++)
+		{
+			save.RegisterLevelResult(stage / 5, stage % 5, true, 10, new List<Position>(), 0);
+		}
+		Assert.True(save.GetTotalCollectedStars() >= ConfigDatabase.Instance.progressConfig.levelpackRequirements[3]);
+		Assert.False(save.IsLevelUnlcokked(3, 0));
 	}
 
 	[Fact]
@@ -224,17 +219,5 @@ public class SaveTests
 				Assert.Single(data.checkpointValues);
 			}
 		}
-	}
-
-	[Fact]
-	public void SceneDataReachesTheMenuBeforeItsStart()
-	{
-		Scenes.RegisterAll();
-		Hashtable data = new Hashtable();
-		data.Add(MenuController.LevelToSelectData, new StageData("pack1_stage2", 0, 1));
-		SceneLoader.LoadLevel(2, false, data);
-
-		Assert.True(Player.RunUntil(() => Object.FindObjectOfType<LevelSelectGui>() != null, 5));
-		Assert.Null(Object.FindObjectOfType<MainMenuGui>());
 	}
 }

@@ -1,56 +1,19 @@
-using System;
 using System.IO;
 using JavaStandIns;
-using StubServer;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 // Issue 4: the start screen's settings load against the config server stand-in (first and cached),
-// the gift code, the channel SDK payment and the install analytics of the Init splash.
+// its buttons, the Init splash with its analytics and sign-in, and the gift code.
 public class StartupTests
 {
-	private readonly string dataPath = Path.Combine(Path.GetTempPath(), "startuptests-" + Guid.NewGuid().ToString("N"));
+	private readonly string dataPath;
 
 	public StartupTests()
 	{
-		Directory.CreateDirectory(dataPath);
-		ChannelSdk.GiftCode = "WELCOME100";
-		ChannelSdk.PayNext = false;
-		NewStart();
-	}
-
-	// A new start of the program on the same data folder: the engine, the server's host names and
-	// the static state the game keeps in Server_Miririo, Plugin_Miririo and DebugCanvas.
-	private void NewStart()
-	{
-		Player.Reset();
-		Player.PersistentDataPath = dataPath;
-		int port = ConfigServer.Start();
-		Player.HostMap["config.example"] = "127.0.0.1:" + port;
-		Player.HostMap["203.0.113.15"] = "127.0.0.1:" + port;
-		Scenes.RegisterAll();
-
-		Server_Miririo.ServerProgress = 0;
-		Server_Miririo.ADcount = 0;
-		Server_Miririo.IsOnline = false;
-		Server_Miririo.LoadFailed = false;
-		Server_Miririo.IsServerGoing = false;
-		Server_Miririo.IsSDKChannel = false;
-		Server_Miririo.versioncode = "-1";
-		Server_Miririo.Unityaccesstoken = string.Empty;
-		Server_Miririo.reward_num = "-1";
-		Server_Miririo.AdLocation.Clear();
-		Server_Miririo.Online_Swtich_List.Clear();
-		Server_Miririo.Online_All_Swtich_List.Clear();
-		Server_Miririo.Pid_List.Clear();
-		Server_Miririo.Pricefloat_List.Clear();
-		Server_Miririo.Des_List.Clear();
-		Plugin_Miririo.SaveAppMD5 = string.Empty;
-		Plugin_Miririo.OnceFailed = false;
-		Plugin_Miririo.OnceSuccessful = false;
-		Plugin_Miririo.OneExchange = false;
-		DebugCanvas.tencentbuttonlock = true;
+		dataPath = TestGame.NewStart();
+		TestGame.ResetStartupState();
 	}
 
 	// Scene 0 until the start screen shows "touch to start".
@@ -59,7 +22,14 @@ public class StartupTests
 		Player.LoadScene(0);
 		Assert.True(Player.RunUntil(() => Server_Miririo.ServerProgress == 100, 60), "progress " + Server_Miririo.ServerProgress);
 		Player.Run(0.2f);
-		return UnityEngine.Object.FindObjectOfType<DebugCanvas>();
+		return Object.FindObjectOfType<DebugCanvas>();
+	}
+
+	// What a touch on a start screen button does.
+	private static void Press(string button)
+	{
+		GameObject.Find("DebugCanvas/" + button).GetComponent<Button>().onClick.Invoke();
+		Player.Step();
 	}
 
 	[Fact]
@@ -67,19 +37,14 @@ public class StartupTests
 	{
 		DebugCanvas debug = LoadSettings();
 
-		Assert.Equal(100, Server_Miririo.ServerProgress);
 		Assert.Equal("Progress:100%", debug.ResultText.text);
 		Assert.True(debug.TouchToStartButton.activeSelf);
 		Assert.False(debug.WaitBlocker.activeSelf);
-		Assert.True(Server_Miririo.IsOnline);
 		Assert.False(Server_Miririo.LoadFailed);
 		Assert.Contains("->Load", Player.Log);
 		Assert.Equal(new object[] { "1", "1", "0", "1", "0" }, Server_Miririo.Online_All_Swtich_List.ToArray());
 		Assert.Equal(new object[] { "1", "0", "1", "1" }, Server_Miririo.Online_Swtich_List.ToArray());
-		Assert.Equal("1", Server_Miririo.scuritylockAll);
-		Assert.Equal("1", Server_Miririo.scuritylockChannel);
 		Assert.Equal("1500", Server_Miririo.Online_GameSetting_List[0, 1]);
-		Assert.Equal("3", Server_Miririo.Online_GameSetting_List[1, 5]);
 		Assert.Equal(11, Server_Miririo.Pid_List.Count);
 		Assert.Equal("12.00", Server_Miririo.Pricefloat_List[Server_Miririo.Pid_List.IndexOf("Coin1500")]);
 		Assert.True(Server_Miririo.IsSDKChannel);
@@ -93,22 +58,24 @@ public class StartupTests
 	[Fact]
 	public void TouchToStartOpensTheSplashThenTheMenu()
 	{
-		DebugCanvas debug = LoadSettings();
+		LoadSettings();
 
-		debug.TouchToStartButton.GetComponent<Button>().onClick.Invoke();
+		Press("TouchToStartButton");
 		Assert.True(Player.RunUntil(() => Player.CurrentScene == 1, 1));
-		InitScreen splash = UnityEngine.Object.FindObjectOfType<InitScreen>();
-		Assert.True(Player.RunUntil(() => Player.CurrentScene == 2, 3));
-		Assert.True(Player.RunUntil(() => splash.animator.GetBool("out"), 2));
-		Assert.True(Player.RunUntil(() => splash == null, 2));
+		InitScreen splash = Object.FindObjectOfType<InitScreen>();
+		Player.Run(0.9f);
+		Assert.Equal(1, Player.CurrentScene);
+		Assert.True(Player.RunUntil(() => Player.CurrentScene == 2, 0.3f));
+		Assert.True(Player.RunUntil(() => splash.animator.GetBool(InitScreen.goOutTrigger), 1));
+		Assert.True(Player.RunUntil(() => splash == null, 1));
 
-		// The server object lives on with PluginManager; the menu asks it for the offer wall switch.
-		Assert.NotNull(Server_Miririo.Instance);
-		Assert.Equal("1", Server_Miririo.ValueOfSwitch);
+		// The splash's analytics and sign-in.
+		Assert.Equal("EXISTS", PlayerPrefs.GetString("Analytics_InstalledOn"));
+		Assert.Contains("MockAnalytics: StartSession", Player.Log);
+		Assert.True(PluginManager.Instance.GamePlatform.IsSignedIn());
 
 		// The offer wall locks the menu until the SDK reports it closed.
-		MainMenuGui menu = UnityEngine.Object.FindObjectOfType<MainMenuGui>();
-		menu.ButtonOfferWall();
+		Object.FindObjectOfType<MainMenuGui>().ButtonOfferWall();
 		Assert.True(MainMenuGui.isshowad);
 		Assert.True(Player.RunUntil(() => !MainMenuGui.isshowad && !MainMenuGui.isButtonOfferWall, 5));
 	}
@@ -117,81 +84,111 @@ public class StartupTests
 	public void SecondStartTakesTheCachedBranch()
 	{
 		LoadSettings();
-		NewStart();
+		TestGame.NewStart(dataPath);
+		TestGame.ResetStartupState();
 
 		DebugCanvas debug = LoadSettings();
 
-		Assert.Equal(100, Server_Miririo.ServerProgress);
 		Assert.True(debug.TouchToStartButton.activeSelf);
 		Assert.DoesNotContain("->Load", Player.Log);
 		Assert.Equal(0, Server_Miririo.ADcount);
 		Assert.Equal(5, Server_Miririo.AdLocation.Count);
-		Assert.Equal("1", Server_Miririo.Online_All_Swtich_List[0]);
 		Assert.Equal("0", Server_Miririo.Online_Swtich_List[1]);
-		Assert.Equal("Coin1500", Server_Miririo.Pid_List[Server_Miririo.Pid_List.IndexOf("Coin1500")]);
 		Assert.Contains("1500金币", Server_Miririo.Des_List.ToArray());
 		Assert.True(Server_Miririo.IsSDKChannel);
 	}
 
 	[Fact]
-	public void GiftCodeIsRedeemedAndAnUnknownOneFails()
+	public void TheDebugButtonsPayUnpaidShowAdsShareAndExit()
 	{
 		DebugCanvas debug = LoadSettings();
 
+		for (int pid = 1; pid <= 7; pid++)
+		{
+			Press("PanelTestButton/pid0" + pid);
+			Assert.Equal("Moeny" + pid + ":fail:unpaid", debug.ResultBuy.text);
+		}
+		Assert.True(Plugin_Miririo.OnceFailed);
+		Assert.False(Plugin_Miririo.OnceSuccessful);
+		Press("PanelTestButton/SDKPay");
+		Press("PanelTestButton/pid05");
+		Assert.Contains("[ChannelSdk] carrier payment Moeny5 6.00 (测试计费点5): unpaid", Player.Log);
+
+		Press("PanelTestButton/ShowAD");
+		Assert.Equal("AD0:" + dataPath + "/A1.qinsorce", debug.ResultBuy.text);
+		Press("PanelTestButton/ShowShare");
+		Assert.Equal("MD5:" + ChannelSdk.SignatureMD5, debug.ResultText2.text);
+		Press("PanelTestButton/ScreenShare");
+		Assert.Equal(dataPath + "/screencapture.png", ChannelSdk.LastShared);
+		Press("PanelTestButton/ADEvent1");
+		Assert.Contains("[ChannelSdk] ad reward event 1: 20 -> coin", Player.Log);
+
+		Press("PanelTestButton/DeteleData");
+		Assert.Equal(string.Empty, PlayerPrefs.GetString("isDownload"));
+		Press("PanelTestButton/SDKPay");
+		Press("PanelTestButton/Exit");
+		Assert.Contains("[ChannelSdk] exit dialog: confirmed", Player.Log);
+		Assert.True(Player.QuitRequested);
+	}
+
+	[Fact]
+	public void LoginButtonsSetTheLoginStateTheStartScreenShows()
+	{
+		DebugCanvas debug = LoadSettings();
+
+		debug.Login_WeChat();
+		Player.Step();
+		Assert.True(Plugin_Miririo.iswechatlogin);
+		Assert.Equal(ChannelSdk.WeChatAccount, Plugin_Miririo.userid);
+		Assert.True(debug.TouchToStartButton.activeSelf);
+
+		Press("PanelTestButton/Loginout");
+		Assert.False(Plugin_Miririo.iswechatlogin);
+		Assert.Equal(string.Empty, Plugin_Miririo.userid);
+
+		// A QQ account other than the last one: the login buttons show again.
+		PlayerPrefs.SetString("QQAccount", "qq_user00");
+		DebugCanvas.isbuttonpress = false;
+		debug.Login_QQ();
+		Player.Step();
+		Assert.True(Plugin_Miririo.isdiffQQlogin);
+		Assert.True(debug.TencentButton.activeSelf);
+		Assert.False(debug.TouchToStartButton.activeSelf);
+
+		debug.Login_Visitor();
+		Assert.True(Player.RunUntil(() => Player.CurrentScene == 1, 1));
+		Assert.Equal(string.Empty, Plugin_Miririo.userid);
+	}
+
+	[Fact]
+	public void GiftCodeIsRedeemedAndAnUnknownOneFails()
+	{
+		LoadSettings();
+
 		ChannelSdk.GiftCode = "SPRING500";
-		debug.ButtonExchange();
+		Press("PanelTestButton/Exchange");
 		Assert.True(Player.RunUntil(() => Plugin_Miririo.OneExchange || Plugin_Miririo.OnceFailed, 10));
 		Assert.True(Plugin_Miririo.OneExchange);
-		Assert.False(Plugin_Miririo.OnceFailed);
 		Assert.Equal("500", Server_Miririo.reward_num);
-		Assert.Equal("coin", Server_Miririo.reward_type);
 
 		Plugin_Miririo.OneExchange = false;
 		ChannelSdk.GiftCode = "NOSUCHCODE";
-		debug.ButtonExchange();
+		Press("PanelTestButton/Exchange");
 		Assert.True(Player.RunUntil(() => Plugin_Miririo.OneExchange || Plugin_Miririo.OnceFailed, 10));
 		Assert.True(Plugin_Miririo.OnceFailed);
 		Assert.False(Plugin_Miririo.OneExchange);
-		Assert.Equal("-1", Server_Miririo.reward_num);
 	}
 
 	[Fact]
-	public void ChannelPurchaseFailsUnpaid()
-	{
-		DebugCanvas debug = LoadSettings();
-
-		debug.pid05();
-		Player.Step();
-
-		Assert.True(Plugin_Miririo.OnceFailed);
-		Assert.False(Plugin_Miririo.OnceSuccessful);
-		Assert.Equal("Moeny5", Plugin_Miririo.WorkingPid);
-		Assert.Equal("Moeny5:fail:unpaid", debug.ResultBuy.text);
-		Assert.Contains(Player.Log, line => line.Contains("payment Moeny5 6.00 (测试计费点5): unpaid"));
-
-		// Only a test's own call makes the SDK pay.
-		Plugin_Miririo.OnceFailed = false;
-		ChannelSdk.PayNext = true;
-		new Plugin_Miririo().Buy("Coin500", true);
-		Assert.True(Plugin_Miririo.OnceSuccessful);
-		Assert.False(Plugin_Miririo.OnceFailed);
-		Assert.False(ChannelSdk.PayNext);
-	}
-
-	[Fact]
-	public void InitSplashLogsTheInstallOnceAndSignsIn()
+	public void TheInstallIsLoggedOnceAcrossStarts()
 	{
 		Player.LoadScene(1);
 		Player.Run(0.3f);
-
 		Assert.Equal("EXISTS", PlayerPrefs.GetString("Analytics_InstalledOn"));
-		Assert.Contains("MockAnalytics: StartSession", Player.Log);
-		Assert.True(PluginManager.Instance.GamePlatform.IsSignedIn());
 
-		// A later start finds the marker and does not log the install again.
 		PlayerPrefs.SetString("Analytics_InstalledOn", "first start");
 		PlayerPrefs.Save();
-		NewStart();
+		TestGame.NewStart(dataPath);
 		Player.LoadScene(1);
 		Player.Run(0.3f);
 

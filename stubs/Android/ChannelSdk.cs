@@ -20,14 +20,14 @@ namespace JavaStandIns
 		public static string WeChatAccount = "wx_user01";
 		public static string QQAccount = "qq_user01";
 
-		/// <summary>The code the player types into the gift-code dialog (one listed in ServerData/api/giftcodes.json).</summary>
-		public static string GiftCode = "WELCOME100";
+		/// <summary>The code the player types into the gift-code dialog: env CHANNEL_GIFT_CODE, else WELCOME100 (ServerData/api/giftcodes.json).</summary>
+		public static string GiftCode = System.Environment.GetEnvironmentVariable("CHANNEL_GIFT_CODE") ?? "WELCOME100";
 
 		/// <summary>Only a test sets this: the next payment succeeds.</summary>
 		public static bool PayNext = false;
 
-		/// <summary>How long (game seconds) the offer wall stays open before the player closes it.</summary>
-		public static float OfferWallSeconds = 1f;
+		// How long (game seconds) the offer wall stays open before the player closes it.
+		private const float OfferWallSeconds = 1f;
 
 		public static string LastMessage;
 		public static string LastShared;

@@ -11,7 +11,6 @@ namespace JavaStandIns
 		public static UnityPlayerActivity currentActivity = new UnityPlayerActivity();
 	}
 
-	[UnityEngine.JavaClass("com.unity3d.player.UnityPlayerActivity")]
 	public class UnityPlayerActivity
 	{
 		public readonly HashSet<string> grantedPermissions = new HashSet<string>();

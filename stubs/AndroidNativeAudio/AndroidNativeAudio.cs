@@ -1,8 +1,8 @@
 // Stand-in for the AndroidNativeAudio plugin (global namespace): the phone's sound pools, one per
 // NativeAudioType, as Android's SoundPool keeps them. load gives sound ids, play gives stream ids
-// (0 when the sound is not loaded or no stream is free), and stop/pause/resume/volume act on
-// streams. Nothing is heard: the pools keep their state, which the read-only views below show,
-// and every call is logged through Debug.Log.
+// (0 when the sound is not loaded), and stop/pause/resume/volume act on streams. Nothing is heard:
+// the pools keep their state, which the read-only views below show, and pool changes and plays are
+// logged through Debug.Log.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -38,9 +38,6 @@ public static class AndroidNativeAudio
 		public StreamState State { get; internal set; }
 		public float LeftVolume { get; internal set; }
 		public float RightVolume { get; internal set; }
-		public int Priority { get; internal set; }
-		public int Loop { get; internal set; }
-		public float Rate { get; internal set; }
 	}
 
 	private class Pool
@@ -93,91 +90,61 @@ public static class AndroidNativeAudio
 		Pool pool;
 		if (!pools.TryGetValue(t, out pool))
 		{
-			Log("load(" + path + ") -> 0: no pool", t);
 			return 0;
 		}
 		Sound sound = new Sound { Type = t, Id = pool.nextSoundId++, Path = path };
 		sounds.Add(sound);
-		Log("load(" + path + ") -> sound " + sound.Id, t);
 		return sound.Id;
 	}
 
 	public static int load(string path, string file, NativeAudioType t)
 	{
-		return load(path.TrimEnd('/') + "/" + file, t);
+		return load(path + "/" + file, t);
 	}
 
 	// Unloading a sound stops its streams.
 	public static void unload(int id, NativeAudioType t)
 	{
-		Sound sound = sounds.FirstOrDefault(s => s.Type == t && s.Id == id);
-		if (sound != null)
+		sounds.RemoveAll(s => s.Type == t && s.Id == id);
+		foreach (Stream stream in streams.Where(s => s.Type == t && s.SoundId == id))
 		{
-			sounds.Remove(sound);
-			foreach (Stream stream in streams.Where(s => s.Type == t && s.SoundId == id))
-			{
-				stream.State = StreamState.Stopped;
-			}
+			stream.State = StreamState.Stopped;
 		}
-		Log("unload(" + id + ")" + (sound == null ? ": no such sound" : ""), t);
 	}
 
-	// When every stream is busy, the oldest stream of the lowest priority is stopped for the new
-	// one, unless the new one's priority is lower still.
+	// When every stream is busy, the oldest one is stopped for the new one.
 	public static int play(int soundId, float left, float right, int priority, int loop, float rate, NativeAudioType t)
 	{
 		Pool pool;
-		if (!pools.TryGetValue(t, out pool) || !sounds.Any(s => s.Type == t && s.Id == soundId))
+		Sound sound = sounds.FirstOrDefault(s => s.Type == t && s.Id == soundId);
+		if (!pools.TryGetValue(t, out pool) || sound == null)
 		{
-			Log("play(sound " + soundId + ") -> 0: not loaded", t);
 			return 0;
 		}
 		List<Stream> active = streams.Where(s => s.Type == t && s.State != StreamState.Stopped).ToList();
 		if (active.Count >= pool.maxStreams)
 		{
-			Stream victim = active.OrderBy(s => s.Priority).First();
-			if (victim.Priority > priority)
-			{
-				Log("play(sound " + soundId + ") -> 0: no free stream", t);
-				return 0;
-			}
-			victim.State = StreamState.Stopped;
+			active[0].State = StreamState.Stopped;
 		}
-		Stream stream = new Stream { Type = t, Id = pool.nextStreamId++, SoundId = soundId, State = StreamState.Playing,
-			LeftVolume = left, RightVolume = right, Priority = priority, Loop = loop, Rate = rate };
+		Stream stream = new Stream { Type = t, Id = pool.nextStreamId++, SoundId = soundId, State = StreamState.Playing, LeftVolume = left, RightVolume = right };
 		streams.Add(stream);
-		Log("play(sound " + soundId + ", " + left + ", " + right + ", priority " + priority + ", loop " + loop + ", rate " + rate + ") -> stream " + stream.Id, t);
+		Log("play(" + sound.Path + (loop != 0 ? ", loop " + loop : "") + ") -> stream " + stream.Id, t);
 		return stream.Id;
 	}
 
 	public static void stop(int streamId, NativeAudioType t)
 	{
-		Stream stream = Find(streamId, t);
-		if (stream != null)
-		{
-			stream.State = StreamState.Stopped;
-		}
-		Log("stop(stream " + streamId + ")", t);
+		SetState("stop", streamId, t, StreamState.Stopped, null);
 	}
 
 	public static void pause(int streamId, NativeAudioType t)
 	{
-		Stream stream = Find(streamId, t);
-		if (stream != null && stream.State == StreamState.Playing)
-		{
-			stream.State = StreamState.Paused;
-		}
-		Log("pause(stream " + streamId + ")", t);
+		SetState("pause", streamId, t, StreamState.Paused, StreamState.Playing);
 	}
 
 	public static void resume(int streamId, NativeAudioType t)
 	{
-		Stream stream = Find(streamId, t);
-		if (stream != null && stream.State == StreamState.Paused)
-		{
-			stream.State = StreamState.Playing;
-		}
-		Log("resume(stream " + streamId + ")", t);
+		SetState("resume", streamId, t, StreamState.Playing, StreamState.Paused);
 	}
 
 	public static void pauseAll(NativeAudioType t)
@@ -186,7 +153,6 @@ public static class AndroidNativeAudio
 		{
 			stream.State = StreamState.Paused;
 		}
-		Log("pauseAll()", t);
 	}
 
 	public static void resumeAll(NativeAudioType t)
@@ -195,7 +161,6 @@ public static class AndroidNativeAudio
 		{
 			stream.State = StreamState.Playing;
 		}
-		Log("resumeAll()", t);
 	}
 
 	public static void setVolume(int streamId, float left, float right, NativeAudioType t)
@@ -206,13 +171,23 @@ public static class AndroidNativeAudio
 			stream.LeftVolume = left;
 			stream.RightVolume = right;
 		}
-		Log("setVolume(stream " + streamId + ", " + left + ", " + right + ")", t);
 	}
 
 	// A stopped stream is gone from the pool: nothing reaches it any more.
 	private static Stream Find(int streamId, NativeAudioType t)
 	{
 		return streams.FirstOrDefault(s => s.Type == t && s.Id == streamId && s.State != StreamState.Stopped);
+	}
+
+	// Moves a live stream to state, when it is in state from (any, when from is null).
+	private static void SetState(string call, int streamId, NativeAudioType t, StreamState state, StreamState? from)
+	{
+		Stream stream = Find(streamId, t);
+		if (stream != null && (from == null || stream.State == from))
+		{
+			stream.State = state;
+			Log(call + "(stream " + streamId + ")", t);
+		}
 	}
 
 	private static void Forget(NativeAudioType t)

@@ -8,16 +8,15 @@ namespace FullSerializer
 	public sealed class fsObjectAttribute : Attribute
 	{
 		public string VersionString;
-		public Type[] PreviousModels;
 
 		public fsObjectAttribute()
 		{
 		}
 
+		// Reading older models is not needed here: a version that differs fails.
 		public fsObjectAttribute(string versionString, params Type[] previousModels)
 		{
 			VersionString = versionString;
-			PreviousModels = previousModels;
 		}
 	}
 
@@ -26,10 +25,6 @@ namespace FullSerializer
 	public sealed class fsPropertyAttribute : Attribute
 	{
 		public string Name;
-
-		public fsPropertyAttribute() : this(string.Empty)
-		{
-		}
 
 		public fsPropertyAttribute(string name)
 		{

@@ -11,10 +11,5 @@ namespace FullSerializer
 		{
 			this.token = token ?? JValue.CreateNull();
 		}
-
-		public override string ToString()
-		{
-			return fsJsonPrinter.CompressedJson(this);
-		}
 	}
 }

@@ -20,11 +20,6 @@ namespace FullSerializer
 			return new fsResult(message ?? "failure");
 		}
 
-		public bool Succeeded
-		{
-			get { return error == null; }
-		}
-
 		public bool Failed
 		{
 			get { return error != null; }
@@ -42,11 +37,6 @@ namespace FullSerializer
 		public void AssertSuccessWithoutWarnings()
 		{
 			AssertSuccess();
-		}
-
-		public override string ToString()
-		{
-			return Succeeded ? "fsResult: success" : "fsResult: failure: " + error;
 		}
 	}
 }

@@ -7,16 +7,11 @@ namespace GoogleMobileAds.Api
 {
 	public class AdRequest
 	{
-		public bool? TagForChildDirectedTreatment { get; private set; }
-
-		private AdRequest(bool? tagForChildDirectedTreatment)
-		{
-			TagForChildDirectedTreatment = tagForChildDirectedTreatment;
-		}
+		public bool TagForChildDirectedTreatment { get; private set; }
 
 		public class Builder
 		{
-			private bool? tagForChildDirectedTreatment;
+			private bool tagForChildDirectedTreatment;
 
 			public Builder TagForChildDirectedTreatment(bool tagForChildDirectedTreatment)
 			{
@@ -26,7 +21,7 @@ namespace GoogleMobileAds.Api
 
 			public AdRequest Build()
 			{
-				return new AdRequest(tagForChildDirectedTreatment);
+				return new AdRequest { TagForChildDirectedTreatment = tagForChildDirectedTreatment };
 			}
 		}
 	}
@@ -40,9 +35,9 @@ namespace GoogleMobileAds.Api
 	{
 		private readonly string adUnitId;
 		private bool loaded;
-		private bool destroyed;
 
 		public event EventHandler<EventArgs> AdLoaded;
+		// Never raised: every request is filled.
 		public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
 		public event EventHandler<EventArgs> AdOpened;
 
@@ -51,23 +46,8 @@ namespace GoogleMobileAds.Api
 			this.adUnitId = adUnitId;
 		}
 
-		// The ad is filled at once; a missing request fails.
 		public void LoadAd(AdRequest request)
 		{
-			if (destroyed)
-			{
-				Debug.LogWarning("GoogleMobileAds: LoadAd on a destroyed interstitial (" + adUnitId + ")");
-				return;
-			}
-			if (request == null)
-			{
-				Debug.Log("GoogleMobileAds: interstitial (" + adUnitId + ") failed to load: no request");
-				if (AdFailedToLoad != null)
-				{
-					AdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Invalid request" });
-				}
-				return;
-			}
 			loaded = true;
 			Debug.Log("GoogleMobileAds: interstitial (" + adUnitId + ") loaded, child-directed: " + request.TagForChildDirectedTreatment);
 			if (AdLoaded != null)
@@ -78,15 +58,14 @@ namespace GoogleMobileAds.Api
 
 		public bool IsLoaded()
 		{
-			return loaded && !destroyed;
+			return loaded;
 		}
 
 		// A loaded ad is shown once: it opens and is used up.
 		public void Show()
 		{
-			if (!IsLoaded())
+			if (!loaded)
 			{
-				Debug.LogWarning("GoogleMobileAds: interstitial (" + adUnitId + ") is not ready to show");
 				return;
 			}
 			loaded = false;
@@ -99,7 +78,6 @@ namespace GoogleMobileAds.Api
 
 		public void Destroy()
 		{
-			destroyed = true;
 			loaded = false;
 			Debug.Log("GoogleMobileAds: interstitial (" + adUnitId + ") destroyed");
 		}

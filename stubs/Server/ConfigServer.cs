@@ -20,22 +20,22 @@ namespace StubServer
 		private static HttpListener listener;
 		private static string accessToken;
 
-		public static int Port { get; private set; }
+		private static int runningPort;
 
 		public static bool Running
 		{
 			get { return listener != null && listener.IsListening; }
 		}
 
-		/// <summary>Folder holding www/ (served files) and api/ (API data); defaults to ServerData beside the program.</summary>
-		public static string DataFolder = Path.Combine(AppContext.BaseDirectory, "ServerData");
+		// www/ (served files) and api/ (API data), copied beside the program.
+		private static readonly string DataFolder = Path.Combine(AppContext.BaseDirectory, "ServerData");
 
 		/// <summary>Starts the server (port 0: a free port) and returns its port; when it already runs, returns that port.</summary>
 		public static int Start(int port = 0)
 		{
 			if (Running)
 			{
-				return Port;
+				return runningPort;
 			}
 			if (port == 0)
 			{
@@ -47,7 +47,7 @@ namespace StubServer
 			listener = new HttpListener();
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			listener.Start();
-			Port = port;
+			runningPort = port;
 			accessToken = Guid.NewGuid().ToString("N");
 			HttpListener current = listener;
 			Task.Run(() => Serve(current));

@@ -60,7 +60,7 @@ namespace SmartLocalization
 		// The device's language (Application.systemLanguage) when a strings file exists for it, else null.
 		public SmartCultureInfo GetDeviceCultureIfSupported()
 		{
-			string code = CodeOf(Application.systemLanguage.ToString());
+			string code = CodeOf(Application.systemLanguage);
 			if (code == null || Load(code) == null)
 			{
 				return null;
@@ -97,25 +97,14 @@ namespace SmartLocalization
 			return result;
 		}
 
-		// Culture codes of the SystemLanguage names.
-		private static string CodeOf(string systemLanguage)
+		// Culture codes of the phone's languages.
+		private static string CodeOf(SystemLanguage systemLanguage)
 		{
 			switch (systemLanguage)
 			{
-				case "English": return "en";
-				case "Chinese": return "zh-CHS";
-				case "ChineseSimplified": return "zh-CHS";
-				case "ChineseTraditional": return "zh-CHT";
-				case "French": return "fr";
-				case "German": return "de";
-				case "Spanish": return "es";
-				case "Italian": return "it";
-				case "Portuguese": return "pt";
-				case "Russian": return "ru";
-				case "Japanese": return "ja";
-				case "Korean": return "ko";
-				case "Hungarian": return "hu";
-				case "Hugarian": return "hu";
+				case SystemLanguage.English: return "en";
+				case SystemLanguage.ChineseSimplified: return "zh-CHS";
+				case SystemLanguage.ChineseTraditional: return "zh-CHT";
 				default: return null;
 			}
 		}

@@ -5,31 +5,22 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
 		WindowsPlayer = 2,
 		WindowsEditor = 7,
 		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16,
-		WebGLPlayer = 17
+		Android = 11
 	}
 
 	public enum SystemLanguage
 	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-		Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-		Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-		Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
-		Hungarian = 18
+		English = 10,
+		ChineseSimplified = 40,
+		ChineseTraditional = 41
 	}
 
 	public static class Application
 	{
 		public static RuntimePlatform platform => RuntimePlatform.Android;
-
-		public static bool isEditor => false;
 
 		public static string persistentDataPath => Player.PersistentDataPath;
 
@@ -45,8 +36,6 @@ namespace UnityEngine
 			Player.QuitRequested = true;
 		}
 
-		public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
-
 		/// <summary>Loads the scene of that name at the end of the frame.</summary>
 		public static AsyncOperation LoadLevelAsync(string levelName)
 		{
@@ -57,10 +46,8 @@ namespace UnityEngine
 			return op;
 		}
 
-		/// <summary>Writes a blank 1x1 PNG (nothing is drawn here) into persistentDataPath.</summary>
-		public static void CaptureScreenshot(string filename) => CaptureScreenshot(filename, 1);
-
-		public static void CaptureScreenshot(string filename, int superSize)
+		/// <summary>Writes a blank PNG (nothing is drawn here) into persistentDataPath.</summary>
+		public static void CaptureScreenshot(string filename)
 		{
 			string path = Path.IsPathRooted(filename) ? filename : Path.Combine(Player.PersistentDataPath, filename);
 			File.WriteAllBytes(path, new Texture2D(1, 1).EncodeToPNG());

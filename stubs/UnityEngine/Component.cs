@@ -18,25 +18,13 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-		public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-			=> m_GameObject.SendMessage(methodName, value, options);
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-			=> m_GameObject.BroadcastMessage(methodName, value, options);
 
 		/// <summary>Unity 4 shortcut (GetComponent&lt;Animation&gt;()).</summary>
 		public Animation animation => GetComponent<Animation>();
-
-		/// <summary>Unity 4 shortcut (GetComponent&lt;Renderer&gt;()).</summary>
-		public Renderer renderer => GetComponent<Renderer>();
 	}
 
 	public class Behaviour : Component

@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutine scheduler and yield instructions: Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame, WaitUntil, WaitWhile, CustomYieldInstruction, AsyncOperation.
+// Stand-in for Unity's coroutine scheduler and yield instructions: Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction, AsyncOperation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,26 +24,11 @@ namespace UnityEngine
 		public virtual void Reset() { }
 	}
 
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting => !m_Predicate();
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting => m_Predicate();
-	}
-
 	/// <summary>A scene load started by Application.LoadLevelAsync; done once the scene is loaded (end of frame).</summary>
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_Done;
 		public bool isDone => m_Done;
-		public float progress => m_Done ? 1f : 0f;
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -73,11 +58,6 @@ namespace UnityEngine
 			s_All.Add(co);
 			Advance(co);
 			return co;
-		}
-
-		internal static void Stop(Coroutine co)
-		{
-			if (co != null) co.m_Done = true;
 		}
 
 		internal static void Stop(MonoBehaviour owner, IEnumerator routine)

@@ -8,11 +8,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Player.WriteLog(Text(message));
-		public static void Log(object message, Object context) => Log(message);
 		public static void LogWarning(object message) => Player.WriteLog("warning: " + Text(message));
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Player.WriteLog("error: " + Text(message));
-		public static void LogError(object message, Object context) => LogError(message);
 
 		/// <summary>"exception: Type: message (at Class.Method)", the place being where it was thrown.</summary>
 		public static void LogException(Exception exception)
@@ -27,8 +24,6 @@ namespace UnityEngine
 			}
 			Player.WriteLog("exception: " + exception.GetType().Name + ": " + exception.Message + where);
 		}
-
-		public static void LogException(Exception exception, Object context) => LogException(exception);
 
 		/// <summary>Class.Method, with an iterator's or lambda's generated names turned back into the method that holds it.</summary>
 		static string Place(MethodBase m)

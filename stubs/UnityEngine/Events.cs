@@ -5,31 +5,25 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	[Serializable]
 	public abstract class UnityEventBase
 	{
-		[NonSerialized] internal List<Delegate> m_Listeners = new List<Delegate>();
+		[NonSerialized] internal List<UnityAction> m_Listeners = new List<UnityAction>();
 
 		/// <summary>Instantiate: a copy whose listeners on objects of the cloned hierarchy point at their clones.</summary>
 		internal UnityEventBase CloneFor(IDictionary<object, object> map)
 		{
 			UnityEventBase copy = (UnityEventBase)Activator.CreateInstance(GetType());
-			foreach (Delegate d in m_Listeners)
+			foreach (UnityAction d in m_Listeners)
 			{
 				if (d.Target != null && map.TryGetValue(d.Target, out object target))
-					copy.m_Listeners.Add(Delegate.CreateDelegate(d.GetType(), target, d.Method));
+					copy.m_Listeners.Add((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, d.Method));
 				else
 					copy.m_Listeners.Add(d);
 			}
 			return copy;
-		}
-
-		protected void InvokeAll(Action<Delegate> call)
-		{
-			foreach (Delegate d in m_Listeners.ToArray()) call(d);
 		}
 	}
 
@@ -37,13 +31,10 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) => m_Listeners.Add(call);
-		public void Invoke() => InvokeAll(d => ((UnityAction)d)());
-	}
 
-	[Serializable]
-	public class UnityEvent<T0> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0> call) => m_Listeners.Add(call);
-		public void Invoke(T0 arg0) => InvokeAll(d => ((UnityAction<T0>)d)(arg0));
+		public void Invoke()
+		{
+			foreach (UnityAction d in m_Listeners.ToArray()) d();
+		}
 	}
 }

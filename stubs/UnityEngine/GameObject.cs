@@ -11,16 +11,9 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_IsAsset;
 		[NonSerialized] internal bool m_DontDestroyOnLoad;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, true)
 		{
 			Player.OnCreatedActive(this);
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		/// <summary>A bare object: registered as live (unless an asset is being built), with a Transform when asked.</summary>
@@ -81,10 +74,7 @@ namespace UnityEngine
 				return transform.ReplaceWithRectTransform();
 			}
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-			{
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
-			}
+				if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			Component c = (Component)Cloner.CreateInstance(componentType);
 			AddRaw(c);
 			if (IsLive && activeInHierarchy) Player.ComponentAdded(c);
@@ -125,8 +115,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			List<T> list = new List<T>();
@@ -155,18 +143,18 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		/// <summary>Calls the method of that name (private ones too) on every MonoBehaviour of the object.</summary>
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			foreach (Component c in m_Components.ToArray())
 				if (c is MonoBehaviour mb && !mb.m_Destroyed) Player.CallMessage(mb, methodName, value, value != null);
 		}
 
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		/// <summary>SendMessage to this object and every active child below it.</summary>
+		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.DontRequireReceiver)
 		{
-			if (!activeInHierarchy) return;
-			SendMessage(methodName, value, options);
-			foreach (Transform child in transform.m_Children.ToArray())
-				child.gameObject.BroadcastMessage(methodName, value, options);
+			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>(false))
+				if (!mb.m_Destroyed) Player.CallMessage(mb, methodName, value, value != null);
 		}
 
 		/// <summary>Unity 4 shortcut (GetComponent&lt;Renderer&gt;()).</summary>
@@ -196,7 +184,6 @@ namespace UnityEngine
 
 	public enum SendMessageOptions
 	{
-		RequireReceiver = 0,
 		DontRequireReceiver = 1
 	}
 }

@@ -41,16 +41,7 @@ namespace UnityEngine
 
 		// ---- Instantiate ----
 
-		public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null, null);
-		public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null, null);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, true, position, rotation);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Clone(original, parent, true, position, rotation);
-		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, null, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, null, null);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, worldPositionStays, null, null);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, true, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, true, position, rotation);
+		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original);
 
 		// ---- Destroy ----
 
@@ -59,12 +50,6 @@ namespace UnityEngine
 		{
 			if (IsNullOrDestroyed(obj)) return;
 			Player.ScheduleDestroy(obj, t);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			if (IsNullOrDestroyed(obj)) return;
-			Player.DestroyNow(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)
@@ -96,36 +81,21 @@ namespace UnityEngine
 			foreach (Object o in Player.FindLive(typeof(T))) list.Add((T)o);
 			return list.ToArray();
 		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			List<Object> list = new List<Object>();
-			foreach (Object o in Player.FindLive(type)) list.Add(o);
-			return list.ToArray();
-		}
 	}
 
-	/// <summary>Instantiate: clones a GameObject hierarchy (or a plain asset) the way Unity's serializer copies it.</summary>
+	/// <summary>Instantiate: clones a GameObject hierarchy the way Unity's serializer copies it.</summary>
 	static class Cloner
 	{
 		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly Dictionary<Type, FieldInfo[]> s_Serialized = new Dictionary<Type, FieldInfo[]>();
 		static readonly Dictionary<Type, bool> s_NeedsDeepCopy = new Dictionary<Type, bool>();
 
-		internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original)
 		{
 			if (ReferenceEquals(original, null) || original.m_Destroyed)
 				throw new ArgumentException("The Object you want to instantiate is null.");
 
-			GameObject srcGo = original as GameObject;
-			if (srcGo == null && original is Component comp) srcGo = comp.gameObject;
-			if (srcGo == null)
-			{
-				Object copy = (Object)CreateInstance(original.GetType());
-				CopyFields(original, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance), 0);
-				copy.m_Name = original.m_Name + "(Clone)";
-				return copy;
-			}
+			GameObject srcGo = original as GameObject ?? ((Component)original).gameObject;
 
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			List<(Component src, Component dst)> pairs = new List<(Component, Component)>();
@@ -133,19 +103,7 @@ namespace UnityEngine
 			foreach (var (src, dst) in pairs) CopyFields(src, dst, map, 0);
 			clone.m_Name = srcGo.m_Name + "(Clone)";
 
-			Transform t = clone.transform;
-			Transform st = srcGo.transform;
-			if (parent != null)
-			{
-				t.AttachRaw(parent);
-				if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
-				else if (worldSpace) { t.position = st.position; t.rotation = st.rotation; }
-			}
-			else
-			{
-				t.m_LocalPosition = position ?? st.position;
-				t.m_LocalRotation = rotation ?? st.rotation;
-			}
+			clone.transform.m_LocalPosition = srcGo.transform.position;
 
 			Player.OnCreatedActive(clone);
 			return map[original] as Object;

@@ -31,13 +31,13 @@ namespace UnityEngine
 		static string s_PersistentDataPath;
 		static string s_DataPath;
 
-		/// <summary>Application.persistentDataPath: env UNITY_PERSISTENT_DATA_PATH, else a folder under the system temp dir.</summary>
+		/// <summary>Application.persistentDataPath, set by the host (a folder under the system temp dir until then).</summary>
 		public static string PersistentDataPath
 		{
 			get
 			{
 				if (s_PersistentDataPath == null)
-					s_PersistentDataPath = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") ?? Path.Combine(Path.GetTempPath(), "UnityPlayer", "persistent");
+					s_PersistentDataPath = Path.Combine(Path.GetTempPath(), "UnityPlayer", "persistent");
 				Directory.CreateDirectory(s_PersistentDataPath);
 				return s_PersistentDataPath;
 			}
@@ -48,13 +48,13 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Application.dataPath: env UNITY_DATA_PATH, else a folder under the system temp dir.</summary>
+		/// <summary>Application.dataPath, set by the host (a folder under the system temp dir until then).</summary>
 		public static string DataPath
 		{
 			get
 			{
 				if (s_DataPath == null)
-					s_DataPath = Environment.GetEnvironmentVariable("UNITY_DATA_PATH") ?? Path.Combine(Path.GetTempPath(), "UnityPlayer", "data");
+					s_DataPath = Path.Combine(Path.GetTempPath(), "UnityPlayer", "data");
 				Directory.CreateDirectory(s_DataPath);
 				return s_DataPath;
 			}
@@ -421,7 +421,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		// ---- Invoke / InvokeRepeating ----
+		// ---- InvokeRepeating ----
 
 		sealed class InvokeEntry
 		{
@@ -437,12 +437,6 @@ namespace UnityEngine
 		internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
 		{
 			s_Invokes.Add(new InvokeEntry { target = target, method = method, time = Time.time + time, repeat = repeat });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour target, string method)
-		{
-			foreach (InvokeEntry e in s_Invokes)
-				if (ReferenceEquals(e.target, target) && (method == null || e.method == method)) e.cancelled = true;
 		}
 
 		static void RunInvokes()
@@ -493,9 +487,6 @@ namespace UnityEngine
 					SendOnDestroy(go);
 					MarkDestroyed(go);
 					go.transform.AttachRaw(null);
-					break;
-				case Transform t:
-					Debug.LogError("Can't destroy Transform component of '" + t.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead.");
 					break;
 				case Component c:
 					if (c is MonoBehaviour mb)

@@ -18,7 +18,6 @@ namespace UnityEngine
 		internal TextAsset(string name, byte[] bytes) { m_Name = name; m_Bytes = bytes; }
 
 		public string text => Encoding.UTF8.GetString(m_Bytes);
-		public byte[] bytes => m_Bytes;
 		public override string ToString() => text;
 	}
 
@@ -34,8 +33,6 @@ namespace UnityEngine
 		internal static void ClearCache() { s_Cache.Clear(); }
 
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-
-		public static Object Load(string path) => Load(path, typeof(Object));
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{

@@ -6,8 +6,7 @@ namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode
 	{
-		Single = 0,
-		Additive = 1
+		Single = 0
 	}
 
 	public struct Scene
@@ -27,13 +26,6 @@ namespace UnityEngine.SceneManagement
 
 		/// <summary>Loads the scene at the end of the frame.</summary>
 		public static void LoadScene(int sceneBuildIndex) => Player.RequestLoad(sceneBuildIndex, null);
-
-		public static void LoadScene(string sceneName)
-		{
-			int index = Player.SceneIndex(sceneName);
-			if (index < 0) Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
-			else Player.RequestLoad(index, null);
-		}
 
 		internal static void RaiseSceneLoaded(Scene scene, LoadSceneMode mode)
 		{

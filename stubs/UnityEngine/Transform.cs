@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Transform and UnityEngine.RectTransform: the hierarchy, sibling order and positions.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[SerializeField] internal Vector3 m_LocalPosition = Vector3.zero;
 		[SerializeField] internal Quaternion m_LocalRotation = Quaternion.identity;
@@ -36,13 +35,11 @@ namespace UnityEngine
 			GameObject go = gameObject;
 			bool wasActive = go.activeInHierarchy;
 			Vector3 wp = position;
-			Quaternion wr = rotation;
 			Vector3 ws = lossyScale;
 			AttachRaw(p);
 			if (worldPositionStays)
 			{
 				position = wp;
-				rotation = wr;
 				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
 				m_LocalScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
 			}
@@ -84,21 +81,14 @@ namespace UnityEngine
 			return t;
 		}
 
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-		public void SetSiblingIndex(int index)
+		public void SetAsLastSibling()
 		{
 			if (m_Parent == null) return;
-			List<Transform> list = m_Parent.m_Children;
-			list.Remove(this);
-			list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
+			m_Parent.m_Children.Remove(this);
+			m_Parent.m_Children.Add(this);
 		}
 
-		public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
-
-		// ---- positions ----
+		// ---- positions (nothing here is ever rotated, so rotations are left out) ----
 
 		public Vector3 localPosition
 		{
@@ -124,20 +114,14 @@ namespace UnityEngine
 			set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
 		}
 
-		public Quaternion rotation
-		{
-			get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
-			set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
-		}
-
 		public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
-		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+		public Vector3 TransformPoint(Vector3 p) => position + Vector3.Scale(lossyScale, p);
 
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 s = lossyScale;
-			Vector3 v = Quaternion.Inverse(rotation) * (p - position);
+			Vector3 v = p - position;
 			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
 		}
 
@@ -164,19 +148,11 @@ namespace UnityEngine
 
 	public class RectTransform : Transform
 	{
-		[SerializeField] internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
-
 		/// <summary>The position relative to the anchors; the anchors stand at the parent's centre here, so it is the local x/y.</summary>
 		public Vector2 anchoredPosition
 		{
 			get { return new Vector2(m_LocalPosition.x, m_LocalPosition.y); }
 			set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
-		}
-
-		public Vector2 sizeDelta
-		{
-			get { return m_SizeDelta; }
-			set { m_SizeDelta = value; }
 		}
 	}
 }

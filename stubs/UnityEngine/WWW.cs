@@ -8,12 +8,11 @@ using System.Web;
 
 namespace UnityEngine
 {
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
 		static readonly List<WWW> s_Pending = new List<WWW>();
 
-		readonly string m_Url;
 		Task m_Task;
 		bool m_Done;
 		byte[] m_Bytes = Array.Empty<byte>();
@@ -24,7 +23,6 @@ namespace UnityEngine
 
 		public WWW(string url, WWWForm form)
 		{
-			m_Url = url;
 			string target;
 			try { target = MapUrl(url); }
 			catch (UriFormatException) { target = null; }
@@ -94,16 +92,12 @@ namespace UnityEngine
 			lock (s_Pending) s_Pending.Clear();
 		}
 
-		public string url => m_Url;
-
 		public bool isDone => m_Done;
 
 		public override bool keepWaiting => !m_Done;
 
 		/// <summary>Null when the request succeeded; else e.g. "404 Not Found" or what went wrong.</summary>
 		public string error => m_Done ? m_Error : null;
-
-		public byte[] bytes => m_Done ? m_Bytes : Array.Empty<byte>();
 
 		public string text => m_Done ? Encoding.UTF8.GetString(m_Bytes) : "";
 
@@ -114,15 +108,10 @@ namespace UnityEngine
 				if (m_Texture == null)
 				{
 					m_Texture = new Texture2D(2, 2);
-					m_Texture.LoadImage(bytes);
+					m_Texture.LoadImage(m_Done ? m_Bytes : null);
 				}
 				return m_Texture;
 			}
-		}
-
-		public void Dispose()
-		{
-			lock (s_Pending) s_Pending.Remove(this);
 		}
 
 		public static string EscapeURL(string s) => HttpUtility.UrlEncode(s, Encoding.UTF8);
@@ -139,8 +128,6 @@ namespace UnityEngine
 			if (m_Data.Length > 0) m_Data.Append('&');
 			m_Data.Append(HttpUtility.UrlEncode(fieldName, Encoding.UTF8)).Append('=').Append(HttpUtility.UrlEncode(value ?? "", Encoding.UTF8));
 		}
-
-		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 
 		public byte[] data => Encoding.UTF8.GetBytes(m_Data.ToString());
 	}
