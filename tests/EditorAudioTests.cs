@@ -11,10 +11,7 @@ public class EditorAudioTests
 {
 	public EditorAudioTests()
 	{
-		Player.Reset();
-		Player.PersistentDataPath = Path.Combine(Path.GetTempPath(), "editoraudiotests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Player.PersistentDataPath);
-		Scenes.RegisterAll();
+		TestGame.NewStart();
 	}
 
 	static void OpenMenu()

@@ -11,10 +11,7 @@ public class GameTests
 {
 	public GameTests()
 	{
-		Player.Reset();
-		Player.PersistentDataPath = Path.Combine(Path.GetTempPath(), "gametests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Player.PersistentDataPath);
-		Scenes.RegisterAll();
+		TestGame.NewStart();
 		Server_Miririo.isOnlineTime = true;
 	}
 

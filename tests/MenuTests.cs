@@ -10,22 +10,16 @@ using Xunit;
 // sync, in scene 2 as SceneLoader loads it.
 public class MenuTests
 {
-	private readonly string dataPath = Path.Combine(Path.GetTempPath(), "menutests-" + Guid.NewGuid().ToString("N"));
+	private string dataPath;
 
 	public MenuTests()
 	{
-		Directory.CreateDirectory(dataPath);
 		NewStart();
 	}
 
 	private void NewStart()
 	{
-		Player.Reset();
-		Player.PersistentDataPath = dataPath;
-		int port = ConfigServer.Start();
-		Player.HostMap["config.example"] = "127.0.0.1:" + port;
-		Player.HostMap["203.0.113.15"] = "127.0.0.1:" + port;
-		Scenes.RegisterAll();
+		dataPath = TestGame.NewStart(dataPath);
 		TestGame.ResetStartupState();
 		MainMenuGui.isshowad = false;
 	}
