@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Records one-time events through PlayerPrefs under the "Analytics_" prefix; Initialize and the
-/// main LogEvent do nothing.
+/// Records one-time events through PlayerPrefs under the "Analytics_" prefix; LogEvent hands the
+/// event to the analytics service PluginManager installed. Initialize does nothing.
 /// </summary>
 public class AnalyticsManager
 {
@@ -14,6 +14,7 @@ public class AnalyticsManager
     
     public static void LogEvent(string name, Dictionary<string, string> dictionary = null)
     {
+        PluginManager.Instance.Analytics.LogEvent(name, isTimingEvent: false);
     }
     
     public static void LogEvent(string name, string parameterName, string parameterValue)

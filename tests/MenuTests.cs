@@ -206,6 +206,7 @@ public class MenuTests
 		Assert.Equal("No internet connection.", menu.messagePopup.messageText.text);
 		Press(menu, 0);
 
+		NewStart();
 		menu = StartFromStartScreen();
 		MainMenu.PushNewsButton();
 		day news = Assert.IsType<day>(menu.popupLayer.CurrentPanel);

@@ -185,6 +185,7 @@ public class StartupTests
 		Player.LoadScene(1);
 		Player.Run(0.3f);
 		Assert.Equal("EXISTS", PlayerPrefs.GetString("Analytics_InstalledOn"));
+		Assert.Contains("MockAnalytics: LogEvent InstalledOn", Player.Log);
 
 		PlayerPrefs.SetString("Analytics_InstalledOn", "first start");
 		PlayerPrefs.Save();
@@ -194,5 +195,7 @@ public class StartupTests
 
 		Assert.Equal("first start", PlayerPrefs.GetString("Analytics_InstalledOn"));
 		Assert.Contains("MockAnalytics: StartSession", Player.Log);
+		Assert.Contains("MockAnalytics: LogEvent LaunchedOn", Player.Log);
+		Assert.DoesNotContain("MockAnalytics: LogEvent InstalledOn", Player.Log);
 	}
 }
