@@ -134,7 +134,7 @@ public static class Program
 			return;
 		}
 		try { method.Invoke(target, values); }
-		catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException ?? e); }
+		catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e); }
 		Player.Step();
 	}
 

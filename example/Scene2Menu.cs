@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -52,7 +51,7 @@ public static partial class Scenes
 		WaitingBlocker waitingBlocker = SceneKit.Make<WaitingBlocker>("Waiting Blocker", canvas.transform);
 		waitingBlocker.blocker = SceneKit.Obj("Blocker", waitingBlocker.transform);
 		waitingBlocker.blocker.AddComponent<Image>();
-		MenuText("Text", waitingBlocker.blocker.transform, "Please wait...");
+		SceneKit.MakeText("Text", waitingBlocker.blocker.transform, "Please wait...");
 		waitingBlocker.blocker.SetActive(false);
 
 		SceneKit.Make<InternetChecker>("InternetChecker");
@@ -95,38 +94,38 @@ public static partial class Scenes
 		gui.mainMenuLogoPrefab = logo;
 		gui.logoSpawner = SceneKit.Obj("Logo Spawner", gui.transform).transform;
 
-		Button play = MenuButton("Play Button", gui.transform, "Play", gui.ButtonPlayPressed);
+		Button play = SceneKit.MakeButton("Play Button", gui.transform, "Play", gui.ButtonPlayPressed);
 		gui.initiallySelected = new GameObject[] { play.gameObject };
 
-		Button daily = MenuButton("Daily Challenge Button", gui.transform, "Daily Challenge", gui.ButtonDailyChallengePressed);
+		Button daily = SceneKit.MakeButton("Daily Challenge Button", gui.transform, "Daily Challenge", gui.ButtonDailyChallengePressed);
 		gui.dailyChallangeButton = daily.gameObject.AddComponent<CanvasGroup>();
 		gui.dailyChallangeColor = daily.gameObject.AddComponent<Image>();
-		gui.dailyPercentText = MenuText("Daily Percent Text", daily.transform, "");
-		gui.dailyCountdownText = MenuText("Daily Countdown Text", daily.transform, "");
+		gui.dailyPercentText = SceneKit.MakeText("Daily Percent Text", daily.transform, "");
+		gui.dailyCountdownText = SceneKit.MakeText("Daily Countdown Text", daily.transform, "");
 
-		Button newsButton = MenuButton("News Button", gui.transform, "News", gui.PushNewsButton);
+		Button newsButton = SceneKit.MakeButton("News Button", gui.transform, "News", gui.PushNewsButton);
 		gui.plashAnimation = SceneKit.Obj("News Highlight", newsButton.transform);
 		gui.plashAnimation.AddComponent<Animator>();
 
-		MenuButton("Characters Button", gui.transform, "Characters", () => gui.ButtonOpenScreen(shop.characterSelect));
-		MenuButton("Store Button", gui.transform, "Store", () => gui.ButtonOpenScreen(shop.store));
-		MenuButton("Info Button", gui.transform, "Info", () => gui.ButtonOpenPopup(voicemaker));
-		MenuButton("Editor Button", gui.transform, "Editor", gui.ButtonEditorPressed);
-		MenuButton("More Games Button", gui.transform, "More Games", gui.MoreGamesButton);
-		MenuButton("Exit Button", gui.transform, "Exit", gui.ButtonExitPressed);
+		SceneKit.MakeButton("Characters Button", gui.transform, "Characters", () => gui.ButtonOpenScreen(shop.characterSelect));
+		SceneKit.MakeButton("Store Button", gui.transform, "Store", () => gui.ButtonOpenScreen(shop.store));
+		SceneKit.MakeButton("Info Button", gui.transform, "Info", () => gui.ButtonOpenPopup(voicemaker));
+		SceneKit.MakeButton("Editor Button", gui.transform, "Editor", gui.ButtonEditorPressed);
+		SceneKit.MakeButton("More Games Button", gui.transform, "More Games", gui.MoreGamesButton);
+		SceneKit.MakeButton("Exit Button", gui.transform, "Exit", gui.ButtonExitPressed);
 
 		// Shown by MainMenuGui.Update while the server's offer-wall switch is "1".
-		Button offerWall = MenuButton("Offer Wall Button", gui.transform, "Free Coins", gui.ButtonOfferWall);
+		Button offerWall = SceneKit.MakeButton("Offer Wall Button", gui.transform, "Free Coins", gui.ButtonOfferWall);
 		gui.offwallbutton = offerWall.gameObject;
 		gui.offerWallButtonAnimator = offerWall.gameObject.AddComponent<Animator>();
 		offerWall.gameObject.SetActive(false);
 
 		// The sub-buttons fold out of the Google Play button once signed in.
-		Button googlePlay = MenuButton("Google Play Button", gui.transform, "Google Play", gui.ButtonGooglePlayPressed);
+		Button googlePlay = SceneKit.MakeButton("Google Play Button", gui.transform, "Google Play", gui.ButtonGooglePlayPressed);
 		gui.subbuttons = SceneKit.Make<Subbuttons>("Subbuttons", googlePlay.transform);
-		Button achievements = MenuButton("Achievements Button", gui.subbuttons.transform, "Achievements", gui.ButtonAchievementsPressed);
-		Button leaderboards = MenuButton("Leaderboards Button", gui.subbuttons.transform, "Leaderboards", gui.ButtonLeaderboardPressed);
-		Button logout = MenuButton("Logout Button", gui.subbuttons.transform, "Log Out", gui.ButtonLogoutPressed);
+		Button achievements = SceneKit.MakeButton("Achievements Button", gui.subbuttons.transform, "Achievements", gui.ButtonAchievementsPressed);
+		Button leaderboards = SceneKit.MakeButton("Leaderboards Button", gui.subbuttons.transform, "Leaderboards", gui.ButtonLeaderboardPressed);
+		Button logout = SceneKit.MakeButton("Logout Button", gui.subbuttons.transform, "Log Out", gui.ButtonLogoutPressed);
 		gui.subbuttons.buttons = new GameObject[] { achievements.gameObject, leaderboards.gameObject, logout.gameObject };
 		foreach (GameObject button in gui.subbuttons.buttons)
 		{
@@ -135,9 +134,9 @@ public static partial class Scenes
 		gui.achievementsButtonObject = achievements.gameObject;
 
 		gui.cloudSaveIndicator = SceneKit.Make<CloudSaveIndicator>("Cloud Save Indicator", gui.transform);
-		gui.cloudSaveIndicator.progress = MenuText("Progress", gui.cloudSaveIndicator.transform, "Syncing...").gameObject;
-		gui.cloudSaveIndicator.success = MenuText("Success", gui.cloudSaveIndicator.transform, "Synced").gameObject;
-		gui.cloudSaveIndicator.error = MenuText("Error", gui.cloudSaveIndicator.transform, "Sync failed").gameObject;
+		gui.cloudSaveIndicator.progress = SceneKit.MakeText("Progress", gui.cloudSaveIndicator.transform, "Syncing...").gameObject;
+		gui.cloudSaveIndicator.success = SceneKit.MakeText("Success", gui.cloudSaveIndicator.transform, "Synced").gameObject;
+		gui.cloudSaveIndicator.error = SceneKit.MakeText("Error", gui.cloudSaveIndicator.transform, "Sync failed").gameObject;
 		gui.cloudSaveIndicator.progress.SetActive(false);
 		gui.cloudSaveIndicator.success.SetActive(false);
 		gui.cloudSaveIndicator.error.SetActive(false);
@@ -150,10 +149,10 @@ public static partial class Scenes
 	{
 		DifficutlySelectGui gui = SceneKit.Make<DifficutlySelectGui>("Difficulty Select Panel", guiLayer);
 		gui.gameObject.AddComponent<Animator>();
-		Button easy = MenuButton("Easy Button", gui.transform, "Easy", gui.ButtonEasyPressed);
-		MenuButton("Medium Button", gui.transform, "Medium", gui.ButtonMediumPressed);
-		MenuButton("Hard Button", gui.transform, "Hard", gui.ButtonHardPressed);
-		MenuButton("Back Button", gui.transform, "Back", gui.ButtonBackToPreviousScreen);
+		Button easy = SceneKit.MakeButton("Easy Button", gui.transform, "Easy", gui.ButtonEasyPressed);
+		SceneKit.MakeButton("Medium Button", gui.transform, "Medium", gui.ButtonMediumPressed);
+		SceneKit.MakeButton("Hard Button", gui.transform, "Hard", gui.ButtonHardPressed);
+		SceneKit.MakeButton("Back Button", gui.transform, "Back", gui.ButtonBackToPreviousScreen);
 		gui.initiallySelected = new GameObject[] { easy.gameObject };
 		gui.gameObject.SetActive(false);
 		return gui;
@@ -168,14 +167,14 @@ public static partial class Scenes
 		{
 			popup.icons[i] = SceneKit.Make<Image>(((MessagePopup.IconType)i) + " Icon", popup.transform).gameObject;
 		}
-		popup.messageText = MenuText("Message Text", popup.transform, "");
+		popup.messageText = SceneKit.MakeText("Message Text", popup.transform, "");
 		popup.buttons = new PopupButton[3];
 		for (int i = 0; i < popup.buttons.Length; i++)
 		{
 			PopupButton button = SceneKit.Make<PopupButton>("Popup Button " + (i + 1), popup.transform);
 			button.button = button.gameObject.AddComponent<Button>();
 			button.ring = SceneKit.Make<Image>("Ring", button.transform);
-			button.text = MenuText("Text", button.transform, "");
+			button.text = SceneKit.MakeText("Text", button.transform, "");
 			popup.buttons[i] = button;
 		}
 		popup.initiallySelected = new GameObject[] { popup.buttons[0].gameObject };
@@ -188,7 +187,7 @@ public static partial class Scenes
 		day popup = SceneKit.Make<day>("News Popup", popupLayer);
 		popup.gameObject.AddComponent<Animator>();
 		popup.adplane = SceneKit.Make<Renderer>("Ad Plane", popup.transform).gameObject;
-		MenuButton("Close Button", popup.transform, "Close", popup.ButtonCloseCurrentPopup);
+		SceneKit.MakeButton("Close Button", popup.transform, "Close", popup.ButtonCloseCurrentPopup);
 		popup.gameObject.SetActive(false);
 		return popup;
 	}
@@ -198,14 +197,14 @@ public static partial class Scenes
 		VoicemakerInfoPopup popup = SceneKit.Make<VoicemakerInfoPopup>("Voicemaker Info Popup", popupLayer);
 		popup.gameObject.AddComponent<Animator>();
 		popup.pages = new Text[] {
-			MenuText("Page 1", popup.transform, "The voices of the game come from the voicemakers."),
-			MenuText("Page 2", popup.transform, "Every character sings with a voice of its own."),
-			MenuText("Page 3", popup.transform, "Thanks to everyone who lent us a voice!")
+			SceneKit.MakeText("Page 1", popup.transform, "The voices of the game come from the voicemakers."),
+			SceneKit.MakeText("Page 2", popup.transform, "Every character sings with a voice of its own."),
+			SceneKit.MakeText("Page 3", popup.transform, "Thanks to everyone who lent us a voice!")
 		};
-		popup.pageNumber = MenuText("Page Number Text", popup.transform, "");
-		popup.previousButton = MenuButton("Previous Button", popup.transform, "<", popup.ButtonPreviousPage);
-		popup.nextButton = MenuButton("Next Button", popup.transform, ">", popup.ButtonNextPage);
-		MenuButton("Close Button", popup.transform, "Close", popup.ButtonCloseCurrentPopup);
+		popup.pageNumber = SceneKit.MakeText("Page Number Text", popup.transform, "");
+		popup.previousButton = SceneKit.MakeButton("Previous Button", popup.transform, "<", popup.ButtonPreviousPage);
+		popup.nextButton = SceneKit.MakeButton("Next Button", popup.transform, ">", popup.ButtonNextPage);
+		SceneKit.MakeButton("Close Button", popup.transform, "Close", popup.ButtonCloseCurrentPopup);
 		popup.gameObject.SetActive(false);
 		return popup;
 	}
@@ -216,20 +215,5 @@ public static partial class Scenes
 		transition.gameObject.AddComponent<Animator>();
 		transition.gameObject.AddComponent<Image>();
 		return transition;
-	}
-
-	static Button MenuButton(string name, Transform parent, string label, UnityAction onClick)
-	{
-		Button button = SceneKit.Make<Button>(name, parent);
-		MenuText("Text", button.transform, label);
-		button.onClick.AddListener(onClick);
-		return button;
-	}
-
-	static Text MenuText(string name, Transform parent, string text)
-	{
-		Text label = SceneKit.Make<Text>(name, parent);
-		label.text = text;
-		return label;
 	}
 }

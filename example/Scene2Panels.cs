@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -36,32 +35,32 @@ public static partial class Scenes
 
 		// Popups
 		NotEnoughCoinsPopup notEnoughCoins = SceneKit.Make<NotEnoughCoinsPopup>("Not Enough Coins Popup", popupLayer);
-		ShopText("Title Text", notEnoughCoins.transform, "金币不足");
-		notEnoughCoins.differenceText = ShopText("Difference Text", notEnoughCoins.transform);
-		ShopButton("Close Button", notEnoughCoins.transform, "OK", notEnoughCoins.ButtonCloseCurrentPopup);
+		SceneKit.MakeText("Title Text", notEnoughCoins.transform, "金币不足");
+		notEnoughCoins.differenceText = SceneKit.MakeText("Difference Text", notEnoughCoins.transform);
+		SceneKit.MakeButton("Close Button", notEnoughCoins.transform, "OK", notEnoughCoins.ButtonCloseCurrentPopup);
 		panels.notEnoughCoins = notEnoughCoins;
 
 		PackUnlockedPopup packUnlocked = SceneKit.Make<PackUnlockedPopup>("Pack Unlocked Popup", popupLayer);
-		packUnlocked.packNameText = ShopText("Pack Name Text", packUnlocked.transform);
+		packUnlocked.packNameText = SceneKit.MakeText("Pack Name Text", packUnlocked.transform);
 		GameObject starsRow = SceneKit.Obj("Stars", packUnlocked.transform);
-		packUnlocked.starsText = ShopText("Stars Text", starsRow.transform);
+		packUnlocked.starsText = SceneKit.MakeText("Stars Text", starsRow.transform);
 		packUnlocked.hideIfWithoutStars = new GameObject[] { starsRow };
-		ShopButton("Close Button", packUnlocked.transform, "OK", packUnlocked.ButtonCloseCurrentPopup);
+		SceneKit.MakeButton("Close Button", packUnlocked.transform, "OK", packUnlocked.ButtonCloseCurrentPopup);
 		panels.packUnlocked = packUnlocked;
 
 		PackLockedPopup packLocked = SceneKit.Make<PackLockedPopup>("Pack Locked Popup", popupLayer);
-		packLocked.message = ShopText("Message Text", packLocked.transform);
-		packLocked.starsText = ShopText("Stars Text", packLocked.transform);
+		packLocked.message = SceneKit.MakeText("Message Text", packLocked.transform);
+		packLocked.starsText = SceneKit.MakeText("Stars Text", packLocked.transform);
 		packLocked.packUnlockedPopup = packUnlocked;
 		packLocked.slotmachineCoinPopup = notEnoughCoins;
-		ShopButton("Unlock Early Button", packLocked.transform, "Unlock", packLocked.ButtonUnlockEarly);
-		ShopButton("Close Button", packLocked.transform, "Close", packLocked.ButtonCloseCurrentPopup);
+		SceneKit.MakeButton("Unlock Early Button", packLocked.transform, "Unlock", packLocked.ButtonUnlockEarly);
+		SceneKit.MakeButton("Close Button", packLocked.transform, "Close", packLocked.ButtonCloseCurrentPopup);
 		panels.packLocked = packLocked;
 
 		ComingSoonPopup comingSoon = SceneKit.Make<ComingSoonPopup>("Coming Soon Popup", popupLayer);
-		ShopText("Title Text", comingSoon.transform, "更多关卡即将推出");
-		comingSoon.starsText = ShopText("Stars Text", comingSoon.transform);
-		ShopButton("Close Button", comingSoon.transform, "OK", comingSoon.ButtonCloseCurrentPopup);
+		SceneKit.MakeText("Title Text", comingSoon.transform, "更多关卡即将推出");
+		comingSoon.starsText = SceneKit.MakeText("Stars Text", comingSoon.transform);
+		SceneKit.MakeButton("Close Button", comingSoon.transform, "OK", comingSoon.ButtonCloseCurrentPopup);
 		panels.comingSoon = comingSoon;
 
 		panels.store = BuildStorePanel(guiLayer, packUnlocked);
@@ -81,18 +80,18 @@ public static partial class Scenes
 		CharacterSelectGui characterSelect, StoreGui store)
 	{
 		LevelSelectGui gui = SceneKit.Make<LevelSelectGui>("Level Select Panel", guiLayer);
-		gui.levelPackNameText = ShopText("Level Pack Name Text", gui.transform);
-		gui.starsText = ShopText("Stars Text", gui.transform);
-		gui.coinsText = ShopText("Coins Text", gui.transform);
-		gui.previousButton = ShopButton("Previous Button", gui.transform, "<", gui.ButtonPreviousLevelPack).gameObject;
-		gui.nextButton = ShopButton("Next Button", gui.transform, ">", gui.ButtonNextLevelPack).gameObject;
-		ShopButton("Tutorial Button", gui.transform, "Tutorial", gui.ButtonTutorialClicked);
-		ShopButton("Store Button", gui.transform, "Store", () => { gui.sendevent(); gui.ButtonOpenScreen(store); });
-		ShopButton("Back Button", gui.transform, "Back", gui.ButtonBackToPreviousScreen);
+		gui.levelPackNameText = SceneKit.MakeText("Level Pack Name Text", gui.transform);
+		gui.starsText = SceneKit.MakeText("Stars Text", gui.transform);
+		gui.coinsText = SceneKit.MakeText("Coins Text", gui.transform);
+		gui.previousButton = SceneKit.MakeButton("Previous Button", gui.transform, "<", gui.ButtonPreviousLevelPack).gameObject;
+		gui.nextButton = SceneKit.MakeButton("Next Button", gui.transform, ">", gui.ButtonNextLevelPack).gameObject;
+		SceneKit.MakeButton("Tutorial Button", gui.transform, "Tutorial", gui.ButtonTutorialClicked);
+		SceneKit.MakeButton("Store Button", gui.transform, "Store", () => { gui.sendevent(); gui.ButtonOpenScreen(store); });
+		SceneKit.MakeButton("Back Button", gui.transform, "Back", gui.ButtonBackToPreviousScreen);
 
 		Button characterButton = SceneKit.Make<Button>("Character Selection Button", gui.transform);
 		characterButton.onClick.AddListener(() => gui.ButtonOpenScreen(characterSelect));
-		gui.characterSelectionButtonText = ShopText("Character Name Text", characterButton.transform);
+		gui.characterSelectionButtonText = SceneKit.MakeText("Character Name Text", characterButton.transform);
 		gui.characterSelectionButtonBallSpriteAnimator = Ball("Ball", characterButton.transform);
 
 		gui.levelGrid = SceneKit.Make<LevelGrid>("Level Grid", gui.transform);
@@ -115,10 +114,10 @@ public static partial class Scenes
 		button.topImage = SceneKit.Make<Image>("Top", button.transform);
 		button.shineImage = SceneKit.Make<Image>("Shine", button.transform);
 		button.lockImage = SceneKit.Make<Image>("Lock", button.transform);
-		ShopText("Text", button.lockImage.transform, "Locked");
+		SceneKit.MakeText("Text", button.lockImage.transform, "Locked");
 		button.maxImage = SceneKit.Make<Image>("Max", button.transform);
-		button.levelNumberText = ShopText("Level Number Text", button.transform);
-		button.progressText = ShopText("Progress Text", button.transform);
+		button.levelNumberText = SceneKit.MakeText("Level Number Text", button.transform);
+		button.progressText = SceneKit.MakeText("Progress Text", button.transform);
 		button.starsActiveImage = new Image[3];
 		for (int i = 0; i < button.starsActiveImage.Length; i++)
 		{
@@ -138,7 +137,7 @@ public static partial class Scenes
 		GameObject machineObject = SceneKit.Obj("Sample Start Machine", panel.transform);
 		machineObject.AddComponent<Animator>();
 		gui.sampleStartMashine = machineObject.AddComponent<CharacterSelectMachine>();
-		ShopText("Character Name Text", machineObject.transform);
+		SceneKit.MakeText("Character Name Text", machineObject.transform);
 		gui.characterNameText = machineObject.GetComponentInChildren<Text>();
 
 		// The cards scroll page by page; the snap stays off until the cards are built.
@@ -152,15 +151,15 @@ public static partial class Scenes
 
 		Button buyButton = SceneKit.Make<Button>("Buy Button", panel.transform);
 		buyButton.onClick.AddListener(gui.BuySelectedCharacter);
-		gui.buyButtonText = ShopText("Buy Button Text", buyButton.transform);
+		gui.buyButtonText = SceneKit.MakeText("Buy Button Text", buyButton.transform);
 		gui.characterPriceImage = SceneKit.Make<Image>("Character Price", buyButton.transform);
-		gui.characterPriceText = ShopText("Character Price Text", gui.characterPriceImage.transform);
+		gui.characterPriceText = SceneKit.MakeText("Character Price Text", gui.characterPriceImage.transform);
 		gui.removeAdsImage = SceneKit.Make<Image>("Remove Ads Icon", buyButton.transform);
-		Button slotmachineButton = ShopButton("Slot Machine Button", panel.transform, "Slot Machine", () => {
+		Button slotmachineButton = SceneKit.MakeButton("Slot Machine Button", panel.transform, "Slot Machine", () => {
 			gui.ButtonGoToSlotMachine();
 			gui.ButtonOpenScreenAndWaitAnimation(slotmachine);
 		});
-		Button backButton = ShopButton("Back Button", panel.transform, "Back", gui.ButtonBackToPreviousScreen);
+		Button backButton = SceneKit.MakeButton("Back Button", panel.transform, "Back", gui.ButtonBackToPreviousScreen);
 		gui.controlButtons = new List<Button> { backButton, buyButton, slotmachineButton };
 		gui.skipAnimationButton = SceneKit.Make<Button>("Skip Animation Button", panel.transform);
 
@@ -184,16 +183,16 @@ public static partial class Scenes
 	static SlotmachineGui BuildSlotmachinePanel(Transform guiLayer, StoreGui store, NotEnoughCoinsPopup notEnoughCoins)
 	{
 		SlotmachineGui gui = SceneKit.Make<SlotmachineGui>("Slot Machine Panel", guiLayer);
-		gui.coinsText = ShopText("Coins Text", gui.transform);
-		gui.menuButton = ShopButton("Menu Button", gui.transform, "Back", gui.ButtonBackToPreviousScreen);
-		gui.addCoinButton = ShopButton("Add Coin Button", gui.transform, "+", gui.ButtonMoreCoinsPressed);
+		gui.coinsText = SceneKit.MakeText("Coins Text", gui.transform);
+		gui.menuButton = SceneKit.MakeButton("Menu Button", gui.transform, "Back", gui.ButtonBackToPreviousScreen);
+		gui.addCoinButton = SceneKit.MakeButton("Add Coin Button", gui.transform, "+", gui.ButtonMoreCoinsPressed);
 		gui.machineParent = SceneKit.Obj("Machine Parent", gui.transform).transform;
 
 		Machine machine = SceneKit.Make<Machine>("Machine", gui.machineParent);
 		machine.gameObject.AddComponent<Animation>();
-		machine.infoText = ShopText("Info Text", machine.transform);
-		machine.nameText = ShopText("Name Text", machine.transform);
-		machine.spinButton = ShopButton("Spin Button", machine.transform, "Spin", gui.ButtonSpinPressed);
+		machine.infoText = SceneKit.MakeText("Info Text", machine.transform);
+		machine.nameText = SceneKit.MakeText("Name Text", machine.transform);
+		machine.spinButton = SceneKit.MakeButton("Spin Button", machine.transform, "Spin", gui.ButtonSpinPressed);
 		machine.spinner = SceneKit.Make<CharacterSpinner>("Character Spinner", machine.transform);
 		machine.spinner.image = machine.spinner.gameObject.AddComponent<Image>();
 		machine.spawner = Ball("Ball Spawner", machine.transform);
@@ -207,14 +206,14 @@ public static partial class Scenes
 	static StoreGui BuildStorePanel(Transform guiLayer, PackUnlockedPopup packUnlocked)
 	{
 		StoreGui gui = SceneKit.Make<StoreGui>("Store Panel", guiLayer);
-		gui.coinsText = ShopText("Coins Text", gui.transform);
+		gui.coinsText = SceneKit.MakeText("Coins Text", gui.transform);
 		gui.storeScroll = SceneKit.Make<ScrollRect>("Store Scroll", gui.transform);
 		gui.storeItemParent = SceneKit.Obj("Content", gui.storeScroll.transform).transform;
 		gui.paddingForTV = SceneKit.Obj("Padding For TV", gui.transform).transform;
 		gui.paddingForTV.gameObject.SetActive(false);
-		Button offerWall = ShopButton("Offer Wall Button", gui.transform, "Free Coins", gui.ButtonOfferWall);
+		Button offerWall = SceneKit.MakeButton("Offer Wall Button", gui.transform, "Free Coins", gui.ButtonOfferWall);
 		gui.offerWallButtonAnimator = offerWall.gameObject.AddComponent<Animator>();
-		ShopButton("Back Button", gui.transform, "Back", gui.ButtonBackToPreviousScreen);
+		SceneKit.MakeButton("Back Button", gui.transform, "Back", gui.ButtonBackToPreviousScreen);
 		gui.packUnlockedPopup = packUnlocked;
 
 		// The item prefabs carry their labels as children.
@@ -234,20 +233,5 @@ public static partial class Scenes
 		BallSpriteAnimation ball = SceneKit.Make<BallSpriteAnimation>(name, parent);
 		ball.ballImage = ball.gameObject.AddComponent<Image>();
 		return ball;
-	}
-
-	static Button ShopButton(string name, Transform parent, string label, UnityAction onClick)
-	{
-		Button button = SceneKit.Make<Button>(name, parent);
-		ShopText("Text", button.transform, label);
-		button.onClick.AddListener(onClick);
-		return button;
-	}
-
-	static Text ShopText(string name, Transform parent, string text = "")
-	{
-		Text label = SceneKit.Make<Text>(name, parent);
-		label.text = text;
-		return label;
 	}
 }

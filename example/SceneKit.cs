@@ -1,6 +1,8 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 /// <summary>
 /// Helpers the scene builders use to lay out a scene the way the Unity editor would hold it.
@@ -19,6 +21,23 @@ public static class SceneKit
 		GameObject go = new GameObject(name);
 		if (parent != null) go.transform.SetParent(parent, false);
 		return go;
+	}
+
+	/// <summary>A Text showing <paramref name="text"/>.</summary>
+	public static Text MakeText(string name, Transform parent, string text = "")
+	{
+		Text label = Make<Text>(name, parent);
+		label.text = text;
+		return label;
+	}
+
+	/// <summary>A Button with a child Text showing <paramref name="label"/>, calling <paramref name="onClick"/> when pressed.</summary>
+	public static Button MakeButton(string name, Transform parent, string label, UnityAction onClick)
+	{
+		Button button = Make<Button>(name, parent);
+		MakeText("Text", button.transform, label);
+		button.onClick.AddListener(onClick);
+		return button;
 	}
 
 	/// <summary>

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 /// <summary>
 /// Deep member-wise copies of plain data classes such as PickupData: every field is copied, and the
 /// object a field holds is copied in turn; strings and engine objects are kept as references. Arrays
-/// and collections are not copied.
+/// and collections are not supported.
 /// </summary>
 public static class ClassCloneCreator
 {

@@ -7,9 +7,9 @@ using System;
 /// </summary>
 public class DailyChallengeBuilder
 {
-	public int columns = 40;
-	public int pointEvery = 4;
-	public int coinEvery = 9;
+	private const int Columns = 40;
+	private const int PointEvery = 4;
+	private const int CoinEvery = 9;
 
 	private static DailyChallengeBuilder instance = null;
 
@@ -45,10 +45,10 @@ public class DailyChallengeBuilder
 		}
 
 		LevelData levelData = new LevelData();
-		levelData.tiles = new TileData[columns, maxHeight + 1];
+		levelData.tiles = new TileData[Columns, maxHeight + 1];
 
 		int top = minHeight;
-		for (int index = 0; index < columns; index++)
+		for (int index = 0; index < Columns; index++)
 		{
 			if (index > 0)
 			{
@@ -60,12 +60,12 @@ public class DailyChallengeBuilder
 				levelData.tiles[index, height] = new TileData(index, height, height == top ? TileType.Grass : TileType.Ground);
 			}
 
-			int pickupRoll = random.Next(coinEvery * pointEvery);
-			if (index > 0 && pickupRoll % coinEvery == 0)
+			int pickupRoll = random.Next(CoinEvery * PointEvery);
+			if (index > 0 && pickupRoll % CoinEvery == 0)
 			{
 				levelData.tiles[index, top].pickupData = new PickupData(PickupType.Coin);
 			}
-			else if (index > 0 && pickupRoll % pointEvery == 0)
+			else if (index > 0 && pickupRoll % PointEvery == 0)
 			{
 				levelData.tiles[index, top].pickupData = new PickupData(PickupType.Point);
 			}

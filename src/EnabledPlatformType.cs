@@ -18,11 +18,7 @@ public static class EnabledPlatformType
 					return EnabledPlatformTypes.Android;
 				case PlatformTypes.IOS:
 					return EnabledPlatformTypes.IOS;
-				case PlatformTypes.Amazon:
-				case PlatformTypes.amazon:
-					return EnabledPlatformTypes.Amazon;
 				case PlatformTypes.Standalone:
-				case PlatformTypes.Computer:
 					return EnabledPlatformTypes.Standalone;
 				default:
 					return EnabledPlatformTypes.Other;

@@ -11,30 +11,32 @@ public class Level : MonoBehaviour
 	public LevelData data;
 	public bool isInEditor;
 
-	private Dictionary<Position, Tile> tiles;
-
-	private Dictionary<Position, Tile> Tiles
-	{
-		get
-		{
-			if (tiles == null)
-			{
-				tiles = new Dictionary<Position, Tile>();
-			}
-			return tiles;
-		}
-	}
+	private Dictionary<Position, Tile> tiles = new Dictionary<Position, Tile>();
 
 	public List<Tile> GetTiles()
 	{
-		return new List<Tile>(Tiles.Values);
+		return new List<Tile>(tiles.Values);
 	}
 
 	public Tile GetTile(Position position)
 	{
 		Tile tile;
-		Tiles.TryGetValue(position, out tile);
+		tiles.TryGetValue(position, out tile);
 		return tile;
+	}
+
+	/// <summary>
+	/// A tile for each filled cell of data.
+	/// </summary>
+	public void CreateTiles()
+	{
+		foreach (TileData tileData in data.tiles)
+		{
+			if (tileData != null && tileData.type != TileType.Empty)
+			{
+				CreateTile(tileData);
+			}
+		}
 	}
 
 	public void CreateTile(TileData tileData)
@@ -79,7 +81,7 @@ public class Level : MonoBehaviour
 		{
 			Destroy(oldTile.gameObject);
 		}
-		Tiles[tileData.position] = tile;
+		tiles[tileData.position] = tile;
 	}
 
 	public void DestroyTileAtPosition(Position position)
@@ -87,7 +89,7 @@ public class Level : MonoBehaviour
 		Tile tile = GetTile(position);
 		if (tile != null)
 		{
-			Tiles.Remove(position);
+			tiles.Remove(position);
 			Destroy(tile.gameObject);
 		}
 	}

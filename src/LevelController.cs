@@ -34,14 +34,7 @@ public class LevelController : MonoBehaviour, IBeatListener
 		level.data = levelData;
 
 		MarkCollectedPickups();
-
-		foreach (TileData tileData in levelData.tiles)
-		{
-			if (tileData != null && tileData.type != TileType.Empty)
-			{
-				level.CreateTile(tileData);
-			}
-		}
+		level.CreateTiles();
 
 		GameController.Instance.onPickup += OnPickup;
 	}

@@ -16,16 +16,8 @@ public class PlayStatsController : MonoBehaviour
 
 	public void Init(PlayStats checkpoint)
 	{
-		if (checkpoint != null)
-		{
-			playStats = new PlayStats(checkpoint);
-			lastCheckpoint = checkpoint;
-		}
-		else
-		{
-			playStats = new PlayStats();
-			lastCheckpoint = null;
-		}
+		playStats = checkpoint != null ? new PlayStats(checkpoint) : new PlayStats();
+		lastCheckpoint = checkpoint;
 
 		GameController.Instance.onPickup += OnPickup;
 		GameController.Instance.onGameEnded += OnGameEnded;

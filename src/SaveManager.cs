@@ -57,14 +57,19 @@ public class SaveManager : MonoBehaviour
 
 	public void AddCoinsOutsideOfStage(int coins)
 	{
-		Data.Player.coins = coinpl.lolo(coinpl.ulolo(Data.Player.coins) + coins);
+		AddCoins(coins);
 		Save();
 	}
 
 	public void ReduceCoins(int coins)
 	{
-		Data.Player.coins = coinpl.lolo(coinpl.ulolo(Data.Player.coins) - coins);
+		AddCoins(-coins);
 		Save();
+	}
+
+	private void AddCoins(int coins)
+	{
+		Data.Player.coins = coinpl.lolo(coinpl.ulolo(Data.Player.coins) + coins);
 	}
 
 	#endregion
@@ -234,7 +239,7 @@ public class SaveManager : MonoBehaviour
 			progress.pickedUpCoins.Add(new SaveData.PositionForSave(position));
 		}
 
-		Data.Player.coins = coinpl.lolo(coinpl.ulolo(Data.Player.coins) + coins);
+		AddCoins(coins);
 		Data.Stats.totalPoints += points;
 		Data.Stats.totalCoins += coins;
 	}

@@ -78,14 +78,7 @@ public class TerrainEditorPanelController : MonoBehaviour
 
 		editor.level.data = levelData;
 		editor.checkpointValues = levelData.checkpointValues;
-
-		foreach (TileData tileData in levelData.tiles)
-		{
-			if (tileData != null && tileData.type != TileType.Empty)
-			{
-				editor.level.CreateTile(tileData);
-			}
-		}
+		editor.level.CreateTiles();
 
 		WarningToStatusBar("Pálya betöltve: " + levelName);
 	}

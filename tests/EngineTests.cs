@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 2: engine rules the jobs rest on, through the start screen and the scenes it loads.
+// Issue 2: an exception in a message is logged and the frame goes on, through the start screen.
 public class EngineTests
 {
 	public EngineTests()
@@ -19,20 +19,5 @@ public class EngineTests
 		// DebugCanvas.Update now throws every frame; Server_Miririo's settings load goes on.
 		Assert.True(Player.RunUntil(() => Server_Miririo.ServerProgress == 100, 60));
 		Assert.Contains(Player.Log, line => line.StartsWith("exception: NullReferenceException") && line.EndsWith("(at DebugCanvas.Update)"));
-	}
-
-	[Fact]
-	public void ASceneLoadDestroysTheLastScenesObjectsAndKeepsDontDestroyOnLoadOnes()
-	{
-		Assert.True(Player.RunUntil(() => Server_Miririo.ServerProgress == 100, 60));
-		DebugCanvas debug = Object.FindObjectOfType<DebugCanvas>();
-		debug.TouchToStart();
-		Assert.True(Player.RunUntil(() => Player.CurrentScene == 1, 1));
-		PluginManager plugins = PluginManager.Instance;
-
-		Assert.True(Player.RunUntil(() => Player.CurrentScene == 2, 5));
-		Assert.True(debug == null);
-		Assert.True(plugins != null);
-		Assert.Same(plugins, PluginManager.Instance);
 	}
 }

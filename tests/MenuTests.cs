@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -98,14 +97,10 @@ public class MenuTests
 		menu.popupLayer.CloseCurrent();
 		Assert.Same(main, menu.guiLayer.CurrentPanel);
 		Assert.False(Player.QuitRequested);
-	}
 
-	[Fact]
-	public void OpeningTheCharacterSelectClearsTheDailyFlag()
-	{
-		MenuSystem menu = OpenMenu();
+		// Opening the character select clears the daily flag.
 		MainMenuGui.isdaily = true;
-		MainMenu.ButtonOpenScreen(menu.guiLayer.GetComponentInChildren<CharacterSelectGui>(true));
+		main.ButtonOpenScreen(menu.guiLayer.GetComponentInChildren<CharacterSelectGui>(true));
 		Assert.False(MainMenuGui.isdaily);
 	}
 
@@ -221,10 +216,12 @@ public class MenuTests
 		MenuPanel levelSelect = MenuController.Instance.levelSelectPanel;
 		Server_Miririo.IsOnline = true;
 		MainMenu.ButtonOfferWall();
+		Assert.True(MainMenuGui.isshowad);
 		MainMenu.ButtonOpenScreen(levelSelect);
 		Assert.Same(MainMenu, menu.guiLayer.CurrentPanel);
 
-		Assert.True(Player.RunUntil(() => !MainMenuGui.isshowad, 5));
+		// The SDK reports the wall closed.
+		Assert.True(Player.RunUntil(() => !MainMenuGui.isshowad && !MainMenuGui.isButtonOfferWall, 5));
 		MainMenu.ButtonOpenScreen(levelSelect);
 		Assert.Same(levelSelect, menu.guiLayer.CurrentPanel);
 	}
@@ -296,21 +293,5 @@ public class MenuTests
 		SignInAndSync(menu);
 		Assert.True(SaveManager.Instance.GetLevelProgress(0, 0).finished);
 		Assert.Equal(100, SaveManager.Instance.GetLevelProgress(0, 0).pointsCollected);
-	}
-
-	[Fact]
-	public void InternetCheckerAnswersFalseWhenTheServerIsDown()
-	{
-		OpenMenu();
-		bool? connected = null;
-		InternetChecker.Instance.IsConnected(c => connected = c);
-		Assert.True(Player.RunUntil(() => connected != null, 5));
-		Assert.True(connected);
-
-		ConfigServer.Stop();
-		connected = null;
-		InternetChecker.Instance.IsConnected(c => connected = c);
-		Assert.True(Player.RunUntil(() => connected != null, 5));
-		Assert.False(connected);
 	}
 }

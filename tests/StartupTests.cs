@@ -58,26 +58,22 @@ public class StartupTests
 	[Fact]
 	public void TouchToStartOpensTheSplashThenTheMenu()
 	{
-		LoadSettings();
+		DebugCanvas debug = LoadSettings();
 
 		Press("TouchToStartButton");
 		Assert.True(Player.RunUntil(() => Player.CurrentScene == 1, 1));
 		InitScreen splash = Object.FindObjectOfType<InitScreen>();
+		PluginManager plugins = PluginManager.Instance;
 		Player.Run(0.9f);
 		Assert.Equal(1, Player.CurrentScene);
 		Assert.True(Player.RunUntil(() => Player.CurrentScene == 2, 0.3f));
 		Assert.True(Player.RunUntil(() => splash.animator.GetBool(InitScreen.goOutTrigger), 1));
 		Assert.True(Player.RunUntil(() => splash == null, 1));
 
-		// The splash's analytics and sign-in.
-		Assert.Equal("EXISTS", PlayerPrefs.GetString("Analytics_InstalledOn"));
-		Assert.Contains("MockAnalytics: StartSession", Player.Log);
-		Assert.True(PluginManager.Instance.GamePlatform.IsSignedIn());
-
-		// The offer wall locks the menu until the SDK reports it closed.
-		Object.FindObjectOfType<MainMenuGui>().ButtonOfferWall();
-		Assert.True(MainMenuGui.isshowad);
-		Assert.True(Player.RunUntil(() => !MainMenuGui.isshowad && !MainMenuGui.isButtonOfferWall, 5));
+		// The scene loads destroyed the start screen and kept the DontDestroyOnLoad PluginManager.
+		Assert.True(debug == null);
+		Assert.True(plugins != null);
+		Assert.Same(plugins, PluginManager.Instance);
 	}
 
 	[Fact]
@@ -186,6 +182,8 @@ public class StartupTests
 		Player.Run(0.3f);
 		Assert.Equal("EXISTS", PlayerPrefs.GetString("Analytics_InstalledOn"));
 		Assert.Contains("MockAnalytics: LogEvent InstalledOn", Player.Log);
+		Assert.Contains("MockAnalytics: StartSession", Player.Log);
+		Assert.True(PluginManager.Instance.GamePlatform.IsSignedIn());
 
 		PlayerPrefs.SetString("Analytics_InstalledOn", "first start");
 		PlayerPrefs.Save();

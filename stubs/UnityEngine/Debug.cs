@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Debug: every line goes to Player.Log (and Player.Logged).
+// Stand-in for UnityEngine.Debug: every line goes to Player.Log.
 using System;
 using System.Diagnostics;
 using System.Reflection;

@@ -17,8 +17,6 @@ namespace UnityEngine
 		/// <summary>Every line written by Debug.Log* (and so by the game's Logger).</summary>
 		public static readonly List<string> Log = new List<string>();
 
-		public static event Action<string> Logged;
-
 		/// <summary>Set by Application.Quit.</summary>
 		public static bool QuitRequested;
 
@@ -243,8 +241,6 @@ namespace UnityEngine
 		internal static void WriteLog(string line)
 		{
 			lock (Log) Log.Add(line);
-			Action<string> h = Logged;
-			if (h != null) h(line);
 		}
 
 		// ---- object registry ----
@@ -309,8 +305,7 @@ namespace UnityEngine
 			foreach (Component c in go.m_Components.ToArray())
 			{
 				if (go.m_Destroyed || !go.activeInHierarchy) return;
-				if (s_Building) s_Pending.Add(c);
-				else AwakeAndEnable(c);
+				ComponentAdded(c);
 			}
 			foreach (Transform child in go.transform.m_Children.ToArray())
 				if (child.gameObject.m_ActiveSelf && !child.m_Destroyed && go.activeInHierarchy) Activate(child.gameObject);
@@ -416,7 +411,7 @@ namespace UnityEngine
 				object result = m.Invoke(mb, args);
 				if (result is IEnumerator routine && !mb.m_Destroyed) mb.StartCoroutine(routine);
 			}
-			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+			catch (TargetInvocationException e) { Debug.LogException(e); }
 			catch (ArgumentException e) { Debug.LogException(e); }
 			return true;
 		}
