@@ -243,6 +243,9 @@ public static class Program
 		foreach (GameObject go in active)
 			foreach (Text text in go.GetComponents<Text>())
 				if (text.enabled) Console.WriteLine("text: " + PathOf(go.transform) + " = " + OneLine(text.text));
+		foreach (GameObject go in active)
+			foreach (Image image in go.GetComponents<Image>())
+				if (image.sprite != null) Console.WriteLine("image: " + PathOf(go.transform) + " = " + image.sprite.name);
 		// New log lines; a run of one repeated line is printed once with its count.
 		List<string> log = Player.Log;
 		if (s_LogPrinted > log.Count) s_LogPrinted = 0;

@@ -76,6 +76,7 @@ public static partial class Scenes
 		menu.dailyEventControllerPrefab = SceneKit.Prefab<DailyEventController>("DailyEventController");
 		menu.inputControllerPrefab = SceneKit.Prefab<InputController>("InputController");
 		menu.mainMenuPanel = mainMenu;
+		menuSystem.guiLayer.rootPanel = mainMenu;
 		menu.levelSelectPanel = shop.levelSelect;
 	}
 

@@ -1,14 +1,18 @@
+using System;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class Scenes
 {
 	/// <summary>
 	/// Scene 4, the game: GameController with its prefabs and every controller, the camera, and the
-	/// canvas with IngameGui, its widgets, the screen transition and the results buttons.
+	/// canvas with IngameGui, its widgets, the screen transition and the popup layer with the music
+	/// picker and the results popup.
 	/// </summary>
 	public static void Game4()
 	{
+		SceneKit.Make<EventSystem>("EventSystem");
 		InputController input = SceneKit.Make<InputController>("InputController");
 
 		GameController game = SceneKit.Make<GameController>("GameController");
@@ -30,6 +34,8 @@ public static partial class Scenes
 		game.ballController = SceneKit.Make<BallController>("BallController");
 		Ball ball = SceneKit.Make<Ball>("Ball", game.ballController.transform);
 		ball.graphics = SceneKit.Obj("Ball Graphics", ball.transform);
+		ball.spriteAnimation = ball.graphics.AddComponent<BallSpriteAnimation>();
+		ball.spriteAnimation.ballImage = ball.graphics.AddComponent<Image>();
 		ball.graphics.SetActive(false);
 		game.ballController.ball = ball;
 
@@ -50,7 +56,13 @@ public static partial class Scenes
 		game.floatingNumberController.numberPrefab.gameObject.SetActive(false);
 
 		IngameGui gui = BuildIngameGui(canvas.transform);
-		BuildResultsButtons(canvas.transform, game, gui);
+		GameGuiController gameGui = canvas.gameObject.AddComponent<GameGuiController>();
+		gameGui.background = SceneKit.Make<CanvasGroup>("Background", canvas.transform);
+		MenuSystem menuSystem = canvas.gameObject.AddComponent<MenuSystem>();
+		menuSystem.popupLayer = SceneKit.Make<MenuLayer>("Popup Layer", canvas.transform);
+		menuSystem.popupLayer.stackPanels = true;
+		gameGui.musicSelectPanel = BuildMusicSelectPanel(menuSystem.popupLayer.transform);
+		gameGui.resultsPanel = BuildResultsPopup(menuSystem.popupLayer.transform, game, gui);
 
 		ScreenTransition transition = SceneKit.Make<ScreenTransition>("ScreenTransition", canvas.transform);
 		transition.canvas = canvas;
@@ -113,15 +125,36 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The buttons the results show after a run: restart, restart from the checkpoint, the next
-	/// stage and back to the menu.
+	/// The music picker: a button for each stage music (MusicType's Ingame values).
 	/// </summary>
-	static void BuildResultsButtons(Transform canvas, GameController game, IngameGui gui)
+	static MusicSelectGui BuildMusicSelectPanel(Transform popupLayer)
 	{
-		GameObject results = SceneKit.Obj("Results Buttons", canvas);
-		SceneKit.Make<Button>("Restart Button", results.transform).onClick.AddListener(() => game.RestartGame(false));
-		SceneKit.Make<Button>("Checkpoint Button", results.transform).onClick.AddListener(() => game.RestartGame(true));
-		SceneKit.Make<Button>("Next Level Button", results.transform).onClick.AddListener(game.NextLevel);
-		SceneKit.Make<Button>("Main Menu Button", results.transform).onClick.AddListener(gui.ButtonReturnToMainMenu);
+		MusicSelectGui panel = SceneKit.Make<MusicSelectGui>("Music Select Panel", popupLayer);
+		panel.gameObject.AddComponent<Animator>();
+		foreach (MusicType music in Enum.GetValues(typeof(MusicType)))
+		{
+			if (music.ToString().StartsWith("Ingame"))
+			{
+				SceneKit.MakeButton(music + " Button", panel.transform, music.ToString(), () => panel.SelectMusic(music));
+			}
+		}
+		panel.gameObject.SetActive(false);
+		return panel;
+	}
+
+	/// <summary>
+	/// The results popup after a run: restart, restart from the checkpoint, the next stage and back
+	/// to the menu.
+	/// </summary>
+	static ResultsGui BuildResultsPopup(Transform popupLayer, GameController game, IngameGui gui)
+	{
+		ResultsGui results = SceneKit.Make<ResultsGui>("Results Popup", popupLayer);
+		results.gameObject.AddComponent<Animator>();
+		SceneKit.MakeButton("Restart Button", results.transform, "Restart", () => game.RestartGame(false));
+		SceneKit.MakeButton("Checkpoint Button", results.transform, "Checkpoint", () => game.RestartGame(true));
+		SceneKit.MakeButton("Next Level Button", results.transform, "Next", game.NextLevel);
+		SceneKit.MakeButton("Main Menu Button", results.transform, "Menu", gui.ButtonReturnToMainMenu);
+		results.gameObject.SetActive(false);
+		return results;
 	}
 }

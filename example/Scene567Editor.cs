@@ -4,11 +4,11 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
 	/// <summary>
-	/// Scene 5, the terrain editor the menu's editor button opens (empty, working on "testtube").
+	/// Scene 5, the terrain editor the menu's editor button opens, with "testtube" loaded.
 	/// </summary>
 	public static void Editor5()
 	{
-		BuildTerrainEditor();
+		BuildTerrainEditor().loadTerrain = true;
 	}
 
 	/// <summary>
@@ -36,7 +36,7 @@ public static partial class Scenes
 	/// host's click). One world unit is one screen pixel on both cameras (orthographicSize = half the
 	/// screen height).
 	/// </summary>
-	static void BuildTerrainEditor()
+	static TerrainEditorPanelController BuildTerrainEditor()
 	{
 		// Templates that play the part of prefab assets: Instantiate clones them, they never show.
 		Transform prefabs = SceneKit.Obj("Editor Prefabs").transform;
@@ -95,5 +95,6 @@ public static partial class Scenes
 
 		TerrainEditorGuiPropertySelectController properties = mobilePanel.gameObject.AddComponent<TerrainEditorGuiPropertySelectController>();
 		properties.panelController = panel;
+		return panel;
 	}
 }

@@ -1,11 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// The player's ball: the tile it stands on, its graphics shown once it appears, and a fall.
+/// The player's ball: the tile it stands on, its graphics shown once it appears with the used
+/// character's sprite, and a fall.
 /// </summary>
 public class Ball : MonoBehaviour
 {
 	public GameObject graphics;
+	public BallSpriteAnimation spriteAnimation;
 	public float fallSpeed = 600f;
 
 	private Position position;
@@ -14,6 +16,14 @@ public class Ball : MonoBehaviour
 	public void Appear()
 	{
 		graphics.SetActive(true);
+	}
+
+	/// <summary>
+	/// Told by GameController.onBallAppeared.
+	/// </summary>
+	public void ShowCharacter(CharacterId character)
+	{
+		spriteAnimation.Initialize(Database.Instance.GetBallPrefab(character).spriteResourceName);
 	}
 
 	public Position GetPosition()

@@ -29,6 +29,7 @@ public class BallController : MonoBehaviour, IInputListener
 		lane = LaneCalculator.GetDifficultyForHeight(startPosition.height, ConfigDatabase.Instance.levelConfig);
 
 		GameController.Instance.inputController.AddInputListener(this);
+		GameController.Instance.onBallAppeared += ball.ShowCharacter;
 	}
 
 	public void InputOccured(InputEventType inputType)

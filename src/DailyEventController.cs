@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Today's daily challenge. Today is the phone's date; the first call on a new day starts the
-/// day's challenge afresh in the save, with no difficulty chosen.
+/// Today's daily challenge. Today is the phone's date; on a new day the day's challenge starts afresh
+/// in the save, with no difficulty chosen, as soon as a scene with this controller is loaded.
 /// </summary>
 public class DailyEventController : MonoBehaviour
 {
@@ -27,13 +27,25 @@ public class DailyEventController : MonoBehaviour
 		instance = this;
 	}
 
-	public DailyChallengeData GetDailyChallengeDataForToday()
+	// After every Awake of the scene (the save is set up) and before any Start, so the menu shows
+	// today's percent from its first frame.
+	void OnLevelWasLoaded(int level)
+	{
+		StartNewDayIfNeeded();
+	}
+
+	private void StartNewDayIfNeeded()
 	{
 		long today = DateTime.Now.Date.Ticks;
 		if (SaveManager.Instance.GetDailyChallenge().lastLaunchTime != today)
 		{
 			SaveManager.Instance.StartNewDailyChallenge(today);
 		}
+	}
+
+	public DailyChallengeData GetDailyChallengeDataForToday()
+	{
+		StartNewDayIfNeeded();
 
 		DailyChallengeData dailyChallengeData = new DailyChallengeData();
 		dailyChallengeData.difficulty = SaveManager.Instance.GetDailyChallengeDifficulty();

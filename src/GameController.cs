@@ -394,9 +394,9 @@ public class GameController : MonoBehaviour, IInputListener {
 	}
 	
 	public void StartGame() {
-		// Starting is blocked while the music picker is open or hiding; SetMusicStateAfter only
-		// moves it to Hidden, never back to None.
-		if (musicSelectState != MusicSelectState.None) {
+		// Starting is blocked while the music picker is open or hiding; SetMusicStateAfter moves it
+		// on to Hidden once a music was chosen.
+		if (musicSelectState == MusicSelectState.Selecting) {
 			return;
 		}
 

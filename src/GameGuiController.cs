@@ -2,11 +2,14 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Owns the menu's background behind the screens; SetBackground fades it in or out.
+/// Owns the menu's background behind the screens; SetBackground fades it in or out. In a stage it
+/// opens the music picker when a music choice begins and the results popup when a run ends.
 /// </summary>
 public class GameGuiController : MonoBehaviour
 {
 	public CanvasGroup background;
+	public MenuPanel musicSelectPanel;
+	public MenuPanel resultsPanel;
 
 	private static GameGuiController instance;
 	public static GameGuiController Instance
@@ -25,6 +28,17 @@ public class GameGuiController : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+	}
+
+	void Start()
+	{
+		GameController game = GameController.Instance;
+		if (game != null)
+		{
+			MenuLayer popupLayer = FindObjectOfType<MenuSystem>().popupLayer;
+			game.onBeginMusicSelect += () => popupLayer.OpenPanel(musicSelectPanel);
+			game.onGameEnded += (success) => popupLayer.OpenPanel(resultsPanel);
+		}
 	}
 
 	public void SetBackground(bool show, float fadeSeconds)

@@ -11,6 +11,9 @@ using System.Collections.Generic;
 public class MenuLayer : MonoBehaviour
 {
 	public bool stackPanels;
+	// On the gui layer, the screen back leads to from a screen that was opened first (the main
+	// menu, for the level select that opens after a stage).
+	public MenuPanel rootPanel;
 
 	// The open panel is the last; on the gui layer the ones before it are the screens to go back to.
 	private List<MenuPanel> panels = new List<MenuPanel>();
@@ -66,6 +69,11 @@ public class MenuLayer : MonoBehaviour
 
 	public void OpenPreviousPanel()
 	{
+		if (panels.Count == 1 && rootPanel != null && CurrentPanel != rootPanel)
+		{
+			panels.Insert(0, rootPanel);
+		}
+
 		if (panels.Count < 2)
 		{
 			return;

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issues 11 and 12: the terrain editor (scenes 5-7), ads, audio, quality, the microphone permission
+// Issues 11, 12 and 15: the terrain editor (scenes 5-7), ads, audio, quality, the microphone permission
 // and sharing.
 public class EditorAudioTests
 {
@@ -55,16 +55,28 @@ public class EditorAudioTests
 	}
 
 	[Fact]
-	public void TheMenusEditorButtonOpensTheEditorWhereATapPicksACellAndTheCameraMoves()
+	public void TheMenusEditorButtonOpensTesttubeWhereATapPicksACellTheCameraMovesAndSaveKeepsItWhole()
 	{
 		OpenMenu();
+		LevelData shipped = LevelData.CreateFromSave("testtube");
 		UnityEngine.Object.FindObjectOfType<MainMenuGui>().ButtonEditorPressed();
 		Player.Run(0.2f);
 		Assert.Equal(5, Player.CurrentScene);
+		Assert.Equal("Pálya betöltve: testtube", Status());
 		TerrainEditorController editor = TerrainEditorController.Instance;
 
+		TapCell(editor, 3, 2);
+		Assert.Equal(new Position(3, 2), editor.selectedTileData.position);
+		Assert.NotNull(editor.level.GetTile(new Position(3, 2)));
+		TerrainEditorPanelController.Instance.SaveLevel();
+		LevelData saved = LevelData.CreateFromSave("testtube");
+		Assert.Equal(shipped.tiles.GetLength(0), saved.tiles.GetLength(0));
+		for (int index = 0; index < shipped.tiles.GetLength(0); index++)
+		{
+			Assert.Equal(shipped.GetTopHeight(index), saved.GetTopHeight(index));
+		}
+
 		TapCell(editor, 3, 4);
-		Assert.Equal(new Position(3, 4), editor.selectedTileData.position);
 		Assert.Equal(new Vector3(350, 350, 0), editor.selectObject.transform.position);
 
 		Transform camera = editor.mainCamera.transform;

@@ -5,8 +5,9 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Issues 9 and 10: a stage, the tutorial and the daily challenge played through GameController in
-// scene 4, as the menu loads it.
+// Issues 9, 10, 15 and 16: a stage (its music picker, ball and results), the tutorial and the
+// daily challenge played through GameController in scene 4 as the menu loads it, and the menu
+// they return to.
 public class GameTests
 {
 	public GameTests()
@@ -178,15 +179,53 @@ public class GameTests
 	}
 
 	[Fact]
-	public void TheMusicButtonOpensTheChoiceAndTheChoiceIsSaved()
+	public void TheMusicButtonOpensThePickerAndAfterAChoiceTheNextTapStartsTheRunWithThatMusic()
 	{
 		GameController game = PlayStage(0, 0);
 		Find<IngameGui>().ButtonMusicSelectPressed();
-		Assert.Equal(MusicSelectState.Selecting, game.musicSelectState);
+		MusicSelectGui picker = Find<MusicSelectGui>();
+		Assert.NotNull(picker);
+		Tap();
+		Assert.Equal(GameState.BallAppeared, game.state);
 
-		game.SelectMusic(MusicType.Ingame003);
-
+		picker.SelectMusic(MusicType.Ingame003);
+		Assert.Null(Find<MusicSelectGui>());
 		Assert.Equal(MusicType.Ingame003, SaveManager.Instance.GetSelectedMusic());
+
+		Player.Run(1f);
+		Tap();
+		Assert.Equal(GameState.Playing, game.state);
+		Assert.True(Player.RunUntil(() => Player.Log.Exists(line => line.Contains("play(Music/ingame003_")), 5));
+	}
+
+	[Fact]
+	public void TheBallShowsTheUsedCharacter()
+	{
+		GameController game = PlayStage(0, 0);
+		Assert.Equal("Blob", game.ballController.ball.spriteAnimation.ballImage.sprite.name);
+
+		SaveManager.Instance.AddOwnedCharacter(CharacterId.Cat);
+		SaveManager.Instance.SetUsedCharacter(CharacterId.Cat);
+		game.RestartGame(false);
+		game = WaitForBall();
+		Assert.Equal("Cat", game.ballController.ball.spriteAnimation.ballImage.sprite.name);
+	}
+
+	[Fact]
+	public void ARunsEndOpensTheResultsPopupWhoseRestartStartsANewTry()
+	{
+		GameController game = PlayStage(0, 0);
+		Assert.Null(Find<ResultsGui>());
+		Play(game, -0.04f, () => game.PlayStats.progress > 0f);
+		Assert.Null(Find<ResultsGui>());
+
+		Assert.True(Player.RunUntil(() => game.state == GameState.FinishedFailed, 10));
+		ResultsGui results = Find<ResultsGui>();
+		Assert.True(ResultsGui.isresultgui);
+		Array.Find(results.GetComponentsInChildren<UnityEngine.UI.Button>(), b => b.name == "Restart Button").onClick.Invoke();
+		game = WaitForBall();
+		Assert.Equal("Try 2", Find<StageInfo>().triesText.text);
+		Assert.Null(Find<ResultsGui>());
 	}
 
 	[Fact]
@@ -290,6 +329,31 @@ public class GameTests
 		Assert.True(Player.RunUntil(() => Find<MainMenuGui>() != null, 5));
 		Player.Run(1f);
 		Assert.Equal(percent + "%", Find<MainMenuGui>().dailyPercentText.text);
+	}
+
+	[Fact]
+	public void OnANewDayTheMainMenuShowsTodaysPercent()
+	{
+		OpenMainMenu();
+		SaveManager.Instance.GetDailyChallenge().lastLaunchTime = DateTime.Now.Date.AddDays(-1).Ticks;
+		SaveManager.Instance.RegisterDailyResult(100, true, new List<Position>(), 0);
+
+		SceneLoader.LoadLevel(2, new Hashtable());
+		Assert.True(Player.RunUntil(() => Find<MainMenuGui>() != null, 5));
+		Player.Run(0.5f);
+		Assert.Equal("0%", Find<MainMenuGui>().dailyPercentText.text);
+	}
+
+	[Fact]
+	public void BackFromTheLevelSelectOpenedAfterAStageReachesTheMainMenu()
+	{
+		PlayStage(0, 0).ReturnToMainMenu();
+		Assert.True(Player.RunUntil(() => Find<LevelSelectGui>() != null, 5));
+
+		Player.KeyPress(KeyCode.Escape);
+		Player.Run(0.2f);
+		Assert.NotNull(Find<MainMenuGui>());
+		Assert.Null(Find<LevelSelectGui>());
 	}
 
 	[Fact]
