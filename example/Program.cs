@@ -20,6 +20,7 @@ public static class Program
 	{
 		int port = int.TryParse(Environment.GetEnvironmentVariable("STUB_SERVER_PORT"), out int p) ? p : 8765;
 		port = StubServer.ConfigServer.Start(port);
+		Player.TrustedCertificates.Add(StubServer.ConfigServer.CertificateHash);
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_WWW_HOSTS")))
 		{
 			Player.HostMap["config.example"] = "127.0.0.1:" + port;

@@ -52,13 +52,12 @@ public class AdmobAdManager : MonoBehaviour, IAdManager
 
     public void Initialize()
     {
-        // Once the getter has set the flag, this skips both steps, including the first
-        // interstitial load.
+        // The getter may already have set the flag; the first interstitial is loaded either way.
         if (!pluginInitialised)
         {
             PluginInitialize();
-            LoadInterstitial();
         }
+        LoadInterstitial();
     }
 
     public void LoadRewardVideo(Action<bool> result = null)

@@ -178,7 +178,10 @@ public class AdvertManager : MonoBehaviour, IAdManager {
 			return false;
 		}
 
-		AdmobAdManager.Instance.LaunchInterstitial();
+		if (!AdmobAdManager.Instance.LaunchInterstitial())
+		{
+			return false;
+		}
 		PluginManager.Instance.Analytics.LogEvent(GooglePlayEvents.InterstitialAppeared.ToString(), isTimingEvent:false);
 
 		return true;

@@ -300,15 +300,14 @@ public static class AndroidNativeAudioPlayer {
 	public static void Unload(string ID, NativeAudioType audioType) {
 		
 		
-		int streamID = GetStreamIdByClipName (ID, audioType);
+		int soundID = GetSoundIdByClipName (ID, audioType);
 		
-		if (streamID != 0) {
+		if (soundID != 0) {
 			
-			// The stream ID is passed to unload here, while UnLoadAll passes sound IDs.
-			AndroidNativeAudio.unload(streamID, audioType);
+			// Unload takes the sound ID, as in UnLoadAll; a clip never played is unloaded too.
+			AndroidNativeAudio.unload(soundID, audioType);
 			
-			// The sound ID must be looked up before the ID entry is removed on the next line.
-			GetStreamIDs(audioType).Remove(GetSoundIdByClipName(ID, audioType));
+			GetStreamIDs(audioType).Remove(soundID);
 			
 			GetIDs(audioType).Remove(ID);
 			

@@ -511,26 +511,27 @@ public class GameController : MonoBehaviour, IInputListener {
 	public void RestartGame(bool fromCheckpoint) {
 		Hashtable data = new Hashtable();
 		
-		// Checkpoint restarts log analytics from stageData, which is null outside normal stages,
-		// so this branch assumes a normal stage.
 		if (fromCheckpoint && playStatsController.IsCheckpointAvaible()) {
 			// Copied so the next scene gets its own lists, independent of this session's stats.
 			data[CheckpointData] = new PlayStats(playStatsController.lastCheckpoint);
 
-			Dictionary<string, string> properties = new Dictionary<string, string>();
+			// Only a normal stage has the stageData these analytics come from.
+			if (IsNormalStage) {
+				Dictionary<string, string> properties = new Dictionary<string, string>();
 
-			int levelPack = Instance.stageData.levelPackNumber;
-			int levelNumber = levelPack * ConfigDatabase.Instance.stagesInPack + Instance.stageData.levelNumber + 1;
-			int tries = SaveManager.Instance.GetLevelProgress(levelPack, Instance.stageData.levelNumber).tries;
-			properties.Add("tries", AnalyticsManager.RoundDown(tries, 10).ToString());
-			// Progress fraction as a whole percent, e.g. 0.734 gives 73, then bucketed to 70.
-			int percent = Mathf.RoundToInt(PlayStats.progress * 100f);
-			properties.Add("percent", AnalyticsManager.RoundDown(percent, 10).ToString());
-			properties.Add("points", AnalyticsManager.RoundDown(PlayStats.NumberOfPointsCollected, 10).ToString());
-			properties.Add("difficulty", LaneCalculator.GetDifficultyForHeight(Instance.ballController.ball.GetPosition().height, ConfigDatabase.Instance.levelConfig).ToString());
-			properties.Add("totalStars", AnalyticsManager.RoundDown(SaveManager.Instance.GetTotalCollectedStars(), 10).ToString());
+				int levelPack = Instance.stageData.levelPackNumber;
+				int levelNumber = levelPack * ConfigDatabase.Instance.stagesInPack + Instance.stageData.levelNumber + 1;
+				int tries = SaveManager.Instance.GetLevelProgress(levelPack, Instance.stageData.levelNumber).tries;
+				properties.Add("tries", AnalyticsManager.RoundDown(tries, 10).ToString());
+				// Progress fraction as a whole percent, e.g. 0.734 gives 73, then bucketed to 70.
+				int percent = Mathf.RoundToInt(PlayStats.progress * 100f);
+				properties.Add("percent", AnalyticsManager.RoundDown(percent, 10).ToString());
+				properties.Add("points", AnalyticsManager.RoundDown(PlayStats.NumberOfPointsCollected, 10).ToString());
+				properties.Add("difficulty", LaneCalculator.GetDifficultyForHeight(Instance.ballController.ball.GetPosition().height, ConfigDatabase.Instance.levelConfig).ToString());
+				properties.Add("totalStars", AnalyticsManager.RoundDown(SaveManager.Instance.GetTotalCollectedStars(), 10).ToString());
 
-			AnalyticsManager.LogEvent("CheckpointUsed_" + levelNumber, properties);
+				AnalyticsManager.LogEvent("CheckpointUsed_" + levelNumber, properties);
+			}
 		}
 
 		if (IsNormalStage) {

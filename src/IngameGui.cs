@@ -163,7 +163,7 @@ public class IngameGui : MenuPanel, IInputListener {
 				break;
 			}
 		} else {
-			LaneCalculator.GetDifficultyForHeight(GameController.Instance.ballController.ball.GetPosition().height, ConfigDatabase.Instance.levelConfig);
+			UpdateDifficultyArrow(LaneCalculator.GetDifficultyForHeight(GameController.Instance.ballController.ball.GetPosition().height, ConfigDatabase.Instance.levelConfig));
 		}
 	}
 	

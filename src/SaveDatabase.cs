@@ -45,9 +45,9 @@ public class SaveDatabase : MonoBehaviour
   private void CopyFromExternalToInternalIfNeeded()
   {
     string externalSaveFile = Path.Combine(this.externalStoragePath, "saveData");
-    string internalSaveFile = Path.Combine(this.internalStoragePath, "saveData");
+    string internalSaveFile = this.saveFile;
     string externalBackupFile = Path.Combine(this.externalStoragePath, "saveData_backup");
-    string internalBackupFile = Path.Combine(this.internalStoragePath, "saveData_backup");
+    string internalBackupFile = this.backupSaveFile;
     Logger.Log("Save file is probably external");
     try
     {
@@ -105,7 +105,14 @@ public class SaveDatabase : MonoBehaviour
     catch (Exception ex)
     {
       Logger.LogException(ex);
-      saveData = this.Deserialize(this.LoadContentFromFile(this.backupSaveFile));
+      try
+      {
+        saveData = this.Deserialize(this.LoadContentFromFile(this.backupSaveFile));
+      }
+      catch (Exception backupEx)
+      {
+        Logger.LogException(backupEx);
+      }
     }
     return saveData;
   }

@@ -52,6 +52,8 @@ public class ScreenTransition : MonoBehaviour
 
     public void Cover(int transition = 0)
     {
+        // A pending end of an uncover must not hide this cover.
+        StopAllCoroutines();
         onBeginTransition();
 
         // Activate screen transition

@@ -14,7 +14,7 @@ public class Server_Miririo : MonoBehaviour {
 
 	public string webforall = "http://config.example/settings.xml";
 	public string time = "http://config.example/settings.xml";
-	public string exchange ="http://203.0.113.15//op/index.php/Api/Excode/verify";
+	public string exchange ="https://203.0.113.15//op/index.php/Api/Excode/verify";
 
 	public bool isWeekOnlineGame;
 
@@ -118,7 +118,7 @@ public class Server_Miririo : MonoBehaviour {
 	
 
 
-		if (IsOnline && versioncode != PlayerPrefs.GetString("versionCode") || PlayerPrefs.GetString ("isDownload") != "true") {
+		if (IsOnline && (versioncode != PlayerPrefs.GetString("versionCode") || PlayerPrefs.GetString ("isDownload") != "true")) {
 
                             //load online
                             print("->Load");
@@ -279,9 +279,13 @@ public class Server_Miririo : MonoBehaviour {
 					{
 						float temp = 10 / ADcount;
 						ServerProgress += (int)temp;
-						byte[] bytes = w.texture.EncodeToPNG();
-						File.WriteAllBytes(tmpstr, bytes);//存入硬盘
-						AdLocation.Add(tmpstr);
+						// A failed download is not stored as the ad.
+						if (w.error == null)
+						{
+							byte[] bytes = w.texture.EncodeToPNG();
+							File.WriteAllBytes(tmpstr, bytes);//存入硬盘
+							AdLocation.Add(tmpstr);
+						}
 					}
 				}
 				else
@@ -390,7 +394,7 @@ public class Server_Miririo : MonoBehaviour {
 			swmax = CFLTmp;
 		}
 		int sw = 0;
-		while (sw <= swmax)
+		while (sw < swmax)
 		{
 			string CFtmp = PlayerPrefs.GetString("ALLCF" + (sw + 1));
 			if (CFtmp != string.Empty)
@@ -474,7 +478,7 @@ public class Server_Miririo : MonoBehaviour {
 			swmax = CFLTmp;
 		}
 		int sw = 0;
-		while (sw <= swmax)
+		while (sw < swmax)
 		{
 			string CFtmp = PlayerPrefs.GetString("CF" + (sw + 1));
 			if (CFtmp != string.Empty)
@@ -785,7 +789,7 @@ public class Server_Miririo : MonoBehaviour {
 	private IEnumerator LoadAccessToken()
 	{
 
-		string url = "http://203.0.113.15/adv/index.php/Api/Adv/getAccesstoken";
+		string url = "https://203.0.113.15/adv/index.php/Api/Adv/getAccesstoken";
 		WWWForm form = new WWWForm();
 		form.AddField( "appid" , UnityAppId);
 		form.AddField( "appsecret" , UnityAppSecret);
@@ -808,7 +812,7 @@ public class Server_Miririo : MonoBehaviour {
 
 	private IEnumerator GetAdvPlatform()
 	{
-		string url = "http://203.0.113.15/adv/index.php/Api/Adv/getAdvPlatform";
+		string url = "https://203.0.113.15/adv/index.php/Api/Adv/getAdvPlatform";
 		WWWForm form = new WWWForm();
 		form.AddField( "appid" , UnityAppId);
 		form.AddField( "accesstoken" , Unityaccesstoken);
@@ -873,7 +877,7 @@ public class Server_Miririo : MonoBehaviour {
 		{
 			ad_value =  adv_type_string + i  ;
 		}
-		string url = "http://203.0.113.15/adv/index.php/Api/Adv/getValue";
+		string url = "https://203.0.113.15/adv/index.php/Api/Adv/getValue";
 		WWWForm form = new WWWForm();
 		form.AddField( "appid" , UnityAppId);
 		form.AddField( "accesstoken" , Unityaccesstoken);
@@ -945,7 +949,7 @@ public class Server_Miririo : MonoBehaviour {
 		{
 			ad_value =  adv_type_string + i  ;
 		}
-		string url = "http://203.0.113.15/adv/index.php/Api/Adv/getCallback";
+		string url = "https://203.0.113.15/adv/index.php/Api/Adv/getCallback";
 		WWWForm form = new WWWForm();
 		form.AddField( "appid" , UnityAppId);
 		form.AddField( "accesstoken" , Unityaccesstoken);
@@ -984,7 +988,7 @@ public class Server_Miririo : MonoBehaviour {
 
 	private IEnumerator GetValueOfSwitch(string keyvalue)
 	{
-		string url = "http://203.0.113.15/adv/index.php/Api/Set/GetValue";
+		string url = "https://203.0.113.15/adv/index.php/Api/Set/GetValue";
 		WWWForm form = new WWWForm();
 		form.AddField( "appid" , UnityAppId);
 		form.AddField( "accesstoken" , Unityaccesstoken);
@@ -1027,7 +1031,7 @@ public class Server_Miririo : MonoBehaviour {
 	}
 
 	public IEnumerator Gift_GetPid(string code){
-		string url = "http://203.0.113.15//op/index.php/Api/Excode/verify";
+		string url = "https://203.0.113.15//op/index.php/Api/Excode/verify";
 								  //获取礼包
 			WWWForm form = new WWWForm();
 			form.AddField( "appid" , UnityAppId);

@@ -150,6 +150,11 @@ public class SlotmachineGui : MenuPanel
         }
 
         List<CharacterId> ownedCharacters = SaveManager.Instance.GetAllOwnedCharacters();
+        notOwnedCharacterIds.RemoveAll(ownedCharacters.Contains);
+        if (notOwnedCharacterIds.Count == 0)
+        {
+            notOwnedCharacterIds = characterIds;
+        }
 
         string value = Server_Miririo.Online_GameSetting_List[1, UnityEngine.Random.Range(0, notOwnedCharacterIds.Count)];
 

@@ -254,7 +254,7 @@ public class SupersonicManager : MonoBehaviour, IAdManager {
 	{
 		if (PlayerPrefs.GetInt("OfferwallOpenedEvent", 0) == 0) 
 		{
-			Logger.Log("Elnyeltük a visszajáró offer wall jutalmat: " + Convert.ToInt32(dict[ "credits"]));
+			Logger.Log("Elnyeltük a visszajáró offer wall jutalmat: " + (dict.ContainsKey("credits") ? Convert.ToInt32(dict["credits"]) : 0));
 			return;
 		}
 

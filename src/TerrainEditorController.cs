@@ -120,12 +120,12 @@ public class TerrainEditorController : MonoBehaviour
 
     private void Update()
     {
-        // The mouse-button branch still reads GetTouch(0), so it relies on a touch being present.
+        // A release with no touch (the mouse) is read at the mouse position.
         if (Input.GetMouseButtonUp(0) || (Input.touchCount > 0 && (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled)))
         {
             if (selectActive && !TerrainEditorCameraController.Instance.cameraMoving)
             {
-                Vector3 touch = Input.GetTouch(0).position;
+                Vector3 touch = Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition;
                 // Depth from camera to canvas, so ScreenToWorldPoint lands on the canvas plane.
                 float z = gameObjectCanvas.transform.position.z - mainCamera.transform.position.z;
 

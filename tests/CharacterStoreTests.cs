@@ -114,10 +114,11 @@ public class CharacterStoreTests
 		int cost = ConfigDatabase.Instance.slotmachineConfig.characterCost;
 		SaveManager.Instance.AddCoinsOutsideOfStage(cost + 20);
 		Server_Miririo.IsOnline = true;
-		// The server's switch list picks the sixth character that is not the Egg.
+		SaveManager.Instance.AddOwnedCharacter(CharacterId.Cat);
+		// The server's switch list picks the fourth character not owned yet, the Egg aside.
 		for (int i = 0; i < 40; i++)
 		{
-			Server_Miririo.Online_GameSetting_List[1, i] = "5";
+			Server_Miririo.Online_GameSetting_List[1, i] = "3";
 		}
 		SlotmachineGui gui = Open<SlotmachineGui>();
 		int owned = SaveManager.Instance.GetAllOwnedCharacters().Count;

@@ -64,6 +64,8 @@ public class EditorAudioTests
 		Assert.Equal(5, Player.CurrentScene);
 		Assert.Equal("Pálya betöltve: testtube", Status());
 		TerrainEditorController editor = TerrainEditorController.Instance;
+		// Frames without a touch read the mouse.
+		Assert.DoesNotContain(Player.Log, line => line.Contains("IndexOutOfRangeException"));
 
 		TapCell(editor, 3, 2);
 		Assert.Equal(new Position(3, 2), editor.selectedTileData.position);
@@ -226,6 +228,15 @@ public class EditorAudioTests
 		AndroidNativeAudioPlayer.Stop("PanelOpen", NativeAudioType.Sound);
 		Assert.Equal(AndroidNativeAudio.StreamState.Stopped, newest.State);
 		Assert.Equal(1f, first.LeftVolume);
+
+		// Unload frees the clip's sound, whether it was played or not.
+		string neverPlayed = AndroidNativeAudio.Sounds.First(d => d.Type == NativeAudioType.Sound && !AndroidNativeAudio.Streams.Any(s => s.Type == d.Type && s.SoundId == d.Id)).Path;
+		string neverPlayedId = Path.GetFileNameWithoutExtension(neverPlayed);
+		Assert.True(AndroidNativeAudioPlayer.IsLoaded(neverPlayedId, NativeAudioType.Sound));
+		AndroidNativeAudioPlayer.Unload("PanelOpen", NativeAudioType.Sound);
+		AndroidNativeAudioPlayer.Unload(neverPlayedId, NativeAudioType.Sound);
+		Assert.DoesNotContain(AndroidNativeAudio.Sounds, d => d.Path == "Sound/PanelOpen.wav" || d.Path == neverPlayed);
+		Assert.False(AndroidNativeAudioPlayer.IsLoaded(neverPlayedId, NativeAudioType.Sound));
 
 		AndroidNativeAudioPlayer.UnLoadAll(NativeAudioType.Sound);
 		Assert.Equal(0, AndroidNativeAudio.PoolSize(NativeAudioType.Sound));

@@ -103,6 +103,36 @@ public class SaveTests
 		save = Restart();
 		Assert.Equal(42, coinpl.SwtichToReallyNumber(save.GetTotalCollectedCoins()));
 		Assert.True(save.HasOwnedCharacter(CharacterId.Frog));
+
+		// With the backup damaged too, the game starts on an empty save.
+		File.WriteAllText(SaveFile(SaveDatabase.saveFileName), "damaged");
+		File.WriteAllText(SaveFile(SaveDatabase.backupFileName), "damaged");
+		save = Restart();
+		Assert.Equal(0, coinpl.SwtichToReallyNumber(save.GetTotalCollectedCoins()));
+	}
+
+	[Fact]
+	public void AnExternalSaveMovesToTheSignedInPlayersSave()
+	{
+		SaveManager save = StartGame();
+		save.AddCoinsOutsideOfStage(42);
+		string external = UMU.AndroidStorage.GetExternalStoragePath();
+		Directory.CreateDirectory(external);
+		File.Move(SaveFile(SaveDatabase.saveFileName), Path.Combine(external, SaveDatabase.saveFileName));
+		File.Move(SaveFile(SaveDatabase.backupFileName), Path.Combine(external, SaveDatabase.backupFileName));
+
+		Plugin_Miririo.userid = "wx_user01";
+		try
+		{
+			save = Restart();
+			Assert.Equal(42, coinpl.SwtichToReallyNumber(save.GetTotalCollectedCoins()));
+			Assert.True(File.Exists(SaveFile(SaveDatabase.backupFileName)));
+			Assert.Empty(Directory.GetFiles(external));
+		}
+		finally
+		{
+			Plugin_Miririo.userid = string.Empty;
+		}
 	}
 
 	[Fact]

@@ -92,6 +92,34 @@ public class StartupTests
 		Assert.Equal("0", Server_Miririo.Online_Swtich_List[1]);
 		Assert.Contains("1500金币", Server_Miririo.Des_List.ToArray());
 		Assert.True(Server_Miririo.IsSDKChannel);
+
+		// With the server out of reach, a start takes the cached branch too.
+		TestGame.NewStart(dataPath);
+		TestGame.ResetStartupState();
+		StubServer.ConfigServer.Stop();
+		debug = LoadSettings();
+		Assert.True(Server_Miririo.LoadFailed);
+		Assert.True(debug.TouchToStartButton.activeSelf);
+		Assert.DoesNotContain("->Load", Player.Log);
+		Assert.Equal("0", Server_Miririo.Online_Swtich_List[1]);
+		Assert.Equal(5, Server_Miririo.AdLocation.Count);
+	}
+
+	[Fact]
+	public void AnAdImageThatFailsToDownloadIsNotStored()
+	{
+		string image = Path.Combine(System.AppContext.BaseDirectory, "ServerData", "www", "ad", "images", "A5.png");
+		File.Move(image, image + ".away");
+		try
+		{
+			LoadSettings();
+		}
+		finally
+		{
+			File.Move(image + ".away", image);
+		}
+		Assert.Equal(4, Server_Miririo.AdLocation.Count);
+		Assert.False(File.Exists(Path.Combine(dataPath, "A5.qinsorce")));
 	}
 
 	[Fact]

@@ -23,6 +23,7 @@ public static class TestGame
 		Player.Reset();
 		Player.PersistentDataPath = dataPath;
 		int port = ConfigServer.Start();
+		Player.TrustedCertificates.Add(ConfigServer.CertificateHash);
 		Player.HostMap["config.example"] = "127.0.0.1:" + port;
 		Player.HostMap["203.0.113.15"] = "127.0.0.1:" + port;
 		Scenes.RegisterAll();

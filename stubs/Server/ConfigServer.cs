@@ -2,13 +2,19 @@
 // Server_Miririo names; the WWW host map points both at this server): an in-process HttpListener on
 // 127.0.0.1 that serves the settings XML files, the ad images and the server time from ServerData/www,
 // and answers the adv API (access token, ad platform, ad values and callbacks, switch values) and the
-// gift-code check from the JSON files in ServerData/api.
+// gift-code check from the JSON files in ServerData/api. Its port takes http and https alike: a
+// connection that opens with a TLS handshake is served under its own self-signed certificate
+// (CertificateHash, which the host trusts). The API, which carries the app's id, secret and token,
+// answers over https only.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -18,9 +24,20 @@ namespace StubServer
 	public static class ConfigServer
 	{
 		private static HttpListener listener;
+		private static TcpListener front;
 		private static string accessToken;
 
 		private static int runningPort;
+		// The listener's own ports, which the public port hands each connection on to.
+		private static int plainPort;
+		private static int securePort;
+		private static readonly X509Certificate2 certificate = CreateCertificate();
+
+		/// <summary>The SHA-1 hash (hex) of the certificate the server answers https with.</summary>
+		public static string CertificateHash
+		{
+			get { return certificate.GetCertHashString(); }
+		}
 
 		public static bool Running
 		{
@@ -37,21 +54,89 @@ namespace StubServer
 			{
 				return runningPort;
 			}
-			if (port == 0)
-			{
-				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
-			}
+			front = new TcpListener(IPAddress.Loopback, port);
+			front.Start();
+			port = ((IPEndPoint)front.LocalEndpoint).Port;
+			plainPort = FreePort();
+			securePort = FreePort();
 			listener = new HttpListener();
-			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			listener.Prefixes.Add("http://127.0.0.1:" + plainPort + "/");
+			listener.Prefixes.Add("http://127.0.0.1:" + securePort + "/");
 			listener.Start();
 			runningPort = port;
 			accessToken = Guid.NewGuid().ToString("N");
 			HttpListener current = listener;
+			TcpListener currentFront = front;
 			Task.Run(() => Serve(current));
+			Task.Run(() => Accept(currentFront));
 			return port;
+		}
+
+		private static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		private static X509Certificate2 CreateCertificate()
+		{
+			using (RSA key = RSA.Create(2048))
+			{
+				CertificateRequest request = new CertificateRequest("CN=config server stand-in", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+				using (X509Certificate2 created = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1)))
+				{
+					return X509CertificateLoader.LoadPkcs12(created.Export(X509ContentType.Pfx), null);
+				}
+			}
+		}
+
+		private static async Task Accept(TcpListener f)
+		{
+			while (true)
+			{
+				TcpClient client;
+				try
+				{
+					client = await f.AcceptTcpClientAsync();
+				}
+				catch (Exception)
+				{
+					return;
+				}
+				_ = Task.Run(() => Forward(client));
+			}
+		}
+
+		// Hands one connection on to the listener: decrypted to its secure port when it opens with a
+		// TLS handshake record (0x16), as it is to its plain port otherwise.
+		private static async Task Forward(TcpClient client)
+		{
+			using (client)
+			using (TcpClient inner = new TcpClient())
+			{
+				try
+				{
+					byte[] first = new byte[1];
+					int read = await client.Client.ReceiveAsync(first, SocketFlags.Peek);
+					Stream outer = client.GetStream();
+					bool secure = read == 1 && first[0] == 0x16;
+					if (secure)
+					{
+						SslStream ssl = new SslStream(outer);
+						await ssl.AuthenticateAsServerAsync(certificate);
+						outer = ssl;
+					}
+					await inner.ConnectAsync(IPAddress.Loopback, secure ? securePort : plainPort);
+					Stream back = inner.GetStream();
+					await Task.WhenAny(outer.CopyToAsync(back), back.CopyToAsync(outer));
+				}
+				catch (Exception)
+				{
+				}
+			}
 		}
 
 		public static void Stop()
@@ -62,6 +147,8 @@ namespace StubServer
 			}
 			listener.Close();
 			listener = null;
+			front.Stop();
+			front = null;
 		}
 
 		private static async Task Serve(HttpListener l)
@@ -92,6 +179,11 @@ namespace StubServer
 					path = path.Replace("//", "/");
 				}
 				Dictionary<string, string> form = ReadForm(context.Request);
+				if (path.Contains("/index.php/Api/") && context.Request.LocalEndPoint.Port != securePort)
+				{
+					Json(response, Error("40003", "https required"));
+					return;
+				}
 				switch (path)
 				{
 					case "/adv/index.php/Api/Adv/getAccesstoken":

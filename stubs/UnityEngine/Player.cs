@@ -23,6 +23,9 @@ namespace UnityEngine
 		/// <summary>WWW host name → "host:port" replacements (from env UNITY_WWW_HOSTS = "a=127.0.0.1:1,b=127.0.0.1:2").</summary>
 		public static readonly Dictionary<string, string> HostMap = ReadHostMap();
 
+		/// <summary>Certificate hashes (hex SHA-1) that WWW trusts beside the machine's own: the host adds the config server stand-in's.</summary>
+		public static readonly HashSet<string> TrustedCertificates = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
 		/// <summary>What Application.systemLanguage answers (the phone's language).</summary>
 		public static SystemLanguage SystemLanguage = SystemLanguage.English;
 

@@ -1,7 +1,9 @@
-// Stand-in for UnityEngine.WWW and UnityEngine.WWWForm: real HTTP through HttpClient, with host names mapped by Player.HostMap (env UNITY_WWW_HOSTS).
+// Stand-in for UnityEngine.WWW and UnityEngine.WWWForm: real HTTP and HTTPS through HttpClient, with host names mapped by Player.HostMap (env UNITY_WWW_HOSTS)
+// and the certificates in Player.TrustedCertificates trusted beside the machine's own.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Net.Security;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web;
@@ -10,7 +12,11 @@ namespace UnityEngine
 {
 	public class WWW : CustomYieldInstruction
 	{
-		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
+		static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler
+		{
+			ServerCertificateCustomValidationCallback = (request, certificate, chain, errors) =>
+				errors == SslPolicyErrors.None || (certificate != null && Player.TrustedCertificates.Contains(certificate.GetCertHashString()))
+		}) { Timeout = TimeSpan.FromSeconds(15) };
 		static readonly List<WWW> s_Pending = new List<WWW>();
 
 		Task m_Task;
