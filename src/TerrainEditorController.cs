@@ -125,7 +125,7 @@ public class TerrainEditorController : MonoBehaviour
         {
             if (selectActive && !TerrainEditorCameraController.Instance.cameraMoving)
             {
-                Vector3 touch = Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition;
+                Vector3 touch = TerrainEditorInput.GetPointerPosition();
                 // Depth from camera to canvas, so ScreenToWorldPoint lands on the canvas plane.
                 float z = gameObjectCanvas.transform.position.z - mainCamera.transform.position.z;
 
