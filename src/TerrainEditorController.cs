@@ -38,7 +38,7 @@ public class TerrainEditorController : MonoBehaviour
     private static TerrainEditorController instance;
 
     /// <summary>
-    /// Unused by the shown code.
+    /// Never assigned or read.
     /// </summary>
     private static Action<Position> mz;
 

@@ -3,7 +3,7 @@ using JavaStandIns;
 using UnityEngine;
 using Xunit;
 
-// Issues 7-8: character select, the slot machine and the store, in scene 2 as SceneLoader loads it.
+// Character select, the slot machine and the store, in scene 2 as SceneLoader loads it.
 public class CharacterStoreTests
 {
 	public CharacterStoreTests()

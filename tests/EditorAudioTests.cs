@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issues 11, 12 and 15: the terrain editor (scenes 5-7), ads, audio, quality, the microphone permission
+// The terrain editor (scenes 5-7), ads, audio, quality, the microphone permission
 // and sharing.
 public class EditorAudioTests
 {

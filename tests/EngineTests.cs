@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 2: an exception in a message is logged and the frame goes on, through the start screen.
+// An exception in a message is logged and the frame goes on, through the start screen.
 public class EngineTests
 {
 	public EngineTests()

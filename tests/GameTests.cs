@@ -5,7 +5,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Issues 9, 10, 15 and 16: a stage (its music picker, ball and results), the tutorial and the
+// A stage (its music picker, ball and results), the tutorial and the
 // daily challenge played through GameController in scene 4 as the menu loads it, and the menu
 // they return to.
 public class GameTests

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 6: the level select and the level packs, in scene 2 as SceneLoader loads it.
+// The level select and the level packs, in scene 2 as SceneLoader loads it.
 public class LevelSelectTests
 {
 	public LevelSelectTests()

@@ -5,7 +5,7 @@ using StubServer;
 using UnityEngine;
 using Xunit;
 
-// Issue 5 (and the scene data of issue 2): the menu system, the main menu's popups and the cloud
+// The menu system, the main menu's popups and the cloud
 // sync, in scene 2 as SceneLoader loads it.
 public class MenuTests
 {

@@ -4,7 +4,7 @@ using FullSerializer;
 using UnityEngine;
 using Xunit;
 
-// Issue 3 (and the core tests of issue 2): the save game through SaveManager and SaveDatabase, the
+// The save game through SaveManager and SaveDatabase, the
 // level files through SerializedLevelDataManager and LevelData.CreateFromSave.
 public class SaveTests
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 4: the start screen's settings load against the config server stand-in (first and cached),
+// The start screen's settings load against the config server stand-in (first and cached),
 // its buttons, the Init splash with its analytics and sign-in, and the gift code.
 public class StartupTests
 {
