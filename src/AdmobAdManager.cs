@@ -31,7 +31,7 @@ public class AdmobAdManager : MonoBehaviour, IAdManager
             if (instance == null)
             {
                 var prefab = Resources.Load<AdmobAdManager>("Advert Manager");
-                instance = (AdmobAdManager) Instantiate(prefab);
+                instance = Instantiate(prefab);
                 DontDestroyOnLoad(instance.gameObject);
 
                 instance.Initialize();

@@ -41,7 +41,7 @@ public class AdvertManager : MonoBehaviour, IAdManager {
 				// The new instance's Awake also sets instance and marks it persistent. Initialize
 				// then runs on it.
 				AdvertManager prefab = Resources.Load<AdvertManager>("Advert Manager");
-				instance = Instantiate(prefab) as AdvertManager;
+				instance = Instantiate(prefab);
 				DontDestroyOnLoad(instance.gameObject);
 				instance.Initialize();
 			}	

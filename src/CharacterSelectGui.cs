@@ -96,7 +96,7 @@ public class CharacterSelectGui : MenuPanel
 			Destroy( this.startMashine.gameObject );
 		}
 		
-		this.startMashine = Instantiate( this.sampleStartMashine ) as CharacterSelectMachine;
+		this.startMashine = Instantiate( this.sampleStartMashine );
 		this.startMashine.transform.SetParent( this.sampleStartMashine.transform.parent );
 		this.startMashine.transform.position = this.sampleStartMashine.transform.position;
 		this.startMashine.name = "Start Machine";
@@ -313,7 +313,7 @@ public class CharacterSelectGui : MenuPanel
 	//Add Character
 	private void AddCharacter( string spriteName, CharacterId id )
 	{
-		SampleCharacter newCharacter = Instantiate( this.sampleCharacterPrefab ) as SampleCharacter;
+		SampleCharacter newCharacter = Instantiate( this.sampleCharacterPrefab );
 		newCharacter.transform.SetParent( this.sampleCharacterPrefab.transform.parent );
 		newCharacter.name = id.ToString();
 

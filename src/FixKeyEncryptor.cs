@@ -5,12 +5,12 @@ using System.Text;
 
 public static class FixKeyEncryptor
 {
-  private static byte[] Key = new byte[32 /*0x20*/];
-  private static byte[] IV = new byte[16 /*0x10*/];
+  private static byte[] Key = new byte[32];
+  private static byte[] IV = new byte[16];
 
   public static string Encrypt(string unencrypted)
   {
-    string base64String = (string) null;
+    string base64String = null;
     try
     {
       base64String = Convert.ToBase64String(FixKeyEncryptor.Encrypt(Encoding.UTF8.GetBytes(unencrypted)));
@@ -33,12 +33,12 @@ public static class FixKeyEncryptor
     {
       Logger.LogException(ex);
     }
-    return (byte[]) null;
+    return null;
   }
 
   public static string Decrypt(string encrypted)
   {
-    string decrypted = (string) null;
+    string decrypted = null;
     try
     {
       byte[] buffer = Convert.FromBase64String(encrypted);
@@ -63,14 +63,14 @@ public static class FixKeyEncryptor
     {
       Logger.LogException(ex);
     }
-    return (byte[]) null;
+    return null;
   }
 
   private static byte[] Trans(byte[] buffer, ICryptoTransform transform)
   {
     using (MemoryStream destination = new MemoryStream())
     {
-      using (CryptoStream cryptoStream = new CryptoStream((Stream) destination, transform, CryptoStreamMode.Write))
+      using (CryptoStream cryptoStream = new CryptoStream(destination, transform, CryptoStreamMode.Write))
         cryptoStream.Write(buffer, 0, buffer.Length);
       return destination.ToArray();
     }

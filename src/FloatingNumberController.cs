@@ -18,7 +18,7 @@ public class FloatingNumberController : MonoBehaviour
 
 	void OnPickup(TileData tileData)
 	{
-		Text number = Instantiate(numberPrefab) as Text;
+		Text number = Instantiate(numberPrefab);
 		number.transform.SetParent(transform, false);
 		number.transform.position = GameController.Instance.levelController.level.GetTile(tileData.position).transform.position;
 		number.text = "+1";

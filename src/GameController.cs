@@ -146,32 +146,32 @@ public class GameController : MonoBehaviour, IInputListener {
 		instance = this;
 		
 		/* instantiate prefabs */
-		prefabDatabase = Instantiate(prefabDatabasePrefab) as Database;
+		prefabDatabase = Instantiate(prefabDatabasePrefab);
 		prefabDatabase.transform.parent = transform;
 		
-		configDatabase = Instantiate(configDatabasePrefab) as ConfigDatabase;
+		configDatabase = Instantiate(configDatabasePrefab);
 		configDatabase.transform.parent = transform;
 
-		saveDatabase = Instantiate(saveDatabasePrefab) as SaveDatabase;
+		saveDatabase = Instantiate(saveDatabasePrefab);
 		saveDatabase.transform.parent = transform;
 
-		sectionDatabase = Instantiate(sectionDatabasePrefab) as SectionDatabase;
+		sectionDatabase = Instantiate(sectionDatabasePrefab);
 		sectionDatabase.transform.parent = transform;
 
-		saveManager = Instantiate(saveManagerPrefab) as SaveManager;
+		saveManager = Instantiate(saveManagerPrefab);
 		saveManager.transform.parent = transform;
 		saveManager.Init(saveDatabase, configDatabase);
 
-		audioController = Instantiate(audioControllerPrefab) as AudioEvents;
+		audioController = Instantiate(audioControllerPrefab);
 		audioController.transform.parent = transform;
 
-		achievementController = Instantiate(achievementControllerPrefab) as AchievementController;
+		achievementController = Instantiate(achievementControllerPrefab);
 		achievementController.transform.parent = transform;
 
-		qualityManager = Instantiate(qualityManagerPrefab) as QualityManager;
+		qualityManager = Instantiate(qualityManagerPrefab);
 		qualityManager.transform.parent = transform;
 
-		dailyEventController = Instantiate(dailyEventControllerPrefab) as DailyEventController;
+		dailyEventController = Instantiate(dailyEventControllerPrefab);
 		dailyEventController.transform.parent = transform;
 
 		inputController.AddInputListener(this);
@@ -290,7 +290,7 @@ public class GameController : MonoBehaviour, IInputListener {
 			} else if (IsTutorial) {
 				levelController.BuildLevel(LevelData.CreateFromSave(tutorialData.levelResource));
 
-				AnalyticsManager.LogEvent("TutorialStarted_" + tutorialData.sectionNumber, (Dictionary<string, string>)null);
+				AnalyticsManager.LogEvent("TutorialStarted_" + tutorialData.sectionNumber, null);
 			} else {
 				levelController.BuildLevel(LevelData.CreateFromSave("testtube"));
 			}

@@ -29,7 +29,7 @@ public class LevelController : MonoBehaviour, IBeatListener
 
 	public void BuildLevel(LevelData levelData)
 	{
-		level = Instantiate(levelPrefab) as Level;
+		level = Instantiate(levelPrefab);
 		level.transform.SetParent(transform, false);
 		level.data = levelData;
 

@@ -20,7 +20,7 @@ public class LevelGrid : MonoBehaviour {
 
 		int totalPoints = ConfigDatabase.Instance.pointsConfig.TotalPoints;
 		for (int i = 0; i < pack.levelResources.Length; i++) {
-			LevelButton button = Instantiate(levelButtonPrefab) as LevelButton;
+			LevelButton button = Instantiate(levelButtonPrefab);
 			button.transform.SetParent(transform);
 			button.transform.localScale = Vector3.one;
 			button.name = "Level Button " + (i + 1);

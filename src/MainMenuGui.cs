@@ -58,7 +58,7 @@ public class MainMenuGui : MenuPanel
             isoldplayer = true;
         }
         // The logo starts inactive and is shown by SpawnLogoAfter 0.1 s later.
-        mainMenuLogo = Instantiate(mainMenuLogoPrefab) as GameObject;
+        mainMenuLogo = Instantiate(mainMenuLogoPrefab);
         // SetParent keeps the world transform by default, so scale and position are reset next to
         // put the logo at the spawner's origin.
         mainMenuLogo.transform.SetParent(logoSpawner);

@@ -65,7 +65,7 @@ public class SaveDatabase : MonoBehaviour
 
   private void MoveSaveIfNeeded(string externalFile, string internalFile)
   {
-    Logger.Log(string.Format("Moving save from {0} to {1}", (object) externalFile, (object) internalFile));
+    Logger.Log(string.Format("Moving save from {0} to {1}", externalFile, internalFile));
     string externalContent = this.LoadContentFromFile(externalFile);
     Logger.Log("content: " + externalContent);
     SaveData externalSave = this.Deserialize(externalContent);
@@ -156,9 +156,9 @@ public class SaveDatabase : MonoBehaviour
   {
     Logger.Log("Syncronize Start");
     Logger.Log("CloudSave.Load;");
-    PluginManager.Instance.CloudSave.Load("save", (Action<CloudSave.LoadResult>) (loadResult =>
+    PluginManager.Instance.CloudSave.Load("save", loadResult =>
     {
-      Logger.Log("CloudSave loadresult: " + (object) loadResult.Success + " " + loadResult.error);
+      Logger.Log("CloudSave loadresult: " + loadResult.Success + " " + loadResult.error);
       if (loadResult.Success)
       {
         SaveData saveData = this.ImportFromByteArray(loadResult.data.data);
@@ -167,13 +167,13 @@ public class SaveDatabase : MonoBehaviour
         bool cloudOverwritesLocal = false;
         Logger.Log("--- Determining cloud save freshness ---");
         int cloudFreshness = SaveHelper.GetSaveFreshness(saveData);
-        Logger.Log("Cloud save freshness: " + (object) cloudFreshness);
+        Logger.Log("Cloud save freshness: " + cloudFreshness);
         Logger.Log("--- Determining local save freshness ---");
         int localFreshness = SaveHelper.GetSaveFreshness(this.SaveData);
-        Logger.Log("Local save Freshness: " + (object) localFreshness);
+        Logger.Log("Local save Freshness: " + localFreshness);
         if (saveData != null && cloudFreshness > localFreshness)
           cloudOverwritesLocal = true;
-        Logger.Log("Cloud overwrites local: " + (object) cloudOverwritesLocal);
+        Logger.Log("Cloud overwrites local: " + cloudOverwritesLocal);
         if (cloudOverwritesLocal)
         {
           this.Save(saveData);
@@ -193,13 +193,13 @@ public class SaveDatabase : MonoBehaviour
             cloudSaveData.lastModifiedTimestamp = DateTime.Now.Ticks;
             cloudSaveData.data = exportData;
             Logger.Log("CloudSave.Save");
-            PluginManager.Instance.CloudSave.Save("save", cloudSaveData, (Action<CloudSave.SaveResult>) (saveResult =>
+            PluginManager.Instance.CloudSave.Save("save", cloudSaveData, saveResult =>
             {
-              Logger.Log("CloudSave Saveresult: " + (object) saveResult.success + " " + saveResult.error);
+              Logger.Log("CloudSave Saveresult: " + saveResult.success + " " + saveResult.error);
               if (syncResult == null)
                 return;
               syncResult(saveResult.success);
-            }));
+            });
           }
           else
           {
@@ -215,7 +215,7 @@ public class SaveDatabase : MonoBehaviour
           return;
         syncResult(false);
       }
-    }));
+    });
   }
 
   private byte[] ExportToByteArray(SaveData save)
@@ -228,7 +228,7 @@ public class SaveDatabase : MonoBehaviour
     {
       Logger.LogError("Exception in ExportToByteArray");
       Logger.LogException(ex);
-      return (byte[]) null;
+      return null;
     }
   }
 
@@ -243,7 +243,7 @@ public class SaveDatabase : MonoBehaviour
     {
       Logger.LogError("Exception in ImportFromByteArray");
       Logger.LogException(ex);
-      return (SaveData) null;
+      return null;
     }
   }
 
@@ -254,7 +254,7 @@ public class SaveDatabase : MonoBehaviour
     if (DebugMode.IsDebug)
       fsResult.AssertSuccessWithoutWarnings();
     fsResult.AssertSuccess();
-    SaveData instance = (SaveData) null;
+    SaveData instance = null;
     fsResult = this.serializer.TryDeserialize<SaveData>(data, ref instance);
     if (DebugMode.IsDebug)
       fsResult.AssertSuccessWithoutWarnings();
@@ -290,7 +290,7 @@ public class SaveDatabase : MonoBehaviour
   {
     string str = this.Serialize(this.CreateEmptySave());
     this.SaveContentToFile(this.saveFile, str);
-    this.saveData = (SaveData) null;
+    this.saveData = null;
   }
 
   public SaveData CreateEmptySave()

@@ -13,7 +13,7 @@ public class SaveHelper
       for (int levelNumber = 0; levelNumber < Database.Instance.levelPacks[levelPack].levelResources.Length; ++levelNumber)
         totalCollectedStars += SaveHelper.GetCollectedStarsForLevel(save, levelPack, levelNumber);
     }
-    Logger.Log("GetTotalCollectedStars: " + (object) totalCollectedStars);
+    Logger.Log("GetTotalCollectedStars: " + totalCollectedStars);
     return totalCollectedStars;
   }
 
@@ -33,7 +33,7 @@ public class SaveHelper
   public static int GetCollectedCharactersCount(SaveData saveData)
   {
     int collectedCharactersCount = saveData.OwnedCharacters.Count;
-    Logger.Log("GetCollectedCharactersCount: " + (object) collectedCharactersCount);
+    Logger.Log("GetCollectedCharactersCount: " + collectedCharactersCount);
     return collectedCharactersCount;
   }
 
@@ -46,7 +46,7 @@ public class SaveHelper
         totalTriesCount += saveData.GetProgressForLevel(levelPack, levelNumber).tries;
     }
     int totalTries = totalTriesCount + saveData.DailyChallenge.totalTries;
-    Logger.Log("GetTotalTriesCount: " + (object) totalTries);
+    Logger.Log("GetTotalTriesCount: " + totalTries);
     return totalTries;
   }
 
@@ -61,28 +61,28 @@ public class SaveHelper
           ++finishedLevelsCount;
       }
     }
-    Logger.Log("GetFinishedLevelsCount: " + (object) finishedLevelsCount);
+    Logger.Log("GetFinishedLevelsCount: " + finishedLevelsCount);
     return finishedLevelsCount;
   }
 
   public static int GetDailyChallengePercent(SaveData saveData)
   {
     int dailyChallengePercent = saveData.DailyChallenge.percent;
-    Logger.Log("GetDailyChallengePercent: " + (object) dailyChallengePercent);
+    Logger.Log("GetDailyChallengePercent: " + dailyChallengePercent);
     return dailyChallengePercent;
   }
 
   public static int GetCollectedCoins(SaveData saveData)
   {
     int collectedCoins = saveData.Player.coins;
-    Logger.Log("GetCollectedCoins: " + (object) collectedCoins);
+    Logger.Log("GetCollectedCoins: " + collectedCoins);
     return collectedCoins;
   }
 
   public static int GetPurchasedSongsCount(SaveData saveData)
   {
     int purchasedSongsCount = saveData.OwnedMusicList.Count;
-    Logger.Log("GetPurchasedSongsCount: " + (object) purchasedSongsCount);
+    Logger.Log("GetPurchasedSongsCount: " + purchasedSongsCount);
     return purchasedSongsCount;
   }
 }

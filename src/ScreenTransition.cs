@@ -40,7 +40,7 @@ public class ScreenTransition : MonoBehaviour
         screenTransitions = new MenuPanel[screenTransitionPrefabs.Length];
         for (int i = 0; i < screenTransitionPrefabs.Length; i++)
         {
-            MenuPanel panel = Instantiate(screenTransitionPrefabs[i]) as MenuPanel;
+            MenuPanel panel = Instantiate(screenTransitionPrefabs[i]);
             panel.transform.SetParent(canvas.transform);
             panel.transform.localPosition = Vector3.zero;
             panel.transform.localScale = Vector3.one;

@@ -210,7 +210,7 @@ public class StoreGui : MenuPanel
     {
         if (PlatformChecker.PlatformType == PlatformTypes.ForTvs)
         {
-            Transform padding = Instantiate(paddingForTV) as Transform;
+            Transform padding = Instantiate(paddingForTV);
             padding.transform.SetParent(storeItemParent);
             padding.transform.localPosition = Vector3.zero;
             padding.transform.localScale = Vector3.one;
@@ -241,7 +241,7 @@ public class StoreGui : MenuPanel
 
         if (PlatformChecker.PlatformType == PlatformTypes.ForTvs)
         {
-            Transform padding = Instantiate(paddingForTV) as Transform;
+            Transform padding = Instantiate(paddingForTV);
             padding.transform.SetParent(storeItemParent);
             padding.transform.localPosition = Vector3.zero;
             padding.transform.localScale = Vector3.one;
@@ -275,7 +275,7 @@ public class StoreGui : MenuPanel
             return null;
         }
 
-        StoreItem go = Instantiate(itemPrefab) as StoreItem;
+        StoreItem go = Instantiate(itemPrefab);
         go.transform.SetParent(storeItemParent);
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = Vector3.one;

@@ -46,7 +46,7 @@ public class SupersonicManager : MonoBehaviour, IAdManager {
 			{	
 				// Loads the same "Advert Manager" prefab as AdvertManager.
 				SupersonicManager prefab = Resources.Load<SupersonicManager>("Advert Manager");
-				instance = Instantiate(prefab) as SupersonicManager;
+				instance = Instantiate(prefab);
 				DontDestroyOnLoad(instance.gameObject);
 				instance.Initialize();
 			}	

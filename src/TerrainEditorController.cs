@@ -81,13 +81,13 @@ public class TerrainEditorController : MonoBehaviour
     {
         instance = this;       
 
-        database = Instantiate(databasePrefab) as Database;
+        database = Instantiate(databasePrefab);
         database.transform.parent = transform;
 
-        configDatabase = Instantiate(configDatabasePrefab) as ConfigDatabase;
+        configDatabase = Instantiate(configDatabasePrefab);
         configDatabase.transform.parent = transform;
 
-        level = Instantiate(levelPrefab) as Level;
+        level = Instantiate(levelPrefab);
         level.isInEditor = true;
         level.transform.parent = gameObjectCanvas.transform;
         level.transform.localScale = new Vector3(1, 1, 1);
@@ -99,7 +99,7 @@ public class TerrainEditorController : MonoBehaviour
         defaulColumnWidth = ConfigDatabase.Instance.levelConfig.tileWidth;
         defaultColumnHeight = ConfigDatabase.Instance.levelConfig.tileHeight;
 
-        selectObject = Instantiate(selectObjectPrefab) as GameObject;
+        selectObject = Instantiate(selectObjectPrefab);
         selectObject.transform.SetParent(gameObjectCanvas.transform);
 
         // Marker is scaled to one tile so it covers exactly one grid cell.
