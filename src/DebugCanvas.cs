@@ -287,7 +287,7 @@ public class DebugCanvas : MonoBehaviour
 
     public void TouchToStart()
     {
-        AsyncOperation ao = Application.LoadLevelAsync("Init");
+        Application.LoadLevelAsync("Init");
         PrintLocal("Plugin_Miririo.isQQlogin=" + Plugin_Miririo.isQQlogin + " Plugin_Miririo.iswechatlogin=" + Plugin_Miririo.iswechatlogin);
         PrintLocal("Plugin_Miririo.isdiffQQlogin=" + Plugin_Miririo.isdiffQQlogin + " Plugin_Miririo.isdiffwechatlogin=" + Plugin_Miririo.isdiffwechatlogin);
 
@@ -317,7 +317,7 @@ public class DebugCanvas : MonoBehaviour
         // Guest login clears the account first, then loads Init straight away without waiting for
         // a login result.
         Plugin_Miririo.Instance.TencentAcount(string.Empty);
-        AsyncOperation ao = Application.LoadLevelAsync("Init");
+        Application.LoadLevelAsync("Init");
         q.TencentLogin(0);
 
     }

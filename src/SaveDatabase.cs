@@ -21,8 +21,7 @@ public class SaveDatabase : MonoBehaviour
     Logger.Log("-- SaveDatabase Awake --");
     this.serializer = new fsSerializer();
     this.SetupStoragePaths();
-    PlatformTypes? platformType = PlatformChecker.PlatformType;
-    if (platformType.GetValueOrDefault() == PlatformTypes.Android & platformType.HasValue)
+    if (PlatformChecker.PlatformType == PlatformTypes.Android)
       this.CopyFromExternalToInternalIfNeeded();
     if (File.Exists(this.saveFile))
       return;
@@ -38,15 +37,15 @@ public class SaveDatabase : MonoBehaviour
     Logger.Log("External path:" + this.externalStoragePath);
     this.persistentDataPath = Application.persistentDataPath;
     Logger.Log("Unity path:" + this.persistentDataPath);
-    this.saveFile = Path.Combine(this.internalStoragePath, "saveData") + Plugin_Miririo.userid;
-    this.backupSaveFile = Path.Combine(this.internalStoragePath, "saveData_backup" + Plugin_Miririo.userid);
+    this.saveFile = Path.Combine(this.internalStoragePath, saveFileName) + Plugin_Miririo.userid;
+    this.backupSaveFile = Path.Combine(this.internalStoragePath, backupFileName + Plugin_Miririo.userid);
   }
 
   private void CopyFromExternalToInternalIfNeeded()
   {
-    string externalSaveFile = Path.Combine(this.externalStoragePath, "saveData");
+    string externalSaveFile = Path.Combine(this.externalStoragePath, saveFileName);
     string internalSaveFile = this.saveFile;
-    string externalBackupFile = Path.Combine(this.externalStoragePath, "saveData_backup");
+    string externalBackupFile = Path.Combine(this.externalStoragePath, backupFileName);
     string internalBackupFile = this.backupSaveFile;
     Logger.Log("Save file is probably external");
     try
@@ -236,8 +235,7 @@ public class SaveDatabase : MonoBehaviour
   {
     try
     {
-      SaveData saveData = this.Deserialize(System.Text.Encoding.UTF8.GetString(byteArray));
-      return saveData;
+      return this.Deserialize(System.Text.Encoding.UTF8.GetString(byteArray));
     }
     catch (Exception ex)
     {
