@@ -16,6 +16,6 @@ public class AchievementController : MonoBehaviour
 			}
 		}
 
-		PluginManager.Instance.GamePlatform.UnlockAchievent(Achievements.CollectEmAll.ToString());
+		PluginManager.Instance.GamePlatform.UnlockAchievement(Achievements.CollectEmAll.ToString());
 	}
 }

@@ -639,7 +639,7 @@ public class CharacterSelectGui : MenuPanel
 		if ( isCollected )
 		{
 			Logger.Log( "Achievement Unlocked: Collect \'em all!" );
-			PluginManager.Instance.GamePlatform.UnlockAchievent( Achievements.CollectEmAll.ToString() );
+			PluginManager.Instance.GamePlatform.UnlockAchievement( Achievements.CollectEmAll.ToString() );
 			AnalyticsManager.CheckedLogEvent( "Achievement_CollectEmAll" );
 		}
 	}

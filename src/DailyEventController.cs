@@ -52,7 +52,7 @@ public class DailyEventController : MonoBehaviour
 		return dailyChallengeData;
 	}
 
-	public string GetNextDayFormattedCountown()
+	public string GetNextDayFormattedCountdown()
 	{
 		TimeSpan left = DateTime.Now.Date.AddDays(1) - DateTime.Now;
 		return string.Format("{0:00}:{1:00}:{2:00}", (int)left.TotalHours, left.Minutes, left.Seconds);

@@ -40,7 +40,7 @@ public class EditorPlatform : GamePlatform
 		Logger.Log("EditorPlatform: leaderboards " + s);
 	}
 
-	public override void UnlockAchievent(string id, Action<GamePlatform.AsyncResult> cb = null)
+	public override void UnlockAchievement(string id, Action<GamePlatform.AsyncResult> cb = null)
 	{
 		AsyncResult result = new AsyncResult();
 		if (signedIn)

@@ -511,7 +511,7 @@ public class GameController : MonoBehaviour, IInputListener {
 	public void RestartGame(bool fromCheckpoint) {
 		Hashtable data = new Hashtable();
 		
-		if (fromCheckpoint && playStatsController.IsCheckpointAvaible()) {
+		if (fromCheckpoint && playStatsController.IsCheckpointAvailable()) {
 			// Copied so the next scene gets its own lists, independent of this session's stats.
 			data[CheckpointData] = new PlayStats(playStatsController.lastCheckpoint);
 
@@ -578,7 +578,7 @@ public class GameController : MonoBehaviour, IInputListener {
 			}
 			
 			// When the next level is locked nothing is loaded and the player stays on this screen.
-			if (SaveManager.Instance.IsLevelUnlcokked(levelPack, levelNumber)) {
+			if (SaveManager.Instance.IsLevelUnlocked(levelPack, levelNumber)) {
 				string level = prefabDatabase.levelPacks[levelPack].levelResources[levelNumber];
 				
 				StageData stage = new StageData();

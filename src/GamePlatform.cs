@@ -16,5 +16,5 @@ public abstract class GamePlatform
 	public abstract void Logout();
 	public abstract void ShowAllAchievements();
 	public abstract void ShowAllLeaderboards(LeaderboardData.TimeScope s);
-	public abstract void UnlockAchievent(string id, Action<GamePlatform.AsyncResult> cb = null);
+	public abstract void UnlockAchievement(string id, Action<GamePlatform.AsyncResult> cb = null);
 }

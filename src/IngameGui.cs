@@ -82,7 +82,7 @@ public class IngameGui : MenuPanel, IInputListener {
 		if (GameController.Instance.IsNormalStage) {
 			progressBar.gameObject.SetActive(true);
 			
-			progressBar.SetTotalPointsProgresss(0, ConfigDatabase.Instance.pointsConfig.TotalPoints, true);
+			progressBar.SetTotalPointsProgress(0, ConfigDatabase.Instance.pointsConfig.TotalPoints, true);
 			
 			progressBar.SetStarValue(0, ConfigDatabase.Instance.pointsConfig.easyPoints, ConfigDatabase.Instance.pointsConfig.TotalPoints);
 			progressBar.SetStarValue(1, ConfigDatabase.Instance.pointsConfig.mediumPoints, ConfigDatabase.Instance.pointsConfig.TotalPoints);
@@ -264,7 +264,7 @@ public class IngameGui : MenuPanel, IInputListener {
 	void Refresh() {
 		int points = GameController.Instance.PlayStats.NumberOfPointsCollected;
 		int totalPoints = ConfigDatabase.Instance.pointsConfig.TotalPoints;
-		progressBar.SetTotalPointsProgresss(points, totalPoints, true);
+		progressBar.SetTotalPointsProgress(points, totalPoints, true);
 		
 		RefreshCoins();
 		RefreshPercentageProgress();
@@ -305,7 +305,7 @@ public class IngameGui : MenuPanel, IInputListener {
 
 	void ShowStageInfo() {
 		//if has checkpoint then dont show any message
-		if (GameController.Instance.playStatsController.IsCheckpointAvaible()) {
+		if (GameController.Instance.playStatsController.IsCheckpointAvailable()) {
 			stageInfo.ShowEmpty();
 		}
 		else if (GameController.Instance.IsNormalStage) {

@@ -27,7 +27,7 @@ public class LevelGrid : MonoBehaviour {
 			button.gameObject.SetActive(true);
 
 			int points = SaveManager.Instance.GetLevelProgress(packIndex, i).pointsCollected;
-			bool locked = !SaveManager.Instance.IsLevelUnlcokked(packIndex, i);
+			bool locked = !SaveManager.Instance.IsLevelUnlocked(packIndex, i);
 			button.Setup(gui, pack.levelResources[i], packIndex, i, points, totalPoints, GetStars(points), locked);
 
 			buttons.Add(button);

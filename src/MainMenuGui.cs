@@ -154,7 +154,7 @@ public class MainMenuGui : MenuPanel
         {
             int percentage = SaveManager.Instance.GetDailyChallengePercentage();
             dailyPercentText.text = percentage+"%";
-            dailyCountdownText.text = DailyEventController.Instance.GetNextDayFormattedCountown();
+            dailyCountdownText.text = DailyEventController.Instance.GetNextDayFormattedCountdown();
             yield return null;
         }
     }
@@ -477,7 +477,7 @@ public class MainMenuGui : MenuPanel
         if (unlocked)
         {
             Logger.Log("Achievement Unlocked: Collect 'em all!");
-            PluginManager.Instance.GamePlatform.UnlockAchievent(Achievements.CollectEmAll.ToString());
+            PluginManager.Instance.GamePlatform.UnlockAchievement(Achievements.CollectEmAll.ToString());
             AnalyticsManager.CheckedLogEvent("Achievement_CollectEmAll");
         }
     }

@@ -23,7 +23,7 @@ public class PlayStatsController : MonoBehaviour
 		GameController.Instance.onGameEnded += OnGameEnded;
 	}
 
-	public bool IsCheckpointAvaible()
+	public bool IsCheckpointAvailable()
 	{
 		return lastCheckpoint != null;
 	}

@@ -16,7 +16,7 @@ public class ProgressBar : MonoBehaviour
 	private int[] starPoints = new int[3];
 	private int currentPoints;
 
-	public void SetTotalPointsProgresss(int points, int totalPoints, bool animate)
+	public void SetTotalPointsProgress(int points, int totalPoints, bool animate)
 	{
 		currentPoints = points;
 		bar.value = (float)points / totalPoints;

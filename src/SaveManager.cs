@@ -187,7 +187,7 @@ public class SaveManager : MonoBehaviour
 		Save();
 	}
 
-	public bool IsLevelUnlcokked(int levelPack, int levelNumber)
+	public bool IsLevelUnlocked(int levelPack, int levelNumber)
 	{
 		if (!IsLevelPackUnlocked(levelPack))
 		{

@@ -198,7 +198,7 @@ public class SlotmachineGui : MenuPanel
         if (hasAll)
         {
             Logger.Log("Achievement Unlocked: Collect 'em all!");
-            PluginManager.Instance.GamePlatform.UnlockAchievent(Achievements.CollectEmAll.ToString(), null);
+            PluginManager.Instance.GamePlatform.UnlockAchievement(Achievements.CollectEmAll.ToString(), null);
 
             AnalyticsManager.CheckedLogEvent("Achievement_CollectEmAll", null);
         }

@@ -138,7 +138,7 @@ public class GameTests
 	public void ARestartFromTheCheckpointStartsThereWithItsStats()
 	{
 		GameController game = PlayStage(0, 0);
-		Play(game, -0.04f, () => game.playStatsController.IsCheckpointAvaible());
+		Play(game, -0.04f, () => game.playStatsController.IsCheckpointAvailable());
 		PlayStats checkpoint = game.playStatsController.lastCheckpoint;
 		Assert.Equal(new Position(12, 4), checkpoint.lastCheckpointPosition.Value);
 		Assert.Equal(12f / 23f, checkpoint.progress);

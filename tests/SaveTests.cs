@@ -37,8 +37,8 @@ public class SaveTests
 		SaveManager save = StartGame();
 		Assert.True(File.Exists(SaveFile(SaveDatabase.saveFileName)));
 		Assert.Equal(0, coinpl.SwtichToReallyNumber(save.GetTotalCollectedCoins()));
-		Assert.True(save.IsLevelUnlcokked(0, 0));
-		Assert.False(save.IsLevelUnlcokked(0, 1));
+		Assert.True(save.IsLevelUnlocked(0, 0));
+		Assert.False(save.IsLevelUnlocked(0, 1));
 		Assert.False(save.IsLevelPackUnlocked(1));
 
 		save.AddCoinsOutsideOfStage(300);
@@ -56,8 +56,8 @@ public class SaveTests
 		Assert.Equal(1, save.GetLevelProgress(0, 0).tries);
 		Assert.Equal(2, save.GetTotalCollectedStars());
 		Assert.True(save.IsCoinCollected(0, 0, new Position(4, 2)));
-		Assert.True(save.IsLevelUnlcokked(0, 1));
-		Assert.False(save.IsLevelUnlcokked(0, 2));
+		Assert.True(save.IsLevelUnlocked(0, 1));
+		Assert.False(save.IsLevelUnlocked(0, 2));
 	}
 
 	[Fact]
@@ -71,11 +71,11 @@ public class SaveTests
 		}
 		Assert.Equal(9, save.GetTotalCollectedStars());
 		Assert.True(save.IsLevelPackUnlocked(1));
-		Assert.True(save.IsLevelUnlcokked(1, 0));
+		Assert.True(save.IsLevelUnlocked(1, 0));
 		Assert.False(save.IsLevelPackUnlocked(2));
 
 		save.PurchaseLevelPack(2);
-		Assert.True(save.IsLevelUnlcokked(2, 0));
+		Assert.True(save.IsLevelUnlocked(2, 0));
 
 		// A worse run keeps the best points.
 		save.RegisterLevelResult(0, 0, false, 2, new List<Position>(), 0);
@@ -88,7 +88,7 @@ public class SaveTests
 			save.RegisterLevelResult(stage / 5, stage % 5, true, 10, new List<Position>(), 0);
 		}
 		Assert.True(save.GetTotalCollectedStars() >= ConfigDatabase.Instance.progressConfig.levelpackRequirements[3]);
-		Assert.False(save.IsLevelUnlcokked(3, 0));
+		Assert.False(save.IsLevelUnlocked(3, 0));
 	}
 
 	[Fact]
