@@ -316,7 +316,7 @@ public class DebugCanvas : MonoBehaviour
     {
         // Guest login clears the account first, then loads Init straight away without waiting for
         // a login result.
-        Plugin_Miririo.Instance.TencentAcount(string.Empty);
+        Plugin_Miririo.Instance.TencentAccount(string.Empty);
         Application.LoadLevelAsync("Init");
         q.TencentLogin(0);
 

@@ -335,7 +335,7 @@ public class MainMenuGui : MenuPanel
                         }
                         else
                         {
-                            CloudSaveSyncronize();
+                            CloudSaveSynchronize();
                         }
                     });
                 }
@@ -414,7 +414,7 @@ public class MainMenuGui : MenuPanel
 
         // Sync after logout. With AutoSync not On this only shows the error indicator.
         PluginManager.Instance.GamePlatform.Logout();
-        CloudSaveSyncronize();
+        CloudSaveSynchronize();
     }
 
     public void ButtonOfferWall()
@@ -505,7 +505,7 @@ public class MainMenuGui : MenuPanel
                         {
                             SaveManager.Instance.AutoSync = CloudSaveAutoSync.On;
                             // Syncs with the blocker, then checks iCloud support 1.2 s later.
-                            CloudSaveSyncronize(true);
+                            CloudSaveSynchronize(true);
                             StartCoroutine(CheckForSupportedCloudSave());
                         }
                         else
@@ -518,7 +518,7 @@ public class MainMenuGui : MenuPanel
         }
     }
 
-    private void CloudSaveSyncronize(bool blocker = false)
+    private void CloudSaveSynchronize(bool blocker = false)
     {
         if (SaveManager.Instance.AutoSync == CloudSaveAutoSync.On)
         {
@@ -528,7 +528,7 @@ public class MainMenuGui : MenuPanel
 
             // The callback can run after this panel is destroyed. The null checks use Unity's
             // destroyed-object equality.
-            SaveManager.Instance.Syncronize((bool success) =>
+            SaveManager.Instance.Synchronize((bool success) =>
             {
                 if (cloudSaveIndicator == null)
                     return;

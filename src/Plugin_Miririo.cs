@@ -199,7 +199,7 @@ public class Plugin_Miririo
 		Sdk().CallStatic("sharePng", path, flag);
 	}
 
-	public void TencentAcount(string account)
+	public void TencentAccount(string account)
 	{
 		userid = account;
 		Sdk().CallStatic("setAccount", account);

@@ -151,9 +151,9 @@ public class SaveDatabase : MonoBehaviour
     }
   }
 
-  public void Syncronize(Action<bool> syncResult)
+  public void Synchronize(Action<bool> syncResult)
   {
-    Logger.Log("Syncronize Start");
+    Logger.Log("Synchronize Start");
     Logger.Log("CloudSave.Load;");
     PluginManager.Instance.CloudSave.Load("save", loadResult =>
     {

@@ -337,9 +337,9 @@ public class SaveManager : MonoBehaviour
 		}
 	}
 
-	public void Syncronize(Action<bool> syncResult)
+	public void Synchronize(Action<bool> syncResult)
 	{
-		saveDatabase.Syncronize(syncResult);
+		saveDatabase.Synchronize(syncResult);
 	}
 
 	public string GetLanguageCode(string systemLanguage)
