@@ -9,7 +9,7 @@ public class CharacterSelectGui : MenuPanel
 {
 	//Awake,Start
 	private Animator guiAnimator;
-	private CharacterSelectMachine startMashine;
+	private CharacterSelectMachine startMachine;
 	private Dictionary<string, string> characterPrices = new Dictionary<string, string>();
 
 	private List<SampleCharacter> characterList;
@@ -72,7 +72,7 @@ public class CharacterSelectGui : MenuPanel
 		// The machine in the scene is only a template; OnOpened shows a clone.
 		this.sampleStartMashine.gameObject.SetActive( false );
 
-		this.scrollRectSnapComponent.StartScrollingEvent += this.StarScrolling;
+		this.scrollRectSnapComponent.StartScrollingEvent += this.StartScrolling;
 		this.scrollRectSnapComponent.ScrollingEvent += this.Scrolling;
 		this.scrollRectSnapComponent.EndScrollingEvent += this.EndScrolling;
 
@@ -91,22 +91,22 @@ public class CharacterSelectGui : MenuPanel
 		this.animationType = AnimationState.Begin;
 
 		// Destroys the previous clone, so one machine exists per opening.
-		if ( this.startMashine != null )
+		if ( this.startMachine != null )
 		{
-			Destroy( this.startMashine.gameObject );
+			Destroy( this.startMachine.gameObject );
 		}
 		
-		this.startMashine = Instantiate( this.sampleStartMashine );
-		this.startMashine.transform.SetParent( this.sampleStartMashine.transform.parent );
-		this.startMashine.transform.position = this.sampleStartMashine.transform.position;
-		this.startMashine.name = "Start Machine";
-		this.startMashine.gameObject.SetActive( true );
+		this.startMachine = Instantiate( this.sampleStartMashine );
+		this.startMachine.transform.SetParent( this.sampleStartMashine.transform.parent );
+		this.startMachine.transform.position = this.sampleStartMashine.transform.position;
+		this.startMachine.name = "Start Machine";
+		this.startMachine.gameObject.SetActive( true );
 
 		// Replaces the inspector value with the clone's first Text child, since the old one
 		// belongs to the destroyed clone.
-		this.characterNameText = this.startMashine.GetComponentInChildren<Text>();
+		this.characterNameText = this.startMachine.GetComponentInChildren<Text>();
 		
-		this.startMashine.SetState( CharacterSelectMachine.MachineAnimationState.bejovetel );
+		this.startMachine.SetState( CharacterSelectMachine.MachineAnimationState.bejovetel );
 		this.gridAnimator.SetTrigger( "In" );
 		
 		// Name text and scrolling stay off until ActiveScrollBar finishes.
@@ -137,7 +137,7 @@ public class CharacterSelectGui : MenuPanel
 
 		// Deselect the old target, move the snap, then select the new target and refresh the name
 		// and price texts, in that order.
-		this.StarScrolling( this.scrollRectSnapComponent.Target );
+		this.StartScrolling( this.scrollRectSnapComponent.Target );
 		this.scrollRectSnapComponent.SetSelectedID( index );
 		this.EndScrolling( this.scrollRectSnapComponent.Target );
 
@@ -243,7 +243,7 @@ public class CharacterSelectGui : MenuPanel
 		}
 	}
 	//Star Scrolling
-	private void StarScrolling( int index )
+	private void StartScrolling( int index )
 	{
 		this.characterList[index].Selected( false );
 	}
@@ -293,7 +293,7 @@ public class CharacterSelectGui : MenuPanel
 	{
 		// Moves to the used character one frame after it is started, not at the call.
 		yield return null;
-		this.StarScrolling( this.scrollRectSnapComponent.Target );
+		this.StartScrolling( this.scrollRectSnapComponent.Target );
 		this.scrollRectSnapComponent.SetSelectedID( this.GetUsedCharacterIndex() );
 		this.EndScrolling( this.scrollRectSnapComponent.Target );
 	}
@@ -364,11 +364,11 @@ public class CharacterSelectGui : MenuPanel
 		}
 
 		onStartMachineCreateCharacter();
-		this.startMashine.SetTrigger( CharacterSelectMachine.MachineAnimationTrigger.comein_full );
+		this.startMachine.SetTrigger( CharacterSelectMachine.MachineAnimationTrigger.comein_full );
 
 		this.RefreshCharacterColors( quickStart );
 
-		StartCoroutine( this.ActiveScrollBar( quickStart ? 0 : this.startMashine.dropStartAnimationTime ) );
+		StartCoroutine( this.ActiveScrollBar( quickStart ? 0 : this.startMachine.dropStartAnimationTime ) );
 	}
 
 	private void RefreshCharacterColors( bool quickStart )//character colors
@@ -391,7 +391,7 @@ public class CharacterSelectGui : MenuPanel
 					character.onCreatedCharacter = ( a ) => { };
 				}
 				character.SetCapColor( SaveManager.Instance.HasOwnedCharacter( character.id ), SaveManager.Instance.GetUsedCharacter() == character.id );
-				character.StartBeginAnimation( quickStart ? 0 : this.startMashine.dropStartAnimationTime );
+				character.StartBeginAnimation( quickStart ? 0 : this.startMachine.dropStartAnimationTime );
 			}
 		}
 	}
@@ -425,12 +425,12 @@ public class CharacterSelectGui : MenuPanel
 		yield return new WaitForSeconds( 1.0f );
 
 		onStartMachineDestroyCharacter();
-		this.startMashine.SetState( CharacterSelectMachine.MachineAnimationState.felszippant );
-		this.startMashine.SetTrigger( CharacterSelectMachine.MachineAnimationTrigger.comein_empty );
+		this.startMachine.SetState( CharacterSelectMachine.MachineAnimationState.felszippant );
+		this.startMachine.SetTrigger( CharacterSelectMachine.MachineAnimationTrigger.comein_empty );
 
 		// The wait is 3 seconds shorter than the drop end time: with a dropEndAnimationTime of 4
 		// it is 1 second.
-		yield return new WaitForSeconds( this.startMashine.dropEndAnimationTime - 3.0f );
+		yield return new WaitForSeconds( this.startMachine.dropEndAnimationTime - 3.0f );
 
 		StartCoroutine( this.EndAnimation( panel ) );
 	}
@@ -443,7 +443,7 @@ public class CharacterSelectGui : MenuPanel
 		this.guiAnimator.SetBool( "Open", false );
 		this.gridAnimator.SetTrigger( "Out" );
 
-		this.startMashine.SetState( CharacterSelectMachine.MachineAnimationState.kimenetel );
+		this.startMachine.SetState( CharacterSelectMachine.MachineAnimationState.kimenetel );
 
 		// The panel opens only after this 0.4 second wait.
 		yield return new WaitForSeconds( 0.4f );
@@ -605,7 +605,7 @@ public class CharacterSelectGui : MenuPanel
 		{
 			this.RefreshGUI( true );
 			this.gridAnimator.SetTrigger( "In" );
-			this.startMashine.SetState( CharacterSelectMachine.MachineAnimationState.ures );
+			this.startMachine.SetState( CharacterSelectMachine.MachineAnimationState.ures );
 		}
 		else if ( this.animationType == AnimationState.End )
 		{

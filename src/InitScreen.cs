@@ -3,8 +3,8 @@ using System.Collections;
 
 public class InitScreen : MonoBehaviour
 {
-    public const float comeInAnimLenght = 1f;
-    public const float goOutAnimLenght = 0.5f;
+    public const float comeInAnimLength = 1f;
+    public const float goOutAnimLength = 0.5f;
 
     public const float waitBeforeGoOut = 0.5f;
     public const float waitBeforeMainMenu = 1f;
@@ -19,7 +19,7 @@ public class InitScreen : MonoBehaviour
     {
         // Loads scene 2 after the come-in animation and survives the load so it can play its exit
         // there.
-        StartCoroutine(LoadLevelAfter(comeInAnimLenght));
+        StartCoroutine(LoadLevelAfter(comeInAnimLength));
         DontDestroyOnLoad(gameObject);
 	}
 
@@ -45,6 +45,6 @@ public class InitScreen : MonoBehaviour
         yield return new WaitForSeconds(seconds);
         animator.SetTrigger(goOutTrigger);
         // Destroys the splash slightly after the go-out animation has finished.
-        Destroy(gameObject, goOutAnimLenght+0.1f);
+        Destroy(gameObject, goOutAnimLength+0.1f);
     }
 }

@@ -15,9 +15,9 @@ public class PopupButton : MonoBehaviour, ISubmitHandler, IPointerClickHandler
 	private MessagePopup parentPopup;
 	private int buttonNumber;
 
-	public void Initialize(MessagePopup popop, int number)
+	public void Initialize(MessagePopup popup, int number)
 	{
-		parentPopup = popop;
+		parentPopup = popup;
 		buttonNumber = number;
 	}
 

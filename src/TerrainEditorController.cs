@@ -31,7 +31,7 @@ public class TerrainEditorController : MonoBehaviour
     [HideInInspector]
     public Level level;
 
-    private float defaulColumnWidth;
+    private float defaultColumnWidth;
     private float defaultColumnHeight;
 
     private Camera guiCamera;
@@ -96,14 +96,14 @@ public class TerrainEditorController : MonoBehaviour
         // dropped.
         checkpointValues = new Dictionary<Position, int>();
 
-        defaulColumnWidth = ConfigDatabase.Instance.levelConfig.tileWidth;
+        defaultColumnWidth = ConfigDatabase.Instance.levelConfig.tileWidth;
         defaultColumnHeight = ConfigDatabase.Instance.levelConfig.tileHeight;
 
         selectObject = Instantiate(selectObjectPrefab);
         selectObject.transform.SetParent(gameObjectCanvas.transform);
 
         // Marker is scaled to one tile so it covers exactly one grid cell.
-        selectObject.transform.localScale = new Vector3(defaulColumnWidth, defaultColumnHeight, 1);
+        selectObject.transform.localScale = new Vector3(defaultColumnWidth, defaultColumnHeight, 1);
 
         selectedTileData = new TileData();
         selectedTileData.pickupData = null;
@@ -141,7 +141,7 @@ public class TerrainEditorController : MonoBehaviour
 
                 // Inverse of the placement in SetSelectItemPosition: x of (i + 0.5) * w gives i, y
                 // of (h - 0.5) * H gives h.
-                int index = (int)Mathf.Round((position.x - defaulColumnWidth / 2.0f) / defaulColumnWidth);
+                int index = (int)Mathf.Round((position.x - defaultColumnWidth / 2.0f) / defaultColumnWidth);
                 int height = (int)Mathf.Round((position.y + defaultColumnHeight / 2.0f) / defaultColumnHeight);
 
                 SetSelectItemPosition(new Position(index, height));
@@ -157,7 +157,7 @@ public class TerrainEditorController : MonoBehaviour
     {
         return new Position
         {
-            index = (int)((selectObject.transform.position.x - defaulColumnWidth / 2.0f) / defaulColumnWidth),
+            index = (int)((selectObject.transform.position.x - defaultColumnWidth / 2.0f) / defaultColumnWidth),
             height = (int)((selectObject.transform.position.y + defaultColumnHeight / 2.0f) / defaultColumnHeight)
         };
     }
@@ -188,7 +188,7 @@ public class TerrainEditorController : MonoBehaviour
         {
             selectedTileData.position = newPosition;
             NewPositionSelectedEvent(newPosition);
-            selectObject.transform.position = new Vector3(index * defaulColumnWidth + defaulColumnWidth / 2.0f, height * defaultColumnHeight - defaultColumnHeight / 2.0f, z);
+            selectObject.transform.position = new Vector3(index * defaultColumnWidth + defaultColumnWidth / 2.0f, height * defaultColumnHeight - defaultColumnHeight / 2.0f, z);
         }
     }
 }
