@@ -37,7 +37,7 @@ public class DebugCanvas : MonoBehaviour
 
     private bool isSDKpay = true; //调试用变量，沙盒模式下，交易是不是用运营商。
 
-    public Plugin_Miririo q = new Plugin_Miririo();
+    public Plugin_Miririo plugin = new Plugin_Miririo();
 
     private bool WaitBlockerLock = true;
     // Use this for initialization
@@ -199,44 +199,44 @@ public class DebugCanvas : MonoBehaviour
 
     public void pid01()
     {
-        Plugin_Miririo q = new Plugin_Miririo();
-        q.Buy("Moeny1", isSDKpay);
+        Plugin_Miririo plugin = new Plugin_Miririo();
+        plugin.Buy("Moeny1", isSDKpay);
     }
 
     public void pid02()
     {
-        Plugin_Miririo q = new Plugin_Miririo();
-        q.Buy("Moeny2", isSDKpay);
+        Plugin_Miririo plugin = new Plugin_Miririo();
+        plugin.Buy("Moeny2", isSDKpay);
     }
 
     public void pid03()
     {
-        Plugin_Miririo q = new Plugin_Miririo();
-        q.Buy("Moeny3", isSDKpay);
+        Plugin_Miririo plugin = new Plugin_Miririo();
+        plugin.Buy("Moeny3", isSDKpay);
     }
 
     public void pid04()
     {
-        Plugin_Miririo q = new Plugin_Miririo();
-        q.Buy("Moeny4", isSDKpay);
+        Plugin_Miririo plugin = new Plugin_Miririo();
+        plugin.Buy("Moeny4", isSDKpay);
     }
 
     public void pid05()
     {
-        Plugin_Miririo q = new Plugin_Miririo();
-        q.Buy("Moeny5", isSDKpay);
+        Plugin_Miririo plugin = new Plugin_Miririo();
+        plugin.Buy("Moeny5", isSDKpay);
     }
 
     public void pid06()
     {
-        Plugin_Miririo q = new Plugin_Miririo();
-        q.Buy("Moeny6", isSDKpay);
+        Plugin_Miririo plugin = new Plugin_Miririo();
+        plugin.Buy("Moeny6", isSDKpay);
     }
 
     public void pid07()
     {
-        Plugin_Miririo q = new Plugin_Miririo();
-        q.Buy("Moeny7", isSDKpay);
+        Plugin_Miririo plugin = new Plugin_Miririo();
+        plugin.Buy("Moeny7", isSDKpay);
     }
 
     /// <summary>
@@ -244,14 +244,14 @@ public class DebugCanvas : MonoBehaviour
     /// </summary>
     public void sharepicture(string path)
     {
-        Plugin_Miririo q = new Plugin_Miririo();
-        q.SharePNG("/storage/emulated/0/Android/data/com.example.arcade/files/screencapture.png", false);
+        Plugin_Miririo plugin = new Plugin_Miririo();
+        plugin.SharePNG("/storage/emulated/0/Android/data/com.example.arcade/files/screencapture.png", false);
     }
 
     public void Exit()
     {
-        Plugin_Miririo q = new Plugin_Miririo();
-        q.Exit(isSDKpay);
+        Plugin_Miririo plugin = new Plugin_Miririo();
+        plugin.Exit(isSDKpay);
     }
     public void ScreenShare()
     {
@@ -302,12 +302,12 @@ public class DebugCanvas : MonoBehaviour
 
     IEnumerator CorSharePNG(string imagePath)
     {
-        Plugin_Miririo q = new Plugin_Miririo();
+        Plugin_Miririo plugin = new Plugin_Miririo();
         //waiting image create  complate
         while (!System.IO.File.Exists(imagePath))
             yield return new WaitForSeconds(1.0f);
 
-        q.SharePNG(imagePath, true);
+        plugin.SharePNG(imagePath, true);
 
         yield return null;
     }
@@ -318,7 +318,7 @@ public class DebugCanvas : MonoBehaviour
         // a login result.
         Plugin_Miririo.Instance.TencentAccount(string.Empty);
         Application.LoadLevelAsync("Init");
-        q.TencentLogin(0);
+        plugin.TencentLogin(0);
 
     }
 
@@ -330,7 +330,7 @@ public class DebugCanvas : MonoBehaviour
         {
             return;
         }
-        q.TencentLogin(1);
+        plugin.TencentLogin(1);
         isbuttonpress = true;
         
     }
@@ -341,38 +341,38 @@ public class DebugCanvas : MonoBehaviour
         {
             return;
         }
-        q.TencentLogin(2);
+        plugin.TencentLogin(2);
         isbuttonpress = true;
 
     }
 
     public void Loginout()
     {
-        q.TencentLoginOut();
+        plugin.TencentLoginOut();
     }
 
     public void ButtonADEvent0()
     {
-        q.ShowAd(0);
-        q.RewardAd(0);
+        plugin.ShowAd(0);
+        plugin.RewardAd(0);
     }
 
     public void ButtonADEvent1()
     {
-        q.ShowAd(1);
-        q.RewardAd(1);
+        plugin.ShowAd(1);
+        plugin.RewardAd(1);
     }
 
     public void ButtonADEvent2()
     {
-        q.ShowAd(2);
-        q.RewardAd(2);
+        plugin.ShowAd(2);
+        plugin.RewardAd(2);
     }
 
     public void ButtonADEvent3()
     {
-        q.ShowAd(3);
-        q.RewardAd(3);
+        plugin.ShowAd(3);
+        plugin.RewardAd(3);
     }
 
     public void ButtonExchange()

@@ -12,9 +12,9 @@ public class StoreItem : MonoBehaviour, ISelectHandler
   public Text priceText;
   public Text coinText;
   public EnabledPlatformTypes platformType = EnabledPlatformTypes.ALL;
-  Plugin_Miririo q = new Plugin_Miririo();
+  Plugin_Miririo plugin = new Plugin_Miririo();
 
-  #region Private minders
+  #region Private members
   private StoreGui storeGui;
 
   private int index;
@@ -78,22 +78,22 @@ public class StoreItem : MonoBehaviour, ISelectHandler
   /// </summary>
   public void ButtonBuyPressed500()
   {
-    q.Buy("Coin500",true);
+    plugin.Buy("Coin500",true);
     Plugin_Miririo.Event("StoreGui","Coin300");
   }
   public void ButtonBuyPressed1500()
   {
-    q.Buy("Coin1500",true);
+    plugin.Buy("Coin1500",true);
     Plugin_Miririo.Event("StoreGui","Coin1000");
   }
   public void ButtonBuyPressed4000()
   {
-    q.Buy("Coin4000",true);
+    plugin.Buy("Coin4000",true);
     Plugin_Miririo.Event("StoreGui","Coin3000");
   }
   public void ButtonBuyPressed10000()
   {
-    q.Buy("Coin10000",true);
+    plugin.Buy("Coin10000",true);
     Plugin_Miririo.Event("StoreGui","Coin9000");
   }
 
