@@ -489,9 +489,9 @@ public class CharacterSelectGui : MenuPanel
 			//Analytics
 			
 			AnalyticsManager.LogEvent( "CharacterBuyPressed", "characterId", characterId.ToString() );
-			// The stored total goes through coinpl.SwtichToReallyNumber before the comparison and
+			// The stored total goes through coinpl.SwitchToReallyNumber before the comparison and
 			// in the shortfall below.
-			if (priceofcharacter[scrollRectSnapComponent.Target]<=coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()))
+			if (priceofcharacter[scrollRectSnapComponent.Target]<=coinpl.SwitchToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()))
 			{
 				SaveManager.Instance.AddOwnedCharacter( characterId );
 				SaveManager.Instance.SetUsedCharacter( characterId );
@@ -516,7 +516,7 @@ public class CharacterSelectGui : MenuPanel
 			{
 				// This branch runs only when coins are below the price, so this is the shortfall:
 				// 150 coins against a price of 400 gives 250.
-				var difference = Mathf.Abs(coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()) - priceofcharacter[scrollRectSnapComponent.Target]);
+				var difference = Mathf.Abs(coinpl.SwitchToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()) - priceofcharacter[scrollRectSnapComponent.Target]);
 
 				var data = new System.Collections.Hashtable();
 

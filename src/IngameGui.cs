@@ -272,7 +272,7 @@ public class IngameGui : MenuPanel, IInputListener {
 	}
 
 	void RefreshCoins() {
-		coinsText.text = coinpl.traslate(SaveManager.Instance.GetTotalCollectedCoins());
+		coinsText.text = coinpl.translate(SaveManager.Instance.GetTotalCollectedCoins());
 	}
 
 	void RefreshPercentageColor() {

@@ -154,7 +154,7 @@ public class LevelSelectGui : MenuPanel {
 	}
 
 	void RefreshCoins() {
-		coinsText.text = coinpl.traslate(SaveManager.Instance.GetTotalCollectedCoins());
+		coinsText.text = coinpl.translate(SaveManager.Instance.GetTotalCollectedCoins());
 	}
 
 	public void OnLevelButtonClicked(string levelResource, int levelPackNumber, int levelNumber) {

@@ -77,7 +77,7 @@ public class Machine : MonoBehaviour
             infoText.text = string.Format(haveCoins, ConfigDatabase.Instance.slotmachineConfig.characterCost.ToString());
             yield return new WaitForSeconds(2.5f);
 
-            int difference = coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()) - ConfigDatabase.Instance.slotmachineConfig.characterCost;
+            int difference = coinpl.SwitchToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()) - ConfigDatabase.Instance.slotmachineConfig.characterCost;
             infoText.text = string.Format(dontHaveCoins, Mathf.Abs(difference).ToString());
             yield return new WaitForSeconds(2.5f);
         }

@@ -54,7 +54,7 @@ public class PackLockedPopup : MenuPanel
     {
         // The cost scales with the pack number: pack 1 costs 5000 coins and pack 2 costs 10000,
         // matching the suffixes above.
-        if ((5000 * levelPackNumber) <= coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()))
+        if ((5000 * levelPackNumber) <= coinpl.SwitchToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()))
         {
             SaveManager.Instance.ReduceCoins(5000 *levelPackNumber);//消耗金币
             InitiatePurchase(levelPackNumber);
@@ -62,7 +62,7 @@ public class PackLockedPopup : MenuPanel
         else {
             // Shortfall passed to the coin popup. For example, 7000 coins against a 10000 cost
             // gives 3000.
-            int difference = Mathf.Abs(coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()) - 5000 * levelPackNumber);
+            int difference = Mathf.Abs(coinpl.SwitchToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()) - 5000 * levelPackNumber);
 
             Hashtable data = new Hashtable();
             data.Add("difference", difference);

@@ -69,7 +69,7 @@ public class SaveManager : MonoBehaviour
 
 	private void AddCoins(int coins)
 	{
-		Data.Player.coins = coinpl.lolo(coinpl.ulolo(Data.Player.coins) + coins);
+		Data.Player.coins = coinpl.Lock(coinpl.Unlock(Data.Player.coins) + coins);
 	}
 
 	#endregion

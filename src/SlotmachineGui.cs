@@ -31,12 +31,12 @@ public class SlotmachineGui : MenuPanel
 
     private void RefreshCoins()
     {
-        coinsText.text = coinpl.traslate(SaveManager.Instance.GetTotalCollectedCoins());
+        coinsText.text = coinpl.translate(SaveManager.Instance.GetTotalCollectedCoins());
     }
 
     private void InitMachine()
     {
-        int difference = coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()) - ConfigDatabase.Instance.slotmachineConfig.characterCost;
+        int difference = coinpl.SwitchToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()) - ConfigDatabase.Instance.slotmachineConfig.characterCost;
         if (difference < 0)
         {
             machine.SetNotEnoughCoins();
@@ -77,14 +77,14 @@ public class SlotmachineGui : MenuPanel
         int price = ConfigDatabase.Instance.slotmachineConfig.characterCost;
         Dictionary<string, string> dict = new Dictionary<string, string>();
 
-        bool haveCoins = totalCoins >= coinpl.SwtichToLockNumber(price);
+        bool haveCoins = totalCoins >= coinpl.SwitchToLockNumber(price);
         dict.Add("haveCoins", haveCoins ? "true" : "false");
         dict.Add("totalCoins", "" + AnalyticsManager.RoundDown(totalCoins, 10));
         AnalyticsManager.LogEvent("SpinPressed", dict);
 
-        if (totalCoins < coinpl.SwtichToLockNumber(price))
+        if (totalCoins < coinpl.SwitchToLockNumber(price))
         {
-            int difference = Mathf.Abs(coinpl.SwtichToReallyNumber(totalCoins) - price);
+            int difference = Mathf.Abs(coinpl.SwitchToReallyNumber(totalCoins) - price);
             Hashtable data = new Hashtable();
             data.Add("difference", difference);
 

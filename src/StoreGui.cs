@@ -306,7 +306,7 @@ public class StoreGui : MenuPanel
 
     private void RefreshCoins()
     {
-        coinsText.text = coinpl.traslate(SaveManager.Instance.GetTotalCollectedCoins());
+        coinsText.text = coinpl.translate(SaveManager.Instance.GetTotalCollectedCoins());
     }
 
     private void RefreshItems()

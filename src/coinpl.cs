@@ -53,14 +53,14 @@ public class coinpl: MonoBehaviour
         }
         i = 0;
     }
-    public static string traslate(int coin)
+    public static string translate(int coin)
     {
         // Integer division drops the 4245 offset, e.g. 34704245 becomes 3470.
-        x = ulolo(coin);
+        x = Unlock(coin);
         fix();
         return totalCoins;
     }
-    public static int lolo(int number_mon)
+    public static int Lock(int number_mon)
     {
         // Stored form is amount * 10000 + 4245; an int overflows once the amount passes about
         // 214748.
@@ -72,23 +72,23 @@ public class coinpl: MonoBehaviour
         money = number_mon * 10000;
         return money;
     }
-    public static int lolotocompare(int number_mon)
+    public static int LockToCompare(int number_mon)
     {
         return number_mon * 10000 + 4245;
     }
-    public static int ulolotocompare(int number_mon)
+    public static int UnlockToCompare(int number_mon)
     {
         return number_mon / 10000;
     }
-    public static int SwtichToReallyNumber(int number_mon)
+    public static int SwitchToReallyNumber(int number_mon)
     {
         return number_mon / 10000;
     }
-    public static int SwtichToLockNumber(int number_mon)
+    public static int SwitchToLockNumber(int number_mon)
     {
         return (number_mon) * 10000 + 4245;
     }
-    public static int ulolo(int number_monu)
+    public static int Unlock(int number_monu)
     {
         
             number_monu /= 10000;
@@ -102,7 +102,7 @@ public class coinpl: MonoBehaviour
     }
 
 
-    public static int loloa(int ad)
+    public static int AddToLocked(int ad)
     {
         // Unscales money, adds ad coins, then rescales with the offset and refreshes the digit
         // string from the plain total.

@@ -30,7 +30,7 @@ public class CharacterStoreTests
 		return panel;
 	}
 
-	static int Coins { get { return coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()); } }
+	static int Coins { get { return coinpl.SwitchToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()); } }
 
 	static T Popup<T>() where T : MenuPanel
 	{

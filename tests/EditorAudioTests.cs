@@ -196,11 +196,11 @@ public class EditorAudioTests
 	{
 		OpenMenu();
 		SupersonicStandIn.CreditOfferwall(50);
-		Assert.Equal(0, coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()));
+		Assert.Equal(0, coinpl.SwitchToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()));
 
 		Assert.True(AdvertManager.Instance.LaunchOfferWall("coin"));
 		SupersonicStandIn.CreditOfferwall(200);
-		Assert.Equal(200, coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()));
+		Assert.Equal(200, coinpl.SwitchToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()));
 		Assert.Contains("I got OfferwallAdCreditedEvent, current coin = 200", Player.Log);
 	}
 

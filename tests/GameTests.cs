@@ -98,8 +98,8 @@ public class GameTests
 		Assert.Equal(1, progress.tries);
 		Assert.Equal(stats.NumberOfPointsCollected, progress.pointsCollected);
 		int coins = SaveManager.Instance.GetTotalCollectedCoins();
-		Assert.Equal(stats.NumberOfCoinsCollected, coinpl.SwtichToReallyNumber(coins));
-		Assert.Equal(coinpl.traslate(coins), Find<IngameGui>().coinsText.text);
+		Assert.Equal(stats.NumberOfCoinsCollected, coinpl.SwitchToReallyNumber(coins));
+		Assert.Equal(coinpl.translate(coins), Find<IngameGui>().coinsText.text);
 
 		// The coins picked up are not there again.
 		game.RestartGame(false);

@@ -30,7 +30,7 @@ public class LevelSelectTests
 		return gui;
 	}
 
-	static int Coins { get { return coinpl.SwtichToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()); } }
+	static int Coins { get { return coinpl.SwitchToReallyNumber(SaveManager.Instance.GetTotalCollectedCoins()); } }
 
 	static List<LevelButton> Buttons(LevelSelectGui gui)
 	{

@@ -36,7 +36,7 @@ public class SaveTests
 	{
 		SaveManager save = StartGame();
 		Assert.True(File.Exists(SaveFile(SaveDatabase.saveFileName)));
-		Assert.Equal(0, coinpl.SwtichToReallyNumber(save.GetTotalCollectedCoins()));
+		Assert.Equal(0, coinpl.SwitchToReallyNumber(save.GetTotalCollectedCoins()));
 		Assert.True(save.IsLevelUnlocked(0, 0));
 		Assert.False(save.IsLevelUnlocked(0, 1));
 		Assert.False(save.IsLevelPackUnlocked(1));
@@ -48,8 +48,8 @@ public class SaveTests
 		save.RegisterLevelResult(0, 0, true, 7, new List<Position> { new Position(4, 2) }, 5);
 
 		save = Restart();
-		Assert.Equal(coinpl.lolo(205), save.GetTotalCollectedCoins());
-		Assert.Equal(" 2 0 5", coinpl.traslate(save.GetTotalCollectedCoins()));
+		Assert.Equal(coinpl.Lock(205), save.GetTotalCollectedCoins());
+		Assert.Equal(" 2 0 5", coinpl.translate(save.GetTotalCollectedCoins()));
 		Assert.True(save.HasOwnedCharacter(CharacterId.Cat));
 		Assert.Equal(CharacterId.Cat, save.GetUsedCharacter());
 		Assert.True(save.GetLevelProgress(0, 0).finished);
@@ -101,14 +101,14 @@ public class SaveTests
 		File.WriteAllText(SaveFile(SaveDatabase.saveFileName), "damaged");
 
 		save = Restart();
-		Assert.Equal(42, coinpl.SwtichToReallyNumber(save.GetTotalCollectedCoins()));
+		Assert.Equal(42, coinpl.SwitchToReallyNumber(save.GetTotalCollectedCoins()));
 		Assert.True(save.HasOwnedCharacter(CharacterId.Frog));
 
 		// With the backup damaged too, the game starts on an empty save.
 		File.WriteAllText(SaveFile(SaveDatabase.saveFileName), "damaged");
 		File.WriteAllText(SaveFile(SaveDatabase.backupFileName), "damaged");
 		save = Restart();
-		Assert.Equal(0, coinpl.SwtichToReallyNumber(save.GetTotalCollectedCoins()));
+		Assert.Equal(0, coinpl.SwitchToReallyNumber(save.GetTotalCollectedCoins()));
 	}
 
 	[Fact]
@@ -125,7 +125,7 @@ public class SaveTests
 		try
 		{
 			save = Restart();
-			Assert.Equal(42, coinpl.SwtichToReallyNumber(save.GetTotalCollectedCoins()));
+			Assert.Equal(42, coinpl.SwitchToReallyNumber(save.GetTotalCollectedCoins()));
 			Assert.True(File.Exists(SaveFile(SaveDatabase.backupFileName)));
 			Assert.Empty(Directory.GetFiles(external));
 		}
