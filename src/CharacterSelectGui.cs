@@ -56,7 +56,7 @@ public class CharacterSelectGui : MenuPanel
 	/// Database.GetAllCharacters() and have at least as many entries as there are characters.
 	/// </summary>
 	public static int[] priceofcharacter = {0,100,100,100,200,200,200,400,400,400,800,800,800,1600,1600,1600,3000,3000,3000,6000,6000,6000,12000,12000,12000,25000,25000,25000,50000,50000,50000,100000,100000,100000};
-	public static bool isgotoslotmachie = false;
+	public static bool isgotoslotmachine = false;
 	public static string isbuycharacter = string.Empty;
 	public static bool isbuycharactering = false;
 
@@ -590,7 +590,7 @@ public class CharacterSelectGui : MenuPanel
 	//Button Go To Slot Machine
 	public void ButtonGoToSlotMachine()
 	{
-		isgotoslotmachie = true;
+		isgotoslotmachine = true;
 		Plugin_Miririo.Event("SlotMachine", "GoToSlotMachine");
 		
 		AnalyticsManager.LogEvent("SlotmachineCharactersPressed", "totalCoins", AnalyticsManager.RoundDown(SaveManager.Instance.GetTotalCollectedCoins(), 10).ToString());

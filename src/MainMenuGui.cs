@@ -69,7 +69,7 @@ public class MainMenuGui : MenuPanel
         StartCoroutine(SpawnLogoAfter(0.1f));
         // Update reads Server_Miririo.ValueOfSwitch every frame, so the offer wall button follows
         // the switch value whenever it is set.
-        Server_Miririo.Instance.getswtichvalue("btn_ad_showcoin");
+        Server_Miririo.Instance.getswitchvalue("btn_ad_showcoin");
     }
 
 
@@ -110,8 +110,8 @@ public class MainMenuGui : MenuPanel
             plashAnimation.GetComponent<Animator>().enabled = true;
         else
             plashAnimation.GetComponent<Animator>().enabled = false;
-        // Each ShowAd call is preceded by its own ADPostion value; ButtonOfferWall does the same.
-        Plugin_Miririo.ADPostion = "MainMenuGui";
+        // Each ShowAd call is preceded by its own ADPosition value; ButtonOfferWall does the same.
+        Plugin_Miririo.ADPosition = "MainMenuGui";
         Plugin_Miririo.Instance.ShowAd(Plugin_Miririo.AdType.AD_TraditionAD);
     }
 
@@ -424,7 +424,7 @@ public class MainMenuGui : MenuPanel
             MenuSystem.ShowNoConnectionDialog();
             return;
         }
-       Plugin_Miririo.ADPostion = "ButtonOfferWall";
+       Plugin_Miririo.ADPosition = "ButtonOfferWall";
        Plugin_Miririo.Instance.ShowAd(Plugin_Miririo.AdType.AD_OfferWall);
         // Blocks the other menu buttons while the offer wall ad is up.
         isshowad = true;

@@ -140,9 +140,9 @@ public class MenuPanel : MonoBehaviour
             CharacterSelectGui.isbuycharactering = false;
             Plugin_Miririo.Event("Role", "Win_Close");
         }
-        else if (CharacterSelectGui.isgotoslotmachie)
+        else if (CharacterSelectGui.isgotoslotmachine)
         {
-            CharacterSelectGui.isgotoslotmachie = false;
+            CharacterSelectGui.isgotoslotmachine = false;
             Plugin_Miririo.Event("SlotMachine", "Win_Close");
         }
         else

@@ -23,7 +23,7 @@ public class Plugin_Miririo
 	public static string SimKey = string.Empty;
 	public static string MD5March = string.Empty;
 	public static string userid = string.Empty;
-	public static string ADPostion = string.Empty;
+	public static string ADPosition = string.Empty;
 
 	public static bool isadneed = false;
 	public static bool isQQlogin = false;
@@ -139,12 +139,12 @@ public class Plugin_Miririo
 	{
 		if (type == AdType.AD_OfferWall)
 		{
-			Sdk().CallStatic("showOfferWall", ADPostion);
+			Sdk().CallStatic("showOfferWall", ADPosition);
 			PluginManager.Instance.StartCoroutine(WaitForOfferWallClose());
 		}
 		else if (isadneed)
 		{
-			Sdk().CallStatic("showAd", Server_Miririo.Ad_palfrom, ADPostion);
+			Sdk().CallStatic("showAd", Server_Miririo.Ad_platform, ADPosition);
 		}
 	}
 
@@ -152,7 +152,7 @@ public class Plugin_Miririo
 	{
 		if (isadneed)
 		{
-			Sdk().CallStatic("showAd", Server_Miririo.Ad_palfrom, "event" + adEvent);
+			Sdk().CallStatic("showAd", Server_Miririo.Ad_platform, "event" + adEvent);
 		}
 	}
 

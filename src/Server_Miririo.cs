@@ -47,8 +47,8 @@ public class Server_Miririo : MonoBehaviour {
         public static string versioncode = "-1"; //控制是否更新的version判断   
 
         public static ArrayList AdLocation = new ArrayList(); // 广告  文件路径
-        public static ArrayList Online_Swtich_List = new ArrayList(); // 通道  文件  channels/
-        public static ArrayList Online_All_Swtich_List = new ArrayList(); // channel_all 文件中各个 配置
+        public static ArrayList Online_Switch_List = new ArrayList(); // 通道  文件  channels/
+        public static ArrayList Online_All_Switch_List = new ArrayList(); // channel_all 文件中各个 配置
 
         public static string[,] Online_GameSetting_List = new string[20,40]; // pet1.xml,coin.xml 中的开关的值
 
@@ -71,7 +71,7 @@ public class Server_Miririo : MonoBehaviour {
 
         public static ArrayList LoadAdValueArrayList = new ArrayList(); // 广告  价值+回调
 
-        public static string Ad_palfrom = string.Empty;
+        public static string Ad_platform = string.Empty;
         public static int[,] Server_AdMap= new int[10,10]; // 价值
         public static string[,] Server_AdCallBackMap= new string[10,10]; // 回调
 
@@ -134,7 +134,7 @@ public class Server_Miririo : MonoBehaviour {
 				ServerProgress += 10;
 				yield return StartCoroutine(LoadPid(Plugin_Miririo.channelname));
 				yield return StartCoroutine(LoadSecurity()); // 验证码开关 // key.xml
-                yield return StartCoroutine(LoadSocail());
+                yield return StartCoroutine(LoadSocial());
 			} 
 			else  {
 				
@@ -153,7 +153,7 @@ public class Server_Miririo : MonoBehaviour {
 				ServerProgress += 10;
 				yield return StartCoroutine(Offline_LoadPid(Plugin_Miririo.channelname));
 				yield return StartCoroutine(Offline_LoadSecurity());
-				yield return StartCoroutine(Offline_LoadSocail());
+				yield return StartCoroutine(Offline_LoadSocial());
 
 			}
 
@@ -361,11 +361,11 @@ public class Server_Miririo : MonoBehaviour {
 				string CFtmp = PlayerPrefs.GetString("ALLCF" + (sw + 1));
 				if (CFtmp != string.Empty)
 				{
-					Online_All_Swtich_List.Add(CFtmp);
+					Online_All_Switch_List.Add(CFtmp);
 				}
 				else
 				{
-					Online_All_Swtich_List.Add("0");
+					Online_All_Switch_List.Add("0");
 				}
 				
 				sw++;
@@ -399,11 +399,11 @@ public class Server_Miririo : MonoBehaviour {
 			string CFtmp = PlayerPrefs.GetString("ALLCF" + (sw + 1));
 			if (CFtmp != string.Empty)
 			{
-				Online_All_Swtich_List.Add(CFtmp);
+				Online_All_Switch_List.Add(CFtmp);
 			}
 			else
 			{
-				Online_All_Swtich_List.Add("0");
+				Online_All_Switch_List.Add("0");
 			}
 			
 			sw++;
@@ -445,11 +445,11 @@ public class Server_Miririo : MonoBehaviour {
 				string CFtmp = PlayerPrefs.GetString("CF" + (sw + 1));
 				if (CFtmp != string.Empty)
 				{
-					Online_Swtich_List.Add(CFtmp);
+					Online_Switch_List.Add(CFtmp);
 				}
 				else
 				{
-					Online_Swtich_List.Add("0");
+					Online_Switch_List.Add("0");
 				}
 				
 				sw++;
@@ -483,11 +483,11 @@ public class Server_Miririo : MonoBehaviour {
 			string CFtmp = PlayerPrefs.GetString("CF" + (sw + 1));
 			if (CFtmp != string.Empty)
 			{
-				Online_Swtich_List.Add(CFtmp);
+				Online_Switch_List.Add(CFtmp);
 			}
 			else
 			{
-				Online_Swtich_List.Add("0");
+				Online_Switch_List.Add("0");
 			}
 			
 			sw++;
@@ -708,14 +708,14 @@ public class Server_Miririo : MonoBehaviour {
 		yield return null;
 	}
 
-	private IEnumerator LoadSocail()
+	private IEnumerator LoadSocial()
 	{
 		ServerProgress += 10;
 		PlayerPrefs.SetString ("isDownload", "true");
 		yield return null;
 	}
 
-	private IEnumerator Offline_LoadSocail()
+	private IEnumerator Offline_LoadSocial()
 	{
 		ServerProgress += 10;
 		yield return null;
@@ -762,7 +762,7 @@ public class Server_Miririo : MonoBehaviour {
 		yield return StartCoroutine(LoadAccessToken());
 		yield return StartCoroutine(GetAdvPlatform());
 		
-		switch (Ad_palfrom)
+		switch (Ad_platform)
 		{
 		case "1":
 			adv_type_string = "1";
@@ -832,7 +832,7 @@ public class Server_Miririo : MonoBehaviour {
 			string errorcodeString = N["errorcode"].Value;
 			if (errorcodeString == "0")
             {
-				Ad_palfrom = N["adv_platform"].Value;
+				Ad_platform = N["adv_platform"].Value;
 				string errmsgString = N["errmsg"].Value;
 				
 	        	Plugin_Miririo.isadneed = true;
@@ -1024,7 +1024,7 @@ public class Server_Miririo : MonoBehaviour {
 		}
 	}
 
-	public void getswtichvalue(string value)
+	public void getswitchvalue(string value)
 	{
 		isGetValueOfSwitch = true;
 		ValueOfSwitch = value;

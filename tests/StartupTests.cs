@@ -42,8 +42,8 @@ public class StartupTests
 		Assert.False(debug.WaitBlocker.activeSelf);
 		Assert.False(Server_Miririo.LoadFailed);
 		Assert.Contains("->Load", Player.Log);
-		Assert.Equal(new object[] { "1", "1", "0", "1", "0" }, Server_Miririo.Online_All_Swtich_List.ToArray());
-		Assert.Equal(new object[] { "1", "0", "1", "1" }, Server_Miririo.Online_Swtich_List.ToArray());
+		Assert.Equal(new object[] { "1", "1", "0", "1", "0" }, Server_Miririo.Online_All_Switch_List.ToArray());
+		Assert.Equal(new object[] { "1", "0", "1", "1" }, Server_Miririo.Online_Switch_List.ToArray());
 		Assert.Equal("1500", Server_Miririo.Online_GameSetting_List[0, 1]);
 		Assert.Equal(11, Server_Miririo.Pid_List.Count);
 		Assert.Equal("12.00", Server_Miririo.Pricefloat_List[Server_Miririo.Pid_List.IndexOf("Coin1500")]);
@@ -89,7 +89,7 @@ public class StartupTests
 		Assert.DoesNotContain("->Load", Player.Log);
 		Assert.Equal(0, Server_Miririo.ADcount);
 		Assert.Equal(5, Server_Miririo.AdLocation.Count);
-		Assert.Equal("0", Server_Miririo.Online_Swtich_List[1]);
+		Assert.Equal("0", Server_Miririo.Online_Switch_List[1]);
 		Assert.Contains("1500金币", Server_Miririo.Des_List.ToArray());
 		Assert.True(Server_Miririo.IsSDKChannel);
 
@@ -101,7 +101,7 @@ public class StartupTests
 		Assert.True(Server_Miririo.LoadFailed);
 		Assert.True(debug.TouchToStartButton.activeSelf);
 		Assert.DoesNotContain("->Load", Player.Log);
-		Assert.Equal("0", Server_Miririo.Online_Swtich_List[1]);
+		Assert.Equal("0", Server_Miririo.Online_Switch_List[1]);
 		Assert.Equal(5, Server_Miririo.AdLocation.Count);
 	}
 

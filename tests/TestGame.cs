@@ -43,8 +43,8 @@ public static class TestGame
 		Server_Miririo.versioncode = Server_Miririo.reward_num = Server_Miririo.reward_type = "-1";
 		Server_Miririo.Unityaccesstoken = string.Empty;
 		Server_Miririo.AdLocation.Clear();
-		Server_Miririo.Online_Swtich_List.Clear();
-		Server_Miririo.Online_All_Swtich_List.Clear();
+		Server_Miririo.Online_Switch_List.Clear();
+		Server_Miririo.Online_All_Switch_List.Clear();
 		Server_Miririo.Pid_List.Clear();
 		Server_Miririo.Pricefloat_List.Clear();
 		Server_Miririo.Des_List.Clear();
